@@ -1,0 +1,7 @@
+/// <summary>
+/// Popup data: the tries left to show after a wrong answer.
+/// </summary>
+public struct BilkajagtenWrongAnswerVO
+{
+    public int triesLeft;
+}

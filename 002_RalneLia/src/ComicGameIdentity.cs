@@ -1,0 +1,7 @@
+/// <summary>
+/// Identity type for this minigame.
+/// </summary>
+public class ComicGameIdentity : MiniGameIdentity
+{
+    
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[System.Serializable][CreateAssetMenu(menuName = "Minigames/Dinner Game/Dinner Item Data")]
+public class DinnerShopItemData : IngameShopItemData
+{
+	public GameObjectSet items;
+}

@@ -1,0 +1,15 @@
+namespace GameTemplate.Sound
+{
+	using UnityEngine;
+
+	/// <summary>
+	/// Base for the assets a SoundEvent runs. Stop should end whatever Execute started.
+	/// </summary>
+	[System.Serializable]
+	public abstract class SoundAction : ScriptableObject
+	{
+		public abstract void Execute(SoundEventPerformParameters data);
+
+		public abstract void Stop();
+	}
+}

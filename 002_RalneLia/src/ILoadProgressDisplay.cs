@@ -1,0 +1,7 @@
+/// <summary>
+/// Receives load progress updates to display.
+/// </summary>
+public interface ILoadProgressDisplay
+{
+    void UpdateProgress(float progress);
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// A ScriptableObject that exposes a string identifier.
+/// </summary>
+public interface IScriptableObjectWithID
+{
+    string ID { get; }
+}

@@ -1,0 +1,15 @@
+/// <summary>
+/// Relies entirely on the base controller.
+/// </summary>
+public class TurtleGameController : GameControllerBase
+{
+
+}
+
+namespace RalneLia.CakeGame
+{
+    public class TurtleLevel : RalneLia.MiniGameBase.DradetoLevel
+    {
+
+    }
+}

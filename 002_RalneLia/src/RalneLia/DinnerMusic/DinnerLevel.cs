@@ -1,0 +1,7 @@
+namespace RalneLia.DinnerMusic
+{
+	public class DinnerLevel : MiniGameBase.DradetoLevel
+	{
+
+	}
+}

@@ -1,0 +1,6 @@
+public class IAPReceipt
+{
+    public string productId;
+    public bool hasReceipt;
+    public string receipt;
+}

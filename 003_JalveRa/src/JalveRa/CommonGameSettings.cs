@@ -1,0 +1,7 @@
+namespace JalveRa
+{
+    public class CommonGameSettings
+    {
+        public string minRequiredVersion;
+    }
+}

@@ -1,0 +1,22 @@
+using System.Collections;
+using System.Collections.Generic;
+using JalveRa;
+using JalveRa.Events;
+using JalveRa.Interfaces;
+using JalveRa.Operators;
+
+namespace JalveRa.Events
+{
+    public class InventoryChangeEvent : IGameEvent
+    {
+        public Inventory inventoryChange;
+
+        public IEnumerable<IPlayerEvent> Execute (IGameEventData data)
+		{
+			yield return new UpdateInventoryEvent
+			{
+				inventoryChange = inventoryChange
+			};
+		}
+    }
+}

@@ -1,0 +1,23 @@
+using System.Collections.Generic;
+using JalveRa;
+using JalveRa.Events;
+using JalveRa.Interfaces;
+using JalveRa.Operators;
+
+namespace JalveRa.Events
+{
+	public class ReceiveDiamondsEvent : IGameEvent
+    {
+
+        public ReceiveDiamondsEvent()
+        {
+        }
+
+        public IEnumerable<IPlayerEvent> Execute(IGameEventData data)
+        {
+            yield return new ReceiveDiamondsPlayerEvent(Amount);
+        }
+        public uint Amount;
+
+    }
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace JalveRa.Interfaces
+{
+	public interface IGameEvent
+	{
+		IEnumerable<IPlayerEvent> Execute(IGameEventData data);
+	}
+}

@@ -1,0 +1,18 @@
+using System.Collections.Generic;
+using JalveRa;
+using JalveRa.Events;
+using JalveRa.Interfaces;
+using JalveRa.Operators;
+
+namespace MidaVel.Plugin
+{
+    public class DoubleVoucherAdWatchedEvent : IGameEvent
+    {
+        public uint vouchersEarned;
+
+        public IEnumerable<IPlayerEvent> Execute(IGameEventData data)
+        {
+            yield return new EarnVoucherPointsPlayerEvent(vouchersEarned);
+        }
+    }
+}
