@@ -6,7 +6,9 @@ namespace RalneLia.CakeGame
     /// <summary>
     /// idx is the tier index and newSprite the design now shown on it.
     /// </summary>
+#if DUPLICATE // CakeLayerChanged.cs holds the delegate
     public delegate void CakeLayerChanged(int idx, Sprite newSprite);
+#endif
 
     public class CakeLayerSelector : MonoBehaviour
     {

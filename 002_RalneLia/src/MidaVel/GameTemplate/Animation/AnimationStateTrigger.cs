@@ -2,11 +2,13 @@ using UnityEngine;
 
 namespace Midavel.GameTemplate.Animation
 {
+#if DUPLICATE // IAnimationStateTrigger.cs holds the interface
 	public interface IAnimationStateTrigger
 	{
 		void AnimationStateEnter(string objectId, Animator animator, AnimatorStateInfo stateInfo, int layerIndex);
 		void AnimationStateExit(string objectId, Animator animator, AnimatorStateInfo stateInfo, int layerIndex);
 	}
+#endif
 
 	/// <summary>
 	/// Forwards state enter and exit on its animator state to every IAnimationStateTrigger

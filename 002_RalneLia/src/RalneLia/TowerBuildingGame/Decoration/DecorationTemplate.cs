@@ -4,6 +4,7 @@ using UnityEngine;
 
 namespace RalneLia.TowerBuildingGame.Decoration
 {
+#if DUPLICATE // TemplateTypes.cs holds the enum, with NONE
     public enum TemplateTypes
     {
         /// <summary>
@@ -14,6 +15,7 @@ namespace RalneLia.TowerBuildingGame.Decoration
         RightSide,
         WallOverlay
     }
+#endif
 
     public abstract class DecorationTemplate : MonoBehaviour
     {
