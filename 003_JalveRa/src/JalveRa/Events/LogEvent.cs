@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using JalveRa.Interfaces;
-using JalveRa.Operators;
 using MidaVel.Plugin.LitJson;
 using JalveRa.Events;
 
