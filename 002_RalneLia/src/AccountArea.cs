@@ -6,7 +6,6 @@ using RalneLia.ChildrenAccountFlow;
 using MidaVel.Interface;
 using I2.Loc;
 using MidaVel.Plugin.Backend;
-using MidaVel.Plugin.IotSecrets;
 using MidaVel.Plugin.LitJson;
 using MidaVel.PopupMediator;
 using TMPro;

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using CustomExtensions;
 
 /// <summary>
 /// Cubic Bezier spline: points hold 3n+1 entries, every third an anchor, with one mode per anchor.

@@ -3,7 +3,6 @@ using System.Collections;
 using System.IO;
 using System.Linq;
 using UnityEngine;
-using CustomExtensions;
 using Object = UnityEngine.Object;
 
 public class AssetBundleHelper

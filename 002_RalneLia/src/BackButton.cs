@@ -1,5 +1,4 @@
 using RalneLia.MiniGameBase;
-using RalneLia.MiniGameBase.Identities.Memory_Game;
 using RalneLia.Tracking;
 using MidaVel;
 using MidaVel.Plugin.Backend;

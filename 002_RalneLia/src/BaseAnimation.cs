@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using UnityEngine;
-using CustomExtensions;
 
 /// <summary>
 /// Skip makes the animation end without running.

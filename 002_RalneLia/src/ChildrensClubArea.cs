@@ -9,7 +9,6 @@ using System.Security.Cryptography;
 using System.Text;
 using UnityEngine;
 using MidaVel.Plugin.Backend;
-using MidaVel.Plugin.IotSecrets;
 using MidaVel.Plugin.LitJson;
 using UnityEngine.Networking;
 using UnityEngine.UI;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using MidaVel.Utility.Haxe;
 using MidaVel.Plugin.Backend;
 
 /// <summary>

@@ -4,7 +4,6 @@ using MidaVel.Plugin.LitJson;
 using MidaVel.Plugin.Backend;
 using MidaVel.Utility.Google.Sheets;
 using UnityEngine;
-using MidaVel.Utility.Haxe;
 
 /// <summary>
 /// Survives scene loads so the sheet download can finish; it destroys itself at once when a cache

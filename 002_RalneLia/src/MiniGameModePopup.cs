@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using RalneLia.LevelEditor;
 using RalneLia.MiniGameBase;
 using MidaVel.Plugin.Backend;
 using MidaVel.PopupMediator;

@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using CustomExtensions;
 
 public class ObjectAnimation : BaseAnimation
 {

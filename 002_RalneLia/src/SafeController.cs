@@ -1,5 +1,4 @@
 using RalneLia;
-using RalneLia.Clock;
 using RalneLia.MiniGameBase;
 using RalneLia.SafeGame;
 using RalneLia.Tracking;
@@ -52,7 +51,7 @@ public class SafeController : MonoBehaviour
         StartCoroutine(SpawnKeysRoutine(keys));
 
         PVAdjust.Instance.FireAdjustEvent(PVAdjust.AdjustEvents.PlayMrMystique);
-        Notifications.Instance.DispatchGameEvent(new MiniGameStarted() { birthday = PVLogic.Manager.AccountService.Child.profileData.birthdate, gameIdentity = MiniGameController.GetGameIdentity<SafeGameIdentity>().name });
+        Notifications.Instance.DispatchGameEvent(new MiniGameStarted() { birthday = AccountService.Child.profileData.birthdate, gameIdentity = MiniGameController.GetGameIdentity<SafeGameIdentity>().name });
     }
 
     public void OnSafeExit()
@@ -76,14 +75,14 @@ public class SafeController : MonoBehaviour
         SafeProgression[] progression = gameSettings.safeProgression;
         // Uses the count of safes already opened as the index, so it must be read before that
         // count goes up.
-        SafeProgression openingSafe = progression[PVLogic.Manager.AccountService.Child.safesOpened];
+        SafeProgression openingSafe = progression[AccountService.Child.safesOpened];
 
         StartCoroutine(SpawnBuns(openingSafe.bunReward));
 
         progressionController.UpdateCount();
 
         Notifications.Instance.Dispatch("Safe opened");
-        Notifications.Instance.DispatchGameEvent(new OpenSafeEvent() { childId = PVLogic.Manager.AccountService.Child.guid, openedSafe = openingSafe });
+        Notifications.Instance.DispatchGameEvent(new OpenSafeEvent() { childId = AccountService.Child.guid, openedSafe = openingSafe });
     }
 
     private void ResetAllKeys()
@@ -108,7 +107,7 @@ public class SafeController : MonoBehaviour
 
         // Voice lines are chosen by key count; a count equal to the keys already in the safe means
         // nothing new was added.
-        if (numberOfKeys == PVLogic.Manager.AccountService.Child.keysInCurrentSafe)
+        if (numberOfKeys == AccountService.Child.keysInCurrentSafe)
         {
             safeEnter.Post(callback);
         }
@@ -126,7 +125,7 @@ public class SafeController : MonoBehaviour
         }
         else if (numberOfKeys >= 8)
         {
-            if (PVLogic.Manager.AccountService.Child.safesOpened == (gameSettings.safeProgression.Length - 1))
+            if (AccountService.Child.safesOpened == (gameSettings.safeProgression.Length - 1))
             {
                 // This line passes no callback, so returnToGame is never set and the routine does
                 // not reach the exit.
@@ -155,7 +154,7 @@ public class SafeController : MonoBehaviour
 
     private IEnumerator SpawnBuns(int numberOfBuns)
     {
-        int startBuns = PVLogic.Manager.AccountService.Child.buns;
+        int startBuns = AccountService.Child.buns;
         for (int i = 0; i < numberOfBuns; i++)
         {
             // Each bun shows the running total, starting one above the current balance.
@@ -169,7 +168,7 @@ public class SafeController : MonoBehaviour
         // Keys already in the safe appear at once; only new ones are animated.
         for (int i = 0; i < keyAnimators.Length; i++)
         {
-            if (i < PVLogic.Manager.AccountService.Child.keysInCurrentSafe)
+            if (i < AccountService.Child.keysInCurrentSafe)
             {
                 keyAnimators[i].gameObject.SetActive(true);
                 keyAnimators[i].SetTrigger("SpawnImmediate");
@@ -179,7 +178,7 @@ public class SafeController : MonoBehaviour
         yield return new WaitForSeconds(0.5f);
 
         // Capped at keysPerSafe and the number of key animators; keys beyond the cap show no key.
-        for (int i = PVLogic.Manager.AccountService.Child.keysInCurrentSafe; i < Mathf.Min(numberOfKeys, gameSettings.keysPerSafe); i++)
+        for (int i = AccountService.Child.keysInCurrentSafe; i < Mathf.Min(numberOfKeys, gameSettings.keysPerSafe); i++)
         {
             keyAnimators[i].gameObject.SetActive(true);
             SoundManager.Instance.PlaySound("SafeKeyHit");
@@ -194,11 +193,11 @@ public class SafeController : MonoBehaviour
         // A full safe resets the stored count to zero; otherwise the total key count is stored.
         if (numberOfKeys >= gameSettings.keysPerSafe)
         {
-            Notifications.Instance.DispatchGameEvent(new AddKeysToSafeEvent() { childId = PVLogic.Manager.AccountService.Child.guid, keysInCurrentSafe = 0 });
+            Notifications.Instance.DispatchGameEvent(new AddKeysToSafeEvent() { childId = AccountService.Child.guid, keysInCurrentSafe = 0 });
         }
         else
         {
-            Notifications.Instance.DispatchGameEvent(new AddKeysToSafeEvent() { childId = PVLogic.Manager.AccountService.Child.guid, keysInCurrentSafe = numberOfKeys });
+            Notifications.Instance.DispatchGameEvent(new AddKeysToSafeEvent() { childId = AccountService.Child.guid, keysInCurrentSafe = numberOfKeys });
         }
 
         if (numberOfKeys >= gameSettings.keysPerSafe)
@@ -227,7 +226,7 @@ public class SafeController : MonoBehaviour
         yield return new WaitUntil(() => finishedShowingRewards);
 
         // The next safe drops in only while there are safes left in the progression.
-        if (gameSettings.safeProgression.Length > PVLogic.Manager.AccountService.Child.safesOpened)
+        if (gameSettings.safeProgression.Length > AccountService.Child.safesOpened)
         {
             safeAnimator.ResetTrigger("SpawnImmediate");
             safeAnimator.SetTrigger("Appear");
@@ -247,7 +246,7 @@ public class SafeController : MonoBehaviour
         // the world map.
         if (newKeySpawned)
         {
-            string lastPlayedGame = PVLogic.Manager.AccountService.Child.lastPlayedGame;
+            string lastPlayedGame = AccountService.Child.lastPlayedGame;
             if (!string.IsNullOrEmpty(lastPlayedGame))
             {
                 MiniGameController.LoadMinigame(MiniGameController.GetIdentityFromName(lastPlayedGame));

@@ -1,8 +1,6 @@
-using RalneLia.Clock;
 using RalneLia.MiniGameBase;
 using MelviVik.Plugin.MainApplication;
 using MidaVel.Plugin.Backend;
-using PVLogic.Manager;
 using UnityEngine;
 
 /// <summary>

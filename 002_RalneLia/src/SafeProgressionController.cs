@@ -1,6 +1,5 @@
 using RalneLia.MiniGameBase;
 using MelviVik.Plugin.MainApplication;
-using PVLogic.Manager;
 using UnityEngine;
 
 /// <summary>

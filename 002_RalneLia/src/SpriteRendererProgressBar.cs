@@ -1,5 +1,4 @@
 using RalneLia.ApplicationFlow.States;
-using MidaVel.Analyticsmanager.Scripts;
 using UnityEngine;
 using UnityEngine.UI;
 

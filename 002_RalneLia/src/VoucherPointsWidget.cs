@@ -2,7 +2,6 @@ using System.Collections;
 using System.Globalization;
 using MidaVel.Plugin;
 using MidaVel.Plugin.Backend;
-using MidaVel.Plugin.Framework.DependencyInjection;
 using MidaVel.Plugin.SignupWizard_2_0;
 using MidaVel.PopupMediator;
 using JalveRa;

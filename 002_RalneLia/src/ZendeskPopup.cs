@@ -1,6 +1,5 @@
 using System;
 using System.Text.RegularExpressions;
-using GameTemplate.Logic;
 using MidaVel.Plugin.ZenDesk;
 using MidaVel.PopupMediator;
 using UnityEngine;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using I2.Loc;
 using MidaVel.Plugin.Backend;
-using MidaVel.Plugin.HLM_iQ;
 using MidaVel.Plugin.SignupWizard_2_0;
 using TMPro;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using System;
-using MidaVel.Plugin.HLM_iQ;
 using MidaVel.Plugin.SignupWizard_2_0;
 using UnityEngine;
 

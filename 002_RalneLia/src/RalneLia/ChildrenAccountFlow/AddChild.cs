@@ -1,4 +1,3 @@
-using MidaVel.Plugin.BirthdayHandlers;
 using MidaVel.Plugin.SignupWizard_2_0;
 using System;
 using System.Collections.Generic;

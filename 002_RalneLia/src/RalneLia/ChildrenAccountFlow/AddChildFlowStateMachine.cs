@@ -3,7 +3,6 @@ using MidaVel.PopupMediator;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using MidaVel.Plugin.PopUps.Confirmation;
 
 namespace RalneLia.ChildrenAccountFlow
 {

@@ -2,7 +2,6 @@ using GameTemplate.VideoPlayer;
 using MidaVel.Plugin.Backend;
 using MidaVel.PopupMediator;
 using UnityEngine;
-using UnityEngine.CustomSceneManagement;
 
 namespace RalneLia.ComicGame
 {

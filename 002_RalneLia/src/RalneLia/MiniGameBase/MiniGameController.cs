@@ -2,7 +2,6 @@ using System.Linq;
 using UnityEngine;
 using MidaVel.Plugin.Backend;
 using MidaVel.GameTemplate.Gamelogic;
-using MidaVel.Plugin.Backend.GameEvents;
 using MidaVel.Plugin;
 
 namespace RalneLia.MiniGameBase

@@ -1,10 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using MidaVel.Plugin.Backend;
-using MidaVel.Plugin.HLM_iQ;
-using MidaVel.Plugin.Reward;
-using MidaVel.Plugin.Social;
-using MidaVel.Plugin.StartFlow;
 using UnityEngine.SceneManagement;
 
 namespace MidaVel.UIActions

@@ -11,7 +11,8 @@ namespace MidaVel.GameTemplate.Gamelogic
     {
         private Inventory inventory;
         /// <summary>
-        /// Holds amounts taken away; balances are the inventory count minus this count.
+        /// Holds amounts taken away, as negative counts; balances are the inventory count plus this
+        /// count.
         /// </summary>
         private Inventory inventoryChanges;
         private IngamePrices prices;
@@ -35,7 +36,7 @@ namespace MidaVel.GameTemplate.Gamelogic
         /// </summary>
         public float GetCurrency(string currencyID)
         {
-            return inventory.GetCount(currencyID) - inventoryChanges.GetCount(currencyID);
+            return inventory.GetCount(currencyID) + inventoryChanges.GetCount(currencyID);
         }
 
         public void ConsumeItem(string currencyID)

@@ -3,7 +3,6 @@ using System.Linq;
 using UnityEngine;
 
 using MidaVel.Plugin.Backend;
-using MidaVel.Plugin.Utils;
 using RalneLia.TowerBuildingGame.Decoration;
 using MidaVel.GameTemplate.Probablity;
 

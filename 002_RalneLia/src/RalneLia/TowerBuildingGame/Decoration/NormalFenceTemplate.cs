@@ -1,7 +1,6 @@
 using UnityEngine;
 using RalneLia.TowerBuildingGame.Decoration;
 using MidaVel.Plugin.Backend;
-using MidaVel.Plugin.Utils;
 using System.Linq;
 
 namespace RalneLia.TowerBuildingGame.Decoration {

@@ -1,4 +1,3 @@
-using MidaVel.Plugin.Utils;
 using System.Linq;
 
 using UnityEngine;

@@ -6,7 +6,6 @@ using System.Linq;
 using MidaVel.Plugin.Location;
 using TMPro;
 using UnityEngine;
-using Utils;
 using Debug = UnityEngine.Debug;
 
 namespace MidaVel.Plugin.SignupWizard_2_0

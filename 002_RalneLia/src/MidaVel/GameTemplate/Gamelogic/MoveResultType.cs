@@ -1,0 +1,9 @@
+namespace MidaVel.GameTemplate.Gamelogic
+{
+    /// <summary>
+    /// The kind of a MoveResult.
+    /// </summary>
+    public enum MoveResultType
+    {
+    }
+}
