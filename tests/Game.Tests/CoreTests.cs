@@ -1,0 +1,90 @@
+using System.Collections;
+using System.Collections.Generic;
+using MidaVel.Plugin.Backend;
+using RalneLia.MiniGameBase;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class CoreTests : EngineTest
+    {
+        [Fact]
+        public void ActionSequence_runs_actions_delays_and_coroutines_in_order_on_the_coroutine_runner()
+        {
+            var log = new List<string>();
+            IEnumerator TwoFrames()
+            {
+                log.Add("coroutine start");
+                yield return null;
+                log.Add("coroutine end");
+            }
+            var sequence = new ActionSequence(() => log.Add("done"));
+            sequence.AddAction(() => log.Add("first"));
+            sequence.AddDelay(0.5f);
+            sequence.AddCoroutine(TwoFrames());
+            sequence.AddAction(() => log.Add("last"));
+
+            sequence.Execute();
+            EngineLoop.RunSeconds(0.4f);
+            Assert.Equal(new[] { "first" }, log);
+
+            Assert.True(EngineLoop.RunUntil(() => log.Count > 1, 0.2f));
+            Assert.Equal(new[] { "first", "coroutine start" }, log);
+            Assert.True(EngineLoop.RunUntil(() => log.Contains("done"), 0.1f));
+            Assert.Equal(new[] { "first", "coroutine start", "coroutine end", "last", "done" }, log);
+        }
+
+        [Fact]
+        public void ActionSequence_stop_halts_the_remaining_steps()
+        {
+            var log = new List<string>();
+            var sequence = new ActionSequence(() => log.Add("done"));
+            sequence.AddDelay(0.1f);
+            sequence.AddAction(() => log.Add("after delay"));
+            sequence.Execute();
+            sequence.Stop();
+            EngineLoop.RunSeconds(0.5f);
+            Assert.Empty(log);
+        }
+
+        [Fact]
+        public void GameEconomy_balance_is_the_inventory_less_what_was_spent_at_rising_prices()
+        {
+            // 20000 coins; hints cost 10, then 20, then 30.
+            var economy = PrototypeLevel.PrototypeEconomy;
+            economy.ConsumeItem(PrototypeLevel.PRICE_TEMP);
+            Assert.Equal(19990f, economy.GetCurrency("coins"));
+            economy.ConsumeItem(PrototypeLevel.PRICE_TEMP);
+            Assert.Equal(19970f, economy.GetCurrency("coins"));
+            Assert.Equal(-2f, economy.GetCurrency(PrototypeLevel.PRICE_TEMP));
+        }
+
+        [Fact]
+        public void MainApplication_marks_the_first_boot_and_starts_once_the_backend_is_initialized()
+        {
+            var loaded = 0;
+            NotificationCallback onLoaded = p => loaded++;
+            Notifications.Instance.Register("all controllers loaded", onLoaded);
+            try
+            {
+                var app = new GameObject("MainApplication").AddComponent<MainApplication>();
+                Assert.True(app.IS_FIRST_TIME_LOAD);
+                Assert.Equal(2, PVStorage.GetInt("FIRST_TIME_BOOT", 1));
+
+                EngineLoop.RunFrames(10);
+                Assert.Equal(0, loaded);
+                Notifications.Instance.Dispatch("BackendInitialized");
+                EngineLoop.RunFrames(2);
+                Assert.Equal(1, loaded);
+
+                var second = new GameObject("MainApplication").AddComponent<MainApplication>();
+                Assert.False(second.IS_FIRST_TIME_LOAD);
+            }
+            finally
+            {
+                Notifications.Instance.Unregister("all controllers loaded", onLoaded);
+            }
+        }
+    }
+}
