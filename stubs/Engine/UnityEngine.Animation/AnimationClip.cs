@@ -1,0 +1,16 @@
+// Stand-in for the Unity engine's AnimationClip (UnityEngine, AnimationModule): a clip with a name and a length that
+// samples nothing; a blank placeholder clip lasts one second.
+namespace UnityEngine
+{
+    public partial class AnimationClip
+    {
+        /// <summary>How long a blank placeholder clip (or a state without a length) plays, in seconds of game time.</summary>
+        internal const float BlankLength = 1f;
+
+        [SerializeField] float m_Length = BlankLength;
+
+        public float length => m_Length;
+
+        public void SampleAnimation(GameObject go, float time) { }
+    }
+}
