@@ -130,6 +130,9 @@ namespace UnityEngine
                 if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(concrete))
                 {
                     bool asset = owner == null || owner.IsAsset || fieldName.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0;
+                    // A reference to a component that the object itself carries points at that one, as it would in a scene.
+                    var own = asset || ft == typeof(GameObject) || typeof(Transform).IsAssignableFrom(ft) ? null : owner.GetComponent(ft);
+                    if (own != null) return own;
                     var go = new GameObject(fieldName, asset ? 0 : owner.m_Scene);
                     if (!asset) { go.transform.m_Parent = owner.transform; owner.transform.m_Children.Add(go.transform); }
                     if (ft == typeof(GameObject)) return go;
