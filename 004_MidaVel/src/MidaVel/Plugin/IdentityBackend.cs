@@ -305,7 +305,7 @@ namespace MidaVel.Plugin
             {
                 // Process the data
                 var tokenSuccess = TestAndStoreToken(NotificationIds.IdentityCreated, data);
-                callback.Invoke(tokenSuccess ? TokenResult.TokenOkay : TokenResult.TokenNotOkay);
+                callback.Invoke(tokenSuccess ? TokenResult.TokenOk : TokenResult.TokenNotOkay);
             }
             else if (responseCode == 500 && data.Contains("password is not correct"))
             {
@@ -428,7 +428,7 @@ namespace MidaVel.Plugin
                 // The confirm call returns the new token itself, so a correct code signs the user
                 // in.
                 var tokenSucceeds = TestAndStoreToken(NotificationIds.IdentityCreated, jwtToken);
-                callback(tokenSucceeds ? TokenResult.TokenOkay : TokenResult.TokenNotOkay);
+                callback(tokenSucceeds ? TokenResult.TokenOk : TokenResult.TokenNotOkay);
             }
             else
             {

@@ -53,7 +53,7 @@ namespace MidaVel.Plugin.Backend
             return float.TryParse(GetString(key, null), out result) ? result : _default;
         }
 
-        public static int GetInt(string key, int _default)
+        public static int GetInt(string key, int _default = 0)
         {
             int result;
 
@@ -67,7 +67,7 @@ namespace MidaVel.Plugin.Backend
             return long.TryParse(GetString(key, null), out result) ? result : _default;
         }
 
-        public static bool GetBool(string key, bool _default)
+        public static bool GetBool(string key, bool _default = false)
         {
             bool result;
 
@@ -77,7 +77,7 @@ namespace MidaVel.Plugin.Backend
         /// <summary>
         /// A missing or unreadable file returns _default; every exception is swallowed.
         /// </summary>
-        public static string GetString(string key, string _default)
+        public static string GetString(string key, string _default = null)
         {
             try
             {

@@ -123,7 +123,7 @@ namespace MidaVel.Plugin.SignupWizard_2_0
             // the active email is sent.
             backend.CreateUser(userModel.GetActiveEmail(), password, result =>
             {
-                if (result == CreateUserResults.Success)
+                if (result == CreateUserResults.OK)
                 {
                     userModel.AuthenticationMethod = AuthenticationMethod.NewUser;
                 }
@@ -149,7 +149,7 @@ namespace MidaVel.Plugin.SignupWizard_2_0
         {
             backend.Login(userModel.GetActiveEmail(), password, result =>
             {
-                if (result == TokenResult.Success)
+                if (result == TokenResult.TokenOk)
                 {
                     userModel.AuthenticationMethod = AuthenticationMethod.ExistingUser;
                 }

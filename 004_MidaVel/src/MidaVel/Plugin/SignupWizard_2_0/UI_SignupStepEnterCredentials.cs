@@ -305,7 +305,7 @@ namespace MidaVel.Plugin.SignupWizard_2_0
         private void EnterPasswordLoginUserResult(TokenResult result)
         {
             // Okay has no early return; the checks below do not match it, so nothing more happens.
-            if (result == TokenResult.Okay)
+            if (result == TokenResult.TokenOk)
             {
                 controller.StateController.SetStateTrigger("UserCredentialsVerified");
             }

@@ -62,7 +62,7 @@ namespace MidaVel.Plugin.SignupWizard_2_0
                 // error offers try again with the same code.
                 controller.VeryfyRecoverPasswordCode(code, result =>
                 {
-                    if (result == TokenResult.Okay)
+                    if (result == TokenResult.TokenOk)
                     {
                         controller.StateController.ExitFlowStep("EnterNewPassword");
                     }
