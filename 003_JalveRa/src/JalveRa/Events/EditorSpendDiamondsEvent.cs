@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using JalveRa;
 using JalveRa.Events;
 using JalveRa.Interfaces;
-using JalveRa.Operators;
 using UnityEngine;
 
 namespace JalveRa.Events

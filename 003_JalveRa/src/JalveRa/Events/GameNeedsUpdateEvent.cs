@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using JalveRa;
 using JalveRa.Events;
 using JalveRa.Interfaces;
-using JalveRa.Operators;
 
 namespace JalveRa.Events
 {

@@ -3,7 +3,6 @@ using MidaVel.Plugin.LitJson;
 using JalveRa;
 using JalveRa.Events;
 using JalveRa.Interfaces;
-using JalveRa.Operators;
 
 
 namespace JalveRa.Events

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using MidaVel.Plugin.LitJson;
 using JalveRa;
 using JalveRa.Interfaces;
-using JalveRa.Operators;
 
 namespace JalveRa.Events
 {
