@@ -33,6 +33,7 @@ namespace UnityEngine.Video
         public bool skipOnDrop { get; set; } = true;
         public bool sendFrameReadyEvents { get; set; }
         public VideoRenderMode renderMode { get; set; }
+        public Camera targetCamera { get; set; }
         public VideoAudioOutputMode audioOutputMode { get; set; }
 
         public bool isPrepared { get; private set; }

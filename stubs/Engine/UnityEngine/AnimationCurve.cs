@@ -11,6 +11,10 @@ namespace UnityEngine
         public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = 0; outTangent = 0; }
         public Keyframe(float time, float value, float inTangent, float outTangent)
         { this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; }
+        /// <summary>Weights are kept but not used: the curve evaluates with plain Hermite tangents.</summary>
+        public Keyframe(float time, float value, float inTangent, float outTangent, float inWeight, float outWeight)
+            : this(time, value, inTangent, outTangent) { this.inWeight = inWeight; this.outWeight = outWeight; }
+        public float inWeight, outWeight;
     }
 
     public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }

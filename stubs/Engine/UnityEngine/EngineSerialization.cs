@@ -178,9 +178,11 @@ namespace UnityEngine
                 added.Add(c);
                 if (first == null) first = c;
             }
-            foreach (var c in added) if (!(c is Transform)) FillPlaceholders(c, go, depth);
+            foreach (var c in added) if (!(c is Transform)) { FillPlaceholders(c, go, depth); AfterDeserialize(c); }
             return first;
         }
+
+        internal static void AfterDeserialize(object o) { (o as ISerializationCallbackReceiver)?.OnAfterDeserialize(); }
 
         // ---- types by name ----
         internal static Type FindType(string name)

@@ -57,6 +57,7 @@ namespace UnityEngine
             {
                 var copy = (Object)EngineSerialization.CreateInstance(original.GetType());
                 EngineSerialization.CopyFields(original, copy, null);
+                EngineSerialization.AfterDeserialize(copy);
                 copy.m_Name = original.m_Name + "(Clone)";
                 return copy;
             }
@@ -65,7 +66,10 @@ namespace UnityEngine
             clone.name = sourceGo.name + "(Clone)";
             foreach (var pair in map)
                 if (pair.Key is Component src && !(src is Transform))
+                {
                     EngineSerialization.CopyFields(src, pair.Value, map);
+                    EngineSerialization.AfterDeserialize(pair.Value);
+                }
             if (parent != null) clone.transform.SetParent(parent, worldPositionStays);
             if (pose.HasValue) { clone.transform.position = pose.Value.Item1; clone.transform.rotation = pose.Value.Item2; }
             else if (parent == null || !worldPositionStays)

@@ -49,10 +49,12 @@ namespace UnityEngine
             {
                 var soType = type.IsAbstract ? EngineSerialization.FindType(name) : type;
                 if (soType == null || soType.IsAbstract || !type.IsAssignableFrom(soType)) return null;
-                var so = ScriptableObject.CreateInstance(soType);
+                var so = ScriptableObject.CreateQuiet(soType);
                 so.name = name;
                 if (file != null) JsonUtility.FromJsonOverwrite(File.ReadAllText(file), so);
                 EngineSerialization.FillPlaceholders(so, null, EngineSerialization.PlaceholderDepth);
+                EngineSerialization.AfterDeserialize(so);
+                so.Awaken();
                 return so;
             }
             if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type) || type == typeof(Object))

@@ -12,11 +12,23 @@ namespace UnityEngine
         public static ScriptableObject CreateInstance(string className) => CreateInstance(EngineSerialization.FindType(className));
         public static ScriptableObject CreateInstance(Type type)
         {
+            var so = CreateQuiet(type);
+            so.Awaken();
+            return so;
+        }
+
+        /// <summary>An instance whose Awake and OnEnable wait until its fields are loaded (an asset).</summary>
+        internal static ScriptableObject CreateQuiet(Type type)
+        {
             var so = (ScriptableObject)EngineSerialization.CreateInstance(type);
             s_Live.Add(so);
-            EngineLoop.Call(so, "Awake");
-            EngineLoop.Call(so, "OnEnable");
             return so;
+        }
+
+        internal void Awaken()
+        {
+            EngineLoop.Call(this, "Awake");
+            EngineLoop.Call(this, "OnEnable");
         }
 
         internal override void DestroyNow()
