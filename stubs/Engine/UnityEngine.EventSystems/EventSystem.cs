@@ -10,6 +10,7 @@ namespace UnityEngine.EventSystems
 {
     public abstract class UIBehaviour : MonoBehaviour
     {
+        protected virtual void Awake() { }
         protected virtual void OnEnable() { }
         protected virtual void OnDisable() { }
         public virtual bool IsActive() => isActiveAndEnabled;

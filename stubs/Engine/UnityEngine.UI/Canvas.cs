@@ -5,6 +5,7 @@ namespace UnityEngine
     public sealed class Canvas : Behaviour
     {
         public int sortingOrder { get; set; }
+        public bool overrideSorting { get; set; }
         internal Canvas rootCanvas
         {
             get

@@ -132,5 +132,8 @@ namespace UnityEngine
         public static readonly Dictionary<string, List<string>> Scenes = new Dictionary<string, List<string>>();
         /// <summary>Prefab name → the names of the components its root carries, where they differ from the prefab's name.</summary>
         public static readonly Dictionary<string, string[]> Prefabs = new Dictionary<string, string[]>();
+        /// <summary>Base class name → the components that every prefab of that kind carries beside its own (e.g. each
+        /// popup prefab's canvas).</summary>
+        public static readonly Dictionary<string, string[]> PrefabParts = new Dictionary<string, string[]>();
     }
 }

@@ -70,3 +70,12 @@ namespace UnityEngine
         public static void Break() { }
     }
 }
+
+namespace UnityEngine
+{
+    public class UnassignedReferenceException : Exception
+    {
+        public UnassignedReferenceException() { }
+        public UnassignedReferenceException(string message) : base(message) { }
+    }
+}

@@ -83,10 +83,14 @@ namespace UnityEngine
                 if (t == null || !typeof(Component).IsAssignableFrom(t) || t.IsAbstract) return null;
                 types = new[] { t };
             }
+            var parts = types.SelectMany(BaseTypes).SelectMany(b => EngineSettings.PrefabParts.TryGetValue(b.Name, out var p) ? p : new string[0])
+                .Select(n => EngineSerialization.FindType(n) ?? throw new ArgumentException($"Prefab parts: no component named {n}"));
             var go = new GameObject(name, 0);
-            EngineSerialization.BuildComponents(go, types, EngineSerialization.PlaceholderDepth);
+            EngineSerialization.BuildComponents(go, parts.Concat(types).Distinct(), EngineSerialization.PlaceholderDepth);
             return go;
         }
+
+        static IEnumerable<Type> BaseTypes(Type t) { for (; t != null; t = t.BaseType) yield return t; }
 
         public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).OfType<T>().ToArray();
         public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));

@@ -20,7 +20,7 @@ namespace RalneLia.ApplicationFlow.States
     {
         public void Enter(ApplicationFlowManager flow)
         {
-            if (AccountService.Player.userCompletedLoginFlow || IdentityBackend.Instance.HasPVUser)
+            if (BackendAdapter.Instance.GetPlayer().userCompletedLoginFlow || IdentityBackend.Instance.HasPVUser)
             {
                 flow.GoTo(new WorldMapState());
                 return;
