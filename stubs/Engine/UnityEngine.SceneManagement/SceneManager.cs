@@ -181,7 +181,12 @@ namespace UnityEngine.SceneManagement
                 foreach (var entry in entries)
                 {
                     var names = entry.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-                    var types = names.Select(n => EngineSerialization.FindType(n) ?? throw new ArgumentException($"Scene table: no component named {n}")).ToList();
+                    var types = names.Select(EngineSerialization.FindType).ToList();
+                    if (types.Contains(null))
+                    {
+                        Debug.LogError($"Scene table: '{entry}' in {data.Name} names a component that isn't in the build; left out.");
+                        continue;
+                    }
                     var go = new GameObject(names[0], data.Handle);
                     EngineSerialization.BuildComponents(go, types, EngineSerialization.PlaceholderDepth);
                     roots.Add(go);

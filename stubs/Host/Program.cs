@@ -1,0 +1,115 @@
+// Stand-in for the Unity player (the engine's part, not rebuilt): starts the server stand-in, boots the game from the
+// "Preload" scene, runs the frame loop, prints the log, and reads typed lines that stand in for the player's taps.
+using System;
+using System.Globalization;
+using System.Linq;
+using GameServerStandIn;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Object = UnityEngine.Object;
+
+public static class Program
+{
+    const string Help = "commands: click <object> | type <object> <text> | drag <object> <object> | hold <object> <seconds> | wait <seconds> | show | quit";
+
+    public static int Main(string[] args)
+    {
+        RunningServer server = null;
+        if (string.IsNullOrEmpty(EngineSettings.ServerUrl))
+        {
+            server = GameServer.Start();
+            EngineSettings.ServerUrl = server.Url;
+            server.RecoveryCodeSent += (email, code) => Console.WriteLine($"[server] password recovery code for {email}: {code}");
+        }
+        Console.WriteLine($"[host] server {EngineSettings.ServerUrl}, data {EngineSettings.PersistentDataPath}");
+
+        HostTables.Apply();
+        EngineLoop.Boot("Preload");
+        EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "WorldMap", 30f);
+        EngineLoop.RunSeconds(1f);
+        Console.WriteLine("[host] scene " + SceneManager.GetActiveScene().name + ". " + Help);
+
+        string line;
+        while (!EngineLoop.QuitRequested && (line = Console.ReadLine()) != null)
+        {
+            var parts = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+            if (parts.Length == 0) continue;
+            try
+            {
+                if (!Run(parts)) break;
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine("[host] " + e.Message);
+            }
+        }
+        server?.Stop();
+        return 0;
+    }
+
+    static bool Run(string[] parts)
+    {
+        switch (parts[0])
+        {
+            case "quit":
+                return false;
+            case "wait":
+                EngineLoop.RunSeconds(float.Parse(parts[1], CultureInfo.InvariantCulture));
+                break;
+            case "show":
+                Show();
+                break;
+            case "click":
+                EngineInput.Tap(Find(parts[1]));
+                EngineLoop.RunSeconds(1f);
+                break;
+            case "type":
+                if (!EngineInput.Type(Find(parts[1]), parts.Length > 2 ? parts[2] : "")) Console.WriteLine("[host] no input field there");
+                EngineLoop.RunSeconds(0.5f);
+                break;
+            case "drag":
+                var to = parts[2].Split(' ')[0];
+                EngineInput.Drag(Find(parts[1]), Find(to), 30);
+                EngineLoop.RunSeconds(1f);
+                break;
+            case "hold":
+                var rest = parts[2].Split(' ');
+                EngineInput.Hold(Find(parts[1]), float.Parse(rest[0], CultureInfo.InvariantCulture));
+                EngineLoop.RunSeconds(0.5f);
+                break;
+            default:
+                Console.WriteLine("[host] " + Help);
+                break;
+        }
+        return true;
+    }
+
+    /// <summary>An active object by its name or by the end of its path (e.g. SettingsPopup/closeButton).</summary>
+    static GameObject Find(string name)
+    {
+        var found = Object.FindObjectsOfType<Transform>().Select(t => t.gameObject)
+            .Where(g => g.name == name || Path(g).EndsWith("/" + name)).ToList();
+        if (found.Count == 0) throw new ArgumentException("no active object called " + name);
+        return found.Last();
+    }
+
+    static string Path(GameObject g) => g.transform.parent == null ? g.name : Path(g.transform.parent.gameObject) + "/" + g.name;
+
+    static void Show()
+    {
+        for (int i = 0; i < SceneManager.sceneCount; i++)
+        {
+            var scene = SceneManager.GetSceneAt(i);
+            Console.WriteLine($"scene {scene.name}{(scene == SceneManager.GetActiveScene() ? " (active)" : "")}: " +
+                              string.Join(", ", scene.GetRootGameObjects().Select(g => g.name)));
+        }
+        Console.WriteLine("popups: " + string.Join(", ", MidaVel.PopupMediator.PopupMediator.Instance.ActivePopups.Select(p => p.name)));
+        var interactive = Object.FindObjectsOfType<UnityEngine.UI.Selectable>().Select(s => s.gameObject)
+            .Concat(Object.FindObjectsOfType<TMPro.TMP_InputField>().Select(s => s.gameObject))
+            .Concat(Object.FindObjectsOfType<MonoBehaviour>().Where(m => m is IClickable || m is IDraggable || m is IHoldable).Select(m => m.gameObject))
+            .Distinct().Select(Path).OrderBy(p => p);
+        Console.WriteLine("buttons: " + string.Join(", ", interactive));
+        foreach (var text in Object.FindObjectsOfType<TMPro.TMP_Text>().Where(t => !string.IsNullOrEmpty(t.text)))
+            Console.WriteLine($"text {Path(text.gameObject)}: {text.text}");
+    }
+}
