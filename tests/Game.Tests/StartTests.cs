@@ -1,5 +1,7 @@
+using System.Linq;
 using MidaVel.Plugin;
 using MidaVel.Plugin.Backend;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -16,6 +18,33 @@ namespace Game.Tests
             Assert.False(string.IsNullOrEmpty(PVStorage.GetString("PVPlugin.AuthToken")));
             Assert.True(IdentityBackend.Instance.UserToken.IsValid());
             Assert.Empty(Errors);
+        }
+
+        [Fact]
+        public void A_child_event_changes_the_saved_player_and_is_there_after_a_restart()
+        {
+            SaveReturningPlayer();
+            BootToWorldMap();
+            var child = new Child { buns = 40 };
+            child.profileData.name = "Alma";
+            Notifications.Instance.DispatchGameEvent(new AddChildEvent { newChild = child });
+            Notifications.Instance.DispatchGameEvent(new EarnBunsEvent { childId = child.guid, buns = 2 });
+
+            EngineLoop.Reset();
+            BootToWorldMap();
+
+            var saved = BackendAdapter.Instance.GetPlayer().childs.Single();
+            Assert.Equal((child.guid, "Alma", 42), (saved.guid, saved.profileData.name, saved.buns));
+        }
+
+        [Fact]
+        public void A_game_event_that_throws_changes_nothing()
+        {
+            SaveReturningPlayer();
+            BootToWorldMap();
+            Notifications.Instance.DispatchGameEvent(new AddChildEvent { newChild = null });
+            Assert.Empty(BackendAdapter.Instance.GetPlayer().childs);
+            Assert.Contains(Errors, e => e.Contains("AddChildEvent"));
         }
     }
 }
