@@ -5,6 +5,7 @@ using MidaVel.Plugin.Backend;
 using UnityEngine.Purchasing;
 using static RalneLia.GameEvents.GameEventNotificationIDs;
 using static MidaVel.IAP.PVIAPProducts;
+using ProductType = MidaVel.IAP.PVIAPProducts.ProductType;
 
 /// <summary>
 /// Links purchase notifications to reward events, success notifications and popups.

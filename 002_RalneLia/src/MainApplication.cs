@@ -61,7 +61,7 @@ public class MainApplication : MonoBehaviour
 		}
 		#endregion
 
-		List<object> controllers = new List<object>();
+		List<object> controllers = new List<object> { new IAPMediator(new IAPProductData()) };
 
 		while (controllers.Any(o => o == null))
 		{

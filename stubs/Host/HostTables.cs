@@ -19,6 +19,8 @@ public static class HostTables
         EngineSettings.Scenes["LoginScene"] = new List<string> { "Camera" };
         EngineSettings.Scenes["WorldMap"] = new List<string> { "Camera" };
 
+        EngineSettings.Prefabs["IAPPurchaseSuccessPopup"] = new[] { "IAPPurchaseSuccessPopup", "IAPSprites" }; // issue 13: the pack's large image
+
         // Every popup prefab's root carries a canvas, its raycaster and the animation that shows and hides it.
         EngineSettings.PrefabParts["Popup"] = new[] { "Canvas", "GraphicRaycaster", "Animation" };
     }
