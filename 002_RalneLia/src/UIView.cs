@@ -62,8 +62,7 @@ public class UIView : MonoBehaviour
 
     void ExecutePopUpAction(object payload)
     {
-        UIAction action = payload as UIAction;
-        if (action != null)
+        if (payload is UIAction action)
         {
             OnExecuteAction(action);
         }

@@ -10,6 +10,7 @@ public static class HostTables
         EngineSettings.Scenes.Clear();
         EngineSettings.Prefabs.Clear();
         EngineSettings.PrefabParts.Clear();
+        EngineSettings.PrefabLinks.Clear();
 
         EngineSettings.Scenes["Preload"] = new List<string>
         {
@@ -18,6 +19,15 @@ public static class HostTables
         EngineSettings.Scenes["LoadScreen"] = new List<string> { "Camera", "LoadingBar" };
         EngineSettings.Scenes["LoginScene"] = new List<string> { "Camera" };
         EngineSettings.Scenes["WorldMap"] = new List<string> { "Camera" };
+
+        EngineSettings.Scenes["WorldMap"].Add("SettingsWidget"); // issue 8: the settings widget opens SettingsPopup
+
+        // issue 8: popup prefabs named apart from the class that their callers' view objects fit
+        EngineSettings.Prefabs["DradetoZendeskPopup"] = new[] { "ZendeskPopup" }; // ZenDeskVO
+        EngineSettings.Prefabs["DradetoCreditsPopup"] = new[] { "CreditsPopup" };
+        EngineSettings.Prefabs["ComicNoInternetPopup"] = new[] { "NoInternetPopup" };
+        // issue 8: the captcha's answer label is the text its input field shows
+        EngineSettings.PrefabLinks["ParentCaptchaPopup"] = new[] { "inputField/field.m_TextComponent = inputAnswerLabel" };
 
         // Every popup prefab's root carries a canvas, its raycaster and the animation that shows and hides it.
         EngineSettings.PrefabParts["Popup"] = new[] { "Canvas", "GraphicRaycaster", "Animation" };

@@ -1,6 +1,7 @@
 using MidaVel.Plugin;
 using MidaVel.Plugin.Backend;
-using MidaVel.Plugin.SignupWizard_2_0.SignupPopup;
+using MidaVel.Plugin.SignupWizard_2_0;
+using static MidaVel.Plugin.SignupWizard_2_0.SignupPopup;
 using UnityEngine;
 using MidaVel.PopupMediator;
  
