@@ -10,6 +10,7 @@ public static class HostTables
         EngineSettings.Scenes.Clear();
         EngineSettings.Prefabs.Clear();
         EngineSettings.PrefabParts.Clear();
+        EngineSettings.PrefabLinks.Clear();
 
         EngineSettings.Scenes["Preload"] = new List<string>
         {
@@ -20,6 +21,14 @@ public static class HostTables
         EngineSettings.Scenes["WorldMap"] = new List<string> { "Camera" };
 
         EngineSettings.Prefabs["IAPPurchaseSuccessPopup"] = new[] { "IAPPurchaseSuccessPopup", "IAPSprites" }; // issue 13: the pack's large image
+        EngineSettings.Scenes["WorldMap"].Add("SettingsWidget"); // issue 8: the settings widget opens SettingsPopup
+
+        // issue 8: popup prefabs named apart from the class that their callers' view objects fit
+        EngineSettings.Prefabs["DradetoZendeskPopup"] = new[] { "ZendeskPopup" }; // ZenDeskVO
+        EngineSettings.Prefabs["DradetoCreditsPopup"] = new[] { "CreditsPopup" };
+        EngineSettings.Prefabs["ComicNoInternetPopup"] = new[] { "NoInternetPopup" };
+        // issue 8: the captcha's answer label is the text its input field shows
+        EngineSettings.PrefabLinks["ParentCaptchaPopup"] = new[] { "inputField/field.m_TextComponent = inputAnswerLabel" };
 
         // Every popup prefab's root carries a canvas, its raycaster and the animation that shows and hides it.
         EngineSettings.PrefabParts["Popup"] = new[] { "Canvas", "GraphicRaycaster", "Animation" };

@@ -59,7 +59,7 @@ namespace UnityEngine
             }
             if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type) || type == typeof(Object))
             {
-                var prefab = LoadPrefab(name);
+                var prefab = LoadPrefab(name, file);
                 if (prefab == null) return null;
                 return type == typeof(GameObject) || type == typeof(Object) ? prefab : (Object)prefab.GetComponent(type);
             }
@@ -71,8 +71,9 @@ namespace UnityEngine
         }
 
         /// <summary>A prefab asset by name: a GameObject (outside every scene) carrying the components the prefab table
-        /// gives for that name, or the component of that name.</summary>
-        internal static GameObject LoadPrefab(string name)
+        /// gives for that name, or the component of that name, with that component's values from a .json data file of its
+        /// path where one ships.</summary>
+        internal static GameObject LoadPrefab(string name, string file = null)
         {
             IEnumerable<Type> types;
             if (EngineSettings.Prefabs.TryGetValue(name, out var names))
@@ -87,6 +88,9 @@ namespace UnityEngine
                 .Select(n => EngineSerialization.FindType(n) ?? throw new ArgumentException($"Prefab parts: no component named {n}"));
             var go = new GameObject(name, 0);
             EngineSerialization.BuildComponents(go, parts.Concat(types).Distinct(), EngineSerialization.PlaceholderDepth);
+            if (EngineSettings.PrefabLinks.TryGetValue(name, out var links))
+                foreach (var link in links) EngineSerialization.Link(go, link);
+            if (file != null && file.EndsWith(".json")) JsonUtility.FromJsonOverwrite(File.ReadAllText(file), go.GetComponent(types.First()));
             return go;
         }
 
