@@ -15,9 +15,18 @@ public static class HostTables
         {
             "MainApplication", "BackendAdapter", "PreloaderDradeto", "SoundManager", "FacebookInit", "EventSystem",
         };
+        EngineSettings.Scenes["Preload"].Add("MiniGameController"); // issue 10
+        EngineSettings.Scenes["Preload"].Add("BunGenerator"); // issue 10
+        EngineSettings.Scenes["Preload"].Add("KeyGenerator"); // issue 10
         EngineSettings.Scenes["LoadScreen"] = new List<string> { "Camera", "LoadingBar" };
         EngineSettings.Scenes["LoginScene"] = new List<string> { "Camera" };
         EngineSettings.Scenes["WorldMap"] = new List<string> { "Camera" };
+        EngineSettings.Scenes["MemoryGame"] = new List<string> { "Camera", "MemoryGameController", "BackButton" }; // issue 10
+        EngineSettings.Scenes["CakeGame"] = new List<string> { "Camera", "CakeGameController", "BackButton" }; // issue 10
+        EngineSettings.Scenes["DinnerMusicGame"] = new List<string> { "Camera", "DinnerGameController", "DinnerMusicRecorder" }; // issue 10
+        EngineSettings.Scenes["ComicGame"] = new List<string> { "Camera", "ComicGameController", "BackButton" }; // issue 10
+        EngineSettings.Scenes["TurtleGame"] = new List<string> { "Camera", "TurtleGameController", "TurtleController", "BackButton" }; // issue 10
+        EngineSettings.Scenes["SafeGame"] = new List<string> { "Camera", "SafeGameController" }; // issue 10
 
         // Every popup prefab's root carries a canvas, its raycaster and the animation that shows and hides it.
         EngineSettings.PrefabParts["Popup"] = new[] { "Canvas", "GraphicRaycaster", "Animation" };

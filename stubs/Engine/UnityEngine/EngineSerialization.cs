@@ -142,9 +142,11 @@ namespace UnityEngine
                 }
                 if (typeof(ScriptableObject).IsAssignableFrom(concrete))
                 {
-                    var so = ScriptableObject.CreateInstance(concrete);
+                    // Awake and OnEnable run once its own placeholders are in, as an asset's run after its fields load.
+                    var so = ScriptableObject.CreateQuiet(concrete);
                     so.name = fieldName;
                     FillPlaceholders(so, null, depth - 1);
+                    so.Awaken();
                     return so;
                 }
                 var blank = (Object)CreateInstance(concrete);

@@ -1,8 +1,8 @@
 // Stand-in for the Unity engine (UnityEngine, CoreModule): Resources and TextAsset. Text assets are read from the data
 // files under EngineSettings.ResourcesPath (Game/Resources); a ScriptableObject asset comes out as a fresh instance, with
-// the fields of a data file of the same path where one ships; a prefab is a blank GameObject carrying the component that
-// its name (or the prefab table) names; any other asset is a blank placeholder, filled from a .json data file of its
-// path where one ships (an animator controller's graph).
+// the fields of a data file of the same path where one ships (of the script its m_Script names, where it names one); a
+// prefab is a blank GameObject carrying the component that its name (or the prefab table) names; any other asset is a
+// blank placeholder, filled from a .json data file of its path where one ships (an animator controller's graph).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -48,6 +48,9 @@ namespace UnityEngine
             if (typeof(ScriptableObject).IsAssignableFrom(type))
             {
                 var soType = type.IsAbstract ? EngineSerialization.FindType(name) : type;
+                // A data file may name its asset's script (m_Script), as a Unity asset does: an asset of a subclass.
+                var script = file != null && file.EndsWith(".json") ? Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(file))["m_Script"]?.ToString() : null;
+                if (script != null) soType = EngineSerialization.FindType(script);
                 if (soType == null || soType.IsAbstract || !type.IsAssignableFrom(soType)) return null;
                 var so = ScriptableObject.CreateQuiet(soType);
                 so.name = name;

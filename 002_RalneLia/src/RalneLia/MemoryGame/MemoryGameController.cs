@@ -158,11 +158,14 @@ namespace RalneLia.MemoryGame {
       }
 
       /// <summary>
-      /// Selected modes 0, 1 and 2 map to easy, medium and hard; any other mode builds nothing. A
-      /// package must have been selected first.
+      /// Selected modes 0, 1 and 2 map to easy, medium and hard; any other mode builds nothing.
+      /// Without a selected package the default one is dealt. The mode's bun data is sent before
+      /// the game starts, so the bun generator counts with it.
       /// </summary>
       public override void BeginGame() {
-         base.BeginGame();
+         if(currentPackage == null) {
+            currentPackage = defaultPackage;
+         }
 
          if(gameModel.GameData.GameIdentity.SelectedGameMode == 0) {
             CreateGame(currentPackage.package, MemoryGameDificulty.easy);
@@ -177,6 +180,8 @@ namespace RalneLia.MemoryGame {
             Notifications.Instance.Dispatch("Bun data changed",
               gameModel.GameData.GetQualifiedGameIdentity<MemoryGameIdentity>().hardBunData);
          }
+
+         base.BeginGame();
       }
 
       private void CreateGame(MemoryGamePackage package, MemoryGameDificulty difficulty) {

@@ -1,0 +1,92 @@
+using System.Linq;
+using System.Reflection;
+using MidaVel.PopupMediator;
+using RalneLia.MiniGameBase;
+using UnityEngine;
+using Xunit;
+using Xunit.Abstractions;
+
+namespace Game.Tests
+{
+    /// <summary>Mini games started from the booted world map through MiniGameController, as a world-map button does.</summary>
+    public class MiniGameTests : GameTest
+    {
+        static readonly string[] Games = { "MemoryGame", "CakeGame", "DinnerMusicGame", "ComicGame", "TurtleGame", "SafeGame" };
+        readonly ITestOutputHelper output;
+        public MiniGameTests(ITestOutputHelper output) { this.output = output; }
+
+        /// <summary>Boots a returning player to the world map, with the Preload scene's list of games, and loads one.</summary>
+        static MiniGameIdentity StartGame(string game)
+        {
+            SaveReturningPlayer();
+            BootToWorldMap();
+            var games = Games.Select(g => Resources.Load<MiniGameIdentity>("Minigames/" + g)).ToArray();
+            typeof(MiniGameController).GetField("games", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(MiniGameController.Instance, games);
+            var identity = games[System.Array.IndexOf(Games, game)];
+            MiniGameController.LoadMinigame(identity);
+            EngineLoop.RunUntil(() => ActiveScene == game && !UnityEngine.SceneManagement.SceneManager.GetSceneByName("LoadScreen").IsValid(), 30f);
+            EngineLoop.RunSeconds(2f);
+            return identity;
+        }
+
+        /// <summary>Errors other than sounds missing from the sound data (the sound data ships with the sound issue).</summary>
+        static System.Collections.Generic.List<string> GameErrors => Errors.Where(e => !e.StartsWith("Could not play")).ToList();
+
+        static bool IsOpen(string popup) => PopupMediator.Instance.ActivePopups.Any(p => p.name == popup);
+
+        static T Get<T>(object o, string field) => (T)o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
+
+        static void Tap(string name)
+        {
+            EngineInput.Tap(Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Last(g => g.name == name));
+            EngineLoop.RunSeconds(2f);
+        }
+
+        static Child Child => AccountService.Child;
+
+        void Dump()
+        {
+            foreach (var m in Debug.Messages) output.WriteLine(m.Key + ": " + m.Value);
+            output.WriteLine("popups: " + string.Join(",", PopupMediator.Instance.ActivePopups.Select(p => p.name)));
+        }
+
+        [Fact]
+        public void Memory_deals_pairs_matches_equal_cards_closes_others_and_ends_with_rewards()
+        {
+            StartGame("MemoryGame");
+            int buns = Child.buns;
+            Tap("playbutton");
+            Assert.True(IsOpen("MiniGameModePopup"));
+            Tap("mode 0");
+            var controller = Object.FindObjectOfType<RalneLia.MemoryGame.MemoryGameController>();
+            var level = Get<uint[,]>(controller, "level");
+            var cards = Object.FindObjectsOfType<RalneLia.MemoryGame.MemoryCardItem>();
+            Assert.Equal(6, cards.Length);
+            uint Value(RalneLia.MemoryGame.MemoryCardItem c) { int i = Get<int>(c, "index"); return level[i / 2, i % 2]; }
+            Assert.All(cards.GroupBy(Value), g => Assert.Equal(2, g.Count()));
+
+            void Turn(RalneLia.MemoryGame.MemoryCardItem a, RalneLia.MemoryGame.MemoryCardItem b)
+            {
+                // A tap opens the card; its animator reports the open state (AnimationStateTrigger) once it has turned.
+                a.OnClick(); a.AnimationStateEnter("open", null, default, 0);
+                b.OnClick(); b.AnimationStateEnter("open", null, default, 0);
+            }
+            var first = cards.First();
+            var other = cards.First(c => Value(c) != Value(first));
+            Turn(first, other);
+            foreach (var c in new[] { first, other }) { c.AnimationStateEnter("close", null, default, 0); c.AnimationStateExit("close", null, default, 0); }
+            Assert.Empty(Get<System.Collections.IDictionary>(controller, "engagedCards"));
+
+            EngineLoop.RunSeconds(13f);
+            foreach (var pair in cards.GroupBy(Value)) Turn(pair.First(), pair.Last());
+            EngineLoop.RunSeconds(2f);
+
+            Assert.True(IsOpen("BunRewardPopup"));
+            Assert.True(BunGenerator.BunsEarnedLastGame >= 2);
+            Assert.Equal(buns + BunGenerator.BunsEarnedLastGame, Child.buns);
+            Assert.True(KeyGenerator.KeyEarnedLastGame);
+            Assert.Equal(1, Child.keys);
+            Assert.Empty(GameErrors);
+        }
+    }
+}
