@@ -68,6 +68,9 @@ public class PrePurchaseConfirmationPopup : Popup<PrePurchaseConfirmationVO>
             availableActions [buyButton.uiAction] = (o) => {
                 BuyPressed();
             };
+            availableActions [insufficientFundsButton.uiAction] = (o) => {
+                InsufficientFundsClicked();
+            };
 
     }
 

@@ -16,10 +16,11 @@ namespace Game.Tests
         public MiniGameTests(ITestOutputHelper output) { this.output = output; }
 
         /// <summary>Boots a returning player to the world map, with the Preload scene's list of games, and loads one.</summary>
-        static MiniGameIdentity StartGame(string game)
+        static MiniGameIdentity StartGame(string game, System.Action<Child> saved = null)
         {
             SaveReturningPlayer();
             BootToWorldMap();
+            saved?.Invoke(AccountService.Child);
             var games = Games.Select(g => Resources.Load<MiniGameIdentity>("Minigames/" + g)).ToArray();
             typeof(MiniGameController).GetField("games", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(MiniGameController.Instance, games);
             var identity = games[System.Array.IndexOf(Games, game)];
@@ -86,6 +87,59 @@ namespace Game.Tests
             Assert.Equal(buns + BunGenerator.BunsEarnedLastGame, Child.buns);
             Assert.True(KeyGenerator.KeyEarnedLastGame);
             Assert.Equal(1, Child.keys);
+            Assert.Empty(GameErrors);
+        }
+
+        [Fact]
+        public void The_shop_lists_owned_items_first_then_by_price_and_sells_for_buns()
+        {
+            StartGame("MemoryGame", child => { child.buns = 200; child.boughtItems = new[] { "memory_monsters" }; });
+            var shelf = Object.FindObjectsOfType<IngameShopItemView>().Select(v => v.transform).OrderBy(t => t.GetSiblingIndex()).Select(t => t.name);
+            Assert.Equal(new[] { "memory_animals", "memory_monsters", "memory_vehicles", "memory_space" }, shelf);
+            Assert.Contains("memory_animals", Child.boughtItems);
+
+            Tap("memory_vehicles");
+            Tap("buyButton");
+            Assert.Equal(50, Child.buns);
+            Assert.Contains("memory_vehicles", Child.boughtItems);
+            Assert.True(Resources.Load<IngameShopData>("Minigames/Shop/MemoryShop").data.Single(d => d.id == "memory_vehicles").isOwned);
+
+            EngineLoop.RunSeconds(2f);
+            PopupMediator.ClosePopup("PurchaseConfirmationPopup");
+            EngineLoop.RunSeconds(2f);
+            Tap("memory_space");
+            Tap("insufficientFundsButton");
+            Assert.True(IsOpen("InsufficientBunsPopup"));
+            Assert.Equal(50, Child.buns);
+            Assert.Empty(GameErrors);
+        }
+
+        [Fact]
+        public void Eight_keys_open_the_safe_for_its_buns_and_return_to_the_last_game()
+        {
+            // The safe scene holds one key per keyhole.
+            UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) =>
+            {
+                var found = Object.FindObjectOfType<SafeController>();
+                if (scene.name == "SafeGame" && found != null)
+                    typeof(SafeController).GetField("keyAnimators", BindingFlags.Instance | BindingFlags.NonPublic)
+                        .SetValue(found, Enumerable.Range(0, 8).Select(i => new GameObject("key " + i).AddComponent<Animator>()).ToArray());
+            };
+            int buns = 0;
+            StartGame("SafeGame", child => { child.keys = 8; child.keysInCurrentSafe = 7; child.lastPlayedGame = "MemoryGame"; buns = child.buns; });
+            var safe = Object.FindObjectOfType<SafeController>();
+            EngineLoop.RunSeconds(2f);
+            // The safe's animator reports the door open and the rewards shown (animation events).
+            safe.OnSafeOpened();
+            EngineLoop.RunSeconds(1f);
+            safe.OnSafeExit();
+            EngineLoop.RunUntil(() => ActiveScene == "MemoryGame", 20f);
+
+            Assert.Equal(buns + 500, Child.buns);
+            Assert.Equal(1, Child.safesOpened);
+            Assert.Equal(0, Child.keys);
+            Assert.Equal(0, Child.keysInCurrentSafe);
+            Assert.Equal("MemoryGame", ActiveScene);
             Assert.Empty(GameErrors);
         }
     }
