@@ -118,13 +118,8 @@ namespace Game.Tests
         public void Eight_keys_open_the_safe_for_its_buns_and_return_to_the_last_game()
         {
             // The safe scene holds one key per keyhole.
-            UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) =>
-            {
-                var found = Object.FindObjectOfType<SafeController>();
-                if (scene.name == "SafeGame" && found != null)
-                    typeof(SafeController).GetField("keyAnimators", BindingFlags.Instance | BindingFlags.NonPublic)
-                        .SetValue(found, Enumerable.Range(0, 8).Select(i => new GameObject("key " + i).AddComponent<Animator>()).ToArray());
-            };
+            OnSceneLoaded("SafeGame", () => Set(Object.FindObjectOfType<SafeController>(), "keyAnimators",
+                Enumerable.Range(0, 8).Select(i => new GameObject("key " + i).AddComponent<Animator>()).ToArray()));
             int buns = 0;
             StartGame("SafeGame", child => { child.keys = 8; child.keysInCurrentSafe = 7; child.lastPlayedGame = "MemoryGame"; buns = child.buns; });
             var safe = Object.FindObjectOfType<SafeController>();
@@ -140,6 +135,51 @@ namespace Game.Tests
             Assert.Equal(0, Child.keys);
             Assert.Equal(0, Child.keysInCurrentSafe);
             Assert.Equal("MemoryGame", ActiveScene);
+            Assert.Empty(GameErrors);
+        }
+
+        /// <summary>Sets up what a scene holds beside its roots (lists of objects), once it has loaded.</summary>
+        static void OnSceneLoaded(string name, System.Action setup)
+            => UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) => { if (scene.name == name) setup(); };
+
+        static void Set(object o, string field, object value) => o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(o, value);
+
+        [Fact]
+        public void Cake_switches_tier_designs_is_smashed_and_restarts_with_the_shop()
+        {
+            // The cake scene's three tiers and two designs for them.
+            RalneLia.CakeGame.CakeLayer[] tiers = null;
+            var designs = Enumerable.Range(0, 2).Select(d =>
+            {
+                var p = ScriptableObject.CreateInstance<RalneLia.CakeGame.CakeLayerPackage>();
+                p.LayerGraphics = Enumerable.Range(0, 3).Select(i => Resources.Load<Sprite>("Cake/design" + d + "/" + i)).ToArray();
+                return p;
+            }).ToList();
+            OnSceneLoaded("CakeGame", () =>
+            {
+                var selector = Object.FindObjectOfType<RalneLia.CakeGame.CakeLayerSelector>();
+                tiers = Enumerable.Range(0, 3).Select(i => Object.Instantiate(Resources.Load<GameObject>("CakeLayer"), selector.transform).GetComponent<RalneLia.CakeGame.CakeLayer>()).ToArray();
+                Set(selector, "cakeLayers", tiers);
+                Set(selector, "availableLayerPackages", designs);
+            });
+            StartGame("CakeGame", child => child.levelPlayCount = new[] { new LevelPlayCount { gameName = "CakeGame", hasPlayed = true } });
+            var selector = Object.FindObjectOfType<RalneLia.CakeGame.CakeLayerSelector>();
+            Tap("playbutton");
+            Assert.False(IsOpen("IngameShopPopup"));
+
+            selector.NextLayer(1);
+            Assert.Equal(designs[1].LayerGraphics[1], Get<SpriteRenderer>(tiers[1], "spriteRenderer").sprite);
+            Assert.Equal(designs[0].LayerGraphics[0], Get<SpriteRenderer>(tiers[0], "spriteRenderer").sprite);
+
+            var hammer = Object.Instantiate(Resources.Load<RalneLia.CakeGame.HammerDestruction>("HammerDestruction"));
+            hammer.DestroyCake();
+            EngineLoop.RunSeconds(0.5f);
+            // The hammer's animation reports its hit, its end and the flat cake gone.
+            hammer.HammerSmashDown();
+            hammer.HammerSmashDone();
+            hammer.FlatCakeRemoved();
+            EngineLoop.RunSeconds(4f);
+            Assert.True(IsOpen("IngameShopPopup"));
             Assert.Empty(GameErrors);
         }
     }
