@@ -182,5 +182,18 @@ namespace Game.Tests
             Assert.True(IsOpen("IngameShopPopup"));
             Assert.Empty(GameErrors);
         }
+
+        [Fact]
+        public void The_back_button_ends_a_running_game_and_leaves_for_the_world_map()
+        {
+            StartGame("TurtleGame");
+            Assert.True(IsOpen("TurtleGameShopPopup"));
+            Tap("playbutton");
+            Object.FindObjectOfType<BackButton>().BackButtonClicked();
+            EngineLoop.RunUntil(() => ActiveScene == "WorldMap", 10f);
+            Assert.Equal("WorldMap", ActiveScene);
+            Assert.False(Object.FindObjectOfType<GameControllerBase>() != null);
+            Assert.Empty(GameErrors);
+        }
     }
 }
