@@ -151,6 +151,7 @@ public class WebViewPopup : MidaVel.PopupMediator.Popup<WebViewPopupVO>
 
     public override void Awake()
     {
+        base.Awake();
         // Both buttons are optional, so prefabs may leave them out.
         if ( CloseBtn )
         {
