@@ -16,7 +16,7 @@ namespace GameTemplate.VideoPlayer {
 
         public delegate void VideoRestartedCallback ();
 
-        private VideoClosedCallback videoClosedCallback;
+        protected VideoClosedCallback videoClosedCallback;
         private VideoPausedCallback videoPausedCallback;
         private VideoRestartedCallback videoRestartedCallback;
 
@@ -143,6 +143,7 @@ namespace GameTemplate.VideoPlayer {
             if (playedToEnd) {
                 Notifications.Instance.Dispatch ("Video Watched To End", currentVideo);
             }
+            if (videoClosedCallback != null) videoClosedCallback (playedToEnd);
         }
 
         /// <summary> Cancels the current download </summary>
