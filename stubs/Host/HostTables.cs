@@ -19,6 +19,9 @@ public static class HostTables
         EngineSettings.Scenes["LoginScene"] = new List<string> { "Camera" };
         EngineSettings.Scenes["WorldMap"] = new List<string> { "Camera" };
 
+        // issue 14: the parent area's panels sit in the popup's prefab
+        EngineSettings.Prefabs["ParentAreaPopup"] = new[] { "ParentAreaPopup", "SupportArea" };
+
         // Every popup prefab's root carries a canvas, its raycaster and the animation that shows and hides it.
         EngineSettings.PrefabParts["Popup"] = new[] { "Canvas", "GraphicRaycaster", "Animation" };
     }

@@ -129,7 +129,7 @@ namespace UnityEngine
                 if (concrete == null) return null;
                 if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(concrete))
                 {
-                    bool asset = owner == null || owner.IsAsset || fieldName.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0;
+                    bool asset = owner == null || fieldName.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0;
                     // A reference to a component that the object itself carries points at that one, as it would in a scene.
                     var own = asset || ft == typeof(GameObject) || typeof(Transform).IsAssignableFrom(ft) ? null : owner.GetComponent(ft);
                     if (own != null) return own;
