@@ -21,6 +21,8 @@ public static class HostTables
 
         // issue 14: the parent area's panels sit in the popup's prefab
         EngineSettings.Prefabs["ParentAreaPopup"] = new[] { "ParentAreaPopup", "SupportArea" };
+        // issue 14: the weekly code board checks the code it sends
+        EngineSettings.Prefabs["BilkajagtenPopup"] = new[] { "BilkajagtenPopup", "BilkajagtenCodeController" };
 
         // Every popup prefab's root carries a canvas, its raycaster and the animation that shows and hides it.
         EngineSettings.PrefabParts["Popup"] = new[] { "Canvas", "GraphicRaycaster", "Animation" };

@@ -76,5 +76,61 @@ namespace Game.Tests
             Assert.StartsWith("Spillet hænger", ticket.Body);
             Assert.Equal("Tak! Din besked er blevet sendt.", Child(area, "messageInput").GetComponent<TMP_InputField>().text);
         }
+    
+
+        /// <summary>Opened, or asked for by a prefab name that no popup class carries yet.</summary>
+        static bool Asked(string popup) => PopupMediator.Instance.ActivePopups.Any(p => p.name == popup)
+            || Debug.Messages.Any(m => m.Value == "There is no popup called " + popup);
+
+        static BilkajagtenPopup CodeBoard()
+        {
+            var board = Open<BilkajagtenPopup>("BilkajagtenPopup");
+            // The prefab's code file.
+            typeof(BilkajagtenCodeController).GetField("codeFile", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .SetValue(board.GetComponent<BilkajagtenCodeController>(), Resources.Load<TextAsset>("BilkajagtenCodes"));
+            return board;
+        }
+
+        static void Guess(BilkajagtenPopup board, string code)
+        {
+            var character = Object.Instantiate(Resources.Load<BilkajagtenCharacter>("BilkajagtenCharacter"));
+            for (int i = 0; i < code.Length; i++) board.SetCharacter(i, code[i].ToString(), null, character);
+            Tap(board, "submitButton");
+        }
+
+        static int Week => System.Globalization.CultureInfo.InvariantCulture.Calendar.GetWeekOfYear(
+            System.DateTime.UtcNow.AddDays(System.DateTime.UtcNow.DayOfWeek >= System.DayOfWeek.Monday && System.DateTime.UtcNow.DayOfWeek <= System.DayOfWeek.Wednesday ? 3 : 0),
+            System.Globalization.CalendarWeekRule.FirstFourDayWeek, System.DayOfWeek.Monday);
+
+        static string ThisWeeksCode => Resources.Load<TextAsset>("BilkajagtenCodes").text.Split('\n')
+            .Select(l => l.Split(',')).First(l => l[0] == Week.ToString() && l[1] == System.DateTime.UtcNow.Year.ToString())[2];
+
+        [Fact]
+        public void The_right_weekly_code_gives_the_bun_reward_and_records_the_guess()
+        {
+            Guess(CodeBoard(), ThisWeeksCode);
+
+            var reward = PopupMediator.Instance.ActivePopups.OfType<BunRewardPopup>().Single();
+            Assert.Equal(Week, AccountService.Child.guessedBilkajagtenForWeek);
+            Assert.Equal(1, AccountService.Child.bilkajagtenAttempts[Week.ToString()]);
+        }
+
+        [Fact]
+        public void A_wrong_weekly_code_uses_an_attempt_until_none_are_left()
+        {
+            var board = CodeBoard();
+            var wrong = ThisWeeksCode == "111" ? "222" : "111";
+            Guess(board, wrong);
+            Assert.Equal(1, AccountService.Child.bilkajagtenAttempts[Week.ToString()]);
+            Assert.True(Asked("BilkajagtenWrongAnswerPopup"));
+            Assert.False(Asked("BilkajagtenNoMoreTriesPopup"));
+
+            Guess(board, wrong);
+            Guess(board, wrong);
+            Assert.True(Asked("BilkajagtenNoMoreTriesPopup"));
+            Guess(board, ThisWeeksCode);
+            Assert.Equal(3, AccountService.Child.bilkajagtenAttempts[Week.ToString()]);
+            Assert.Empty(PopupMediator.Instance.ActivePopups.OfType<BunRewardPopup>());
+        }
     }
 }
