@@ -132,5 +132,48 @@ namespace Game.Tests
             Assert.Equal(3, AccountService.Child.bilkajagtenAttempts[Week.ToString()]);
             Assert.Empty(PopupMediator.Instance.ActivePopups.OfType<BunRewardPopup>());
         }
+    
+
+        [Fact]
+        public void A_known_promo_code_is_accepted_and_an_unknown_one_refused()
+        {
+            Server.AddPromoCode("SOMMER24");
+            var backend = new GameObject("promo").AddComponent<PromoCodeBackend>();
+            var answers = new System.Collections.Generic.List<(bool ok, long status)>();
+            backend.PutJSON(PVSettings.PromocodesURL, backend.GenerateDataJson("sommer24"), (ok, status, _) => answers.Add((ok, status)));
+            backend.PutJSON(PVSettings.PromocodesURL, backend.GenerateDataJson("VINTER99"), (ok, status, _) => answers.Add((ok, status)));
+            EngineLoop.RunUntil(() => answers.Count == 2, 5f);
+            Assert.Contains((true, 200L), answers);
+            Assert.Contains((false, 404L), answers);
+        }
+
+        static Quavitec.Views.Popups.ReviewPopup ReviewPrompt()
+        {
+            // The prefab's five stars, each with its animator, and its store link.
+            var prefab = Resources.Load<GameObject>("ReviewPopup").GetComponent<Quavitec.Views.Popups.ReviewPopup>();
+            var stars = Enumerable.Range(1, 5).Select(i => new GameObject("star" + i, typeof(UnityEngine.UI.Image))).ToArray();
+            foreach (var star in stars) star.transform.SetParent(prefab.transform);
+            prefab.googleURL = "https://store.example/game";
+            typeof(Quavitec.Views.Popups.ReviewPopup).GetField("stars", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .SetValue(prefab, stars.Select(s => s.AddComponent<PopupButton>()).ToArray());
+            typeof(Quavitec.Views.Popups.ReviewPopup).GetField("starAnimators", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .SetValue(prefab, stars.Select(s => new GameObject("fill", typeof(Animator)) { transform = { parent = s.transform } }.GetComponent<Animator>()).ToArray());
+            return Open<Quavitec.Views.Popups.ReviewPopup>("ReviewPopup");
+        }
+
+        [Fact]
+        public void Four_or_five_stars_open_the_store_and_one_to_three_the_text_form()
+        {
+            Tap(ReviewPrompt(), "star4");
+            Assert.Contains("https://store.example/game", Application.OpenedURLs);
+            Assert.False(Asked("ReviewTextPopup"));
+
+            Application.OpenedURLs.Clear();
+            PopupMediator.ClosePopup("ReviewPopup");
+            EngineLoop.RunSeconds(1.1f);
+            Tap(ReviewPrompt(), "star3");
+            Assert.Empty(Application.OpenedURLs);
+            Assert.True(Asked("ReviewTextPopup"));
+        }
     }
 }
