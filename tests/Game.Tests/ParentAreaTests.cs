@@ -175,5 +175,75 @@ namespace Game.Tests
             Assert.Empty(Application.OpenedURLs);
             Assert.True(Asked("ReviewTextPopup"));
         }
+    
+
+        static void SetField(object target, string field, object value)
+            => target.GetType().GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(target, value);
+
+        /// <summary>The add-child popup's prefab: its state machine's graph and a view under it for each state.</summary>
+        static RalneLia.ChildrenAccountFlow.AddChildFlowPopup ChildFlow(RalneLia.ChildrenAccountFlow.AddChildFlowPopup.AddChildFlowVO vo)
+        {
+            var manager = Resources.Load<GameObject>("AddChildFlowPopup").GetComponentInChildren<RalneLia.ChildrenAccountFlow.AddChildFlowStateMachine>(true);
+            if (manager.GetComponentsInChildren<RalneLia.ChildrenAccountFlow.AddChildFlowState>(true).Length == 0)
+            {
+                typeof(MidaVel.GameTemplate.GenericStateMachine.StateMachineDefaultManager).GetField("IsMonoBehaviourSelfContained", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(manager, true);
+                manager.GetComponent<Animator>().runtimeAnimatorController = Resources.Load<RuntimeAnimatorController>("AddChildFlowStateMachine");
+                foreach (var (view, id) in new[] { ("AddChild", "AddChild"), ("AddChildDone", "AddDone"), ("DeleteChild", "DeleteChild"), ("DeleteChildDone", "DeleteDone") })
+                {
+                    var asset = Resources.Load<RalneLia.ChildrenAccountFlow.AddChildFlowState>(view);
+                    asset.gameObject.SetActive(false);
+                    var state = Object.Instantiate(asset);
+                    state.name = view;
+                    state.stateId = new MidaVel.GameTemplate.GenericStateMachine.StateId(id);
+                    state.transform.SetParent(manager.transform);
+                    if (state is RalneLia.ChildrenAccountFlow.AddChild)
+                        state.GetComponentInChildren<MidaVel.Plugin.SignupWizard_2_0.UI_AnimateableInputField>(true).gameObject.AddComponent<PopupButton>();
+                    // Each view's buttons have their own action ids.
+                    foreach (var button in state.GetComponentsInChildren<PopupButton>(true))
+                        (button.overrideUIAction, button.customUIAction) = (true, view + "." + button.name);
+                }
+            }
+            return Open<RalneLia.ChildrenAccountFlow.AddChildFlowPopup>("AddChildFlowPopup", vo);
+        }
+
+        static void AddChild(string name)
+        {
+            var popup = ChildFlow(new RalneLia.ChildrenAccountFlow.AddChildFlowPopup.AddChildFlowVO { behaviour = RalneLia.ChildrenAccountFlow.AddChildFlowPopup.AddChildFlowVO.Behaviour.Add });
+            var form = popup.GetComponentInChildren<RalneLia.ChildrenAccountFlow.AddChild>();
+            EngineInput.Choose(Child(form, "genderInput"), 2);
+            Tap(form, "birthdayInput");
+            Assert.False(Child(form, "addButton").GetComponent<PopupButton>().interactable);
+            EngineInput.Type(Child(form, "nameInput"), name);
+            Tap(form, "addButton");
+            Tap(popup.GetComponentInChildren<RalneLia.ChildrenAccountFlow.AddChildDone>(), "okButton");
+        }
+
+        [Fact]
+        public void A_child_is_added_edited_and_deleted_through_the_add_child_flow()
+        {
+            AddChild("Ida");
+            var ida = Assert.Single(AccountService.Player.childs);
+            Assert.Equal(("Ida", 1, "1986-08-20", false), (ida.profileData.name, ida.profileData.gender, ida.profileData.birthdate, ida.profileData.isDefaultCreated));
+
+            AddChild("Bo");
+            Assert.Equal(new[] { "Ida", "Bo" }, AccountService.Player.childs.Select(c => c.profileData.name));
+
+            var popup = ChildFlow(new RalneLia.ChildrenAccountFlow.AddChildFlowPopup.AddChildFlowVO
+            {
+                behaviour = RalneLia.ChildrenAccountFlow.AddChildFlowPopup.AddChildFlowVO.Behaviour.Edit, childForEdit = AccountService.Player.childs[1]
+            });
+            Tap(popup.GetComponentInChildren<RalneLia.ChildrenAccountFlow.DeleteChild>(), "okButton");
+            Assert.Equal("Ida", Assert.Single(AccountService.Player.childs).profileData.name);
+            Tap(popup.GetComponentInChildren<RalneLia.ChildrenAccountFlow.DeleteChildDone>(), "okButton");
+            Assert.Empty(PopupMediator.Instance.ActivePopups);
+        }
+
+        [Fact]
+        public void A_seventh_child_is_refused()
+        {
+            for (int i = 0; i < 7; i++)
+                Notifications.Instance.DispatchGameEvent(new AddChildEvent { newChild = new Child() });
+            Assert.Equal(6, AccountService.Player.childs.Length);
+        }
     }
 }

@@ -8,7 +8,7 @@ namespace UnityEngine
 {
     public class Animator : Behaviour
     {
-        RuntimeAnimatorController m_Controller;
+        [SerializeField] RuntimeAnimatorController m_Controller;
         readonly Dictionary<int, float> m_Floats = new Dictionary<int, float>();
         readonly Dictionary<int, int> m_Ints = new Dictionary<int, int>();
         readonly Dictionary<int, bool> m_Bools = new Dictionary<int, bool>();
