@@ -10,7 +10,7 @@ using Object = UnityEngine.Object;
 
 public static class Program
 {
-    const string Help = "commands: click <object> | type <object> <text> | drag <object> <object> | hold <object> <seconds> | wait <seconds> | show | quit";
+    const string Help = "commands: click <object> | type <object> <text> | drag <object> <object> | hold <object> <seconds> | wait <seconds> | page <message> | show | quit";
 
     public static int Main(string[] args)
     {
@@ -58,6 +58,10 @@ public static class Program
                 break;
             case "show":
                 Show();
+                break;
+            case "page": // issue 14: the open web page sends a uniwebview:// message
+                UniWebView.ReceiveMessage(parts[1]);
+                EngineLoop.RunSeconds(0.5f);
                 break;
             case "click":
                 EngineInput.Tap(Find(parts[1]));
