@@ -245,5 +245,15 @@ namespace Game.Tests
                 Notifications.Instance.DispatchGameEvent(new AddChildEvent { newChild = new Child() });
             Assert.Equal(6, AccountService.Player.childs.Length);
         }
+    
+
+        [Fact]
+        public void The_voucher_list_loads_and_offers_the_active_vouchers_nearest_the_players_points()
+        {
+            _ = Singleton<VoucherAdService>.Instance;
+            EngineLoop.RunSeconds(1f);
+            AccountService.Player.vp = 260;
+            Assert.Equal(new[] { "Bog efter eget valg", "Is i frikvarteret" }, VoucherAdService.GetCloseVouchers(2).Select(v => v.name));
+        }
     }
 }
