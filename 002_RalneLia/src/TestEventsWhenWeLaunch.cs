@@ -3,6 +3,7 @@ using MidaVel.PopupMediator;
 using MidaVel.GameTemplate;
 using MidaVel;
 using MidaVel.Plugin;
+using Backend = MidaVel.Plugin.Backend;
 
 //Do not delete
 public class TestEventsWhenWeLaunch : MonoBehaviour

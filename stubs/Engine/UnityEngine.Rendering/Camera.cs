@@ -34,6 +34,7 @@ namespace UnityEngine
         Vector3 CameraToViewport(Vector3 c) => new Vector3(c.x / (orthographicSize * aspect) * 0.5f + 0.5f, c.y / orthographicSize * 0.5f + 0.5f, c.z);
 
         public Vector3 WorldToViewportPoint(Vector3 position) => CameraToViewport(Quaternion.Inverse(transform.rotation) * (position - transform.position));
+        public Vector3 ViewportToWorldPoint(Vector3 position) => transform.position + transform.rotation * ViewportToCamera(position);
         public Vector3 ScreenToWorldPoint(Vector3 position)
             => transform.position + transform.rotation * ViewportToCamera(new Vector3(position.x / Screen.width, position.y / Screen.height, position.z));
         public Vector3 WorldToScreenPoint(Vector3 position)
