@@ -11,6 +11,9 @@ namespace UnityEngine
 
         public float length => m_Length;
 
+        /// <summary>Whether the legacy Animation component may play the clip (a flag only).</summary>
+        public bool legacy { get; set; }
+
         public void SampleAnimation(GameObject go, float time) { }
     }
 }

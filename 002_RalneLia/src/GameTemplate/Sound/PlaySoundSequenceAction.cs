@@ -21,7 +21,7 @@ namespace GameTemplate.Sound
 
         public float Delay;
 
-        public event SoundActionEvent OnDone;
+        public override event SoundActionEvent OnDone;
 
         private int playCount;
 
@@ -40,7 +40,8 @@ namespace GameTemplate.Sound
                     // Stepped mode picks by call count: with three sounds, the fourth call plays
                     // index 0. Sequence must not be empty here, or the modulo throws.
                     int index = playCount % Sequence.Count;
-                    SoundManager.Instance.PlaySound(Sequence[index], 1f, null, data);
+                    currentActiveSource = SoundManager.Instance.PlaySound(Sequence[index], 1f, null, data);
+                    sequenceRoutine = CoroutineRunner.Run(StepRoutine(currentActiveSource));
                     break;
             }
 
@@ -78,7 +79,20 @@ namespace GameTemplate.Sound
                 yield return new WaitForSeconds(Delay);
             }
 
-            // OnDone is raised only here, so Stepped mode and a stopped sequence never raise it.
+            // A stopped sequence never gets here, so it doesn't raise OnDone.
+            if (OnDone != null)
+            {
+                OnDone.Invoke();
+            }
+        }
+
+        private IEnumerator StepRoutine(AudioSource source)
+        {
+            while (source != null && source.isPlaying)
+            {
+                yield return null;
+            }
+
             if (OnDone != null)
             {
                 OnDone.Invoke();

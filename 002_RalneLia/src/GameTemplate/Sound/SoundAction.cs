@@ -10,6 +10,8 @@ namespace GameTemplate.Sound
 	{
 		public abstract void Execute(SoundEventPerformParameters data);
 
+		public virtual event SoundActionEvent OnDone;
+
 		public abstract void Stop();
 	}
 }
