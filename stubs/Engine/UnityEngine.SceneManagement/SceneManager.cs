@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine.SceneManagement, CoreModule): scenes and their loading. Scene contents are
 // engine assets and are not written: a scene's root objects come from EngineSettings.Scenes (the host's table: scene name →
-// root components); a scene not in the table loads empty. Loads happen at the start of the next frame, as in Unity.
+// root components), their values from a data file where one ships (SceneValues.cs); a scene not in the table loads
+// empty. Loads happen at the start of the next frame, as in Unity.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -188,9 +189,10 @@ namespace UnityEngine.SceneManagement
                         continue;
                     }
                     var go = new GameObject(names[0], data.Handle);
-                    EngineSerialization.BuildComponents(go, types, EngineSerialization.PlaceholderDepth);
+                    EngineSerialization.BuildComponents(go, types, EngineSerialization.PlaceholderDepth, false);
                     roots.Add(go);
                 }
+                SceneValues.Fill(roots, r => Resources.FindFile("Scenes/" + data.Name + "/" + r.name), EngineSerialization.PlaceholderDepth);
             }
             else Debug.Log($"Scene '{data.Name}' is not in the scene table; it loads empty.");
             data.Loaded = true;

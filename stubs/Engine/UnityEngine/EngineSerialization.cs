@@ -129,7 +129,7 @@ namespace UnityEngine
                 if (concrete == null) return null;
                 if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(concrete))
                 {
-                    bool asset = owner == null || owner.IsAsset || fieldName.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0;
+                    bool asset = owner == null || fieldName.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0;
                     // A reference to a component that the object itself carries points at that one, as it would in a scene.
                     var own = asset || ft == typeof(GameObject) || typeof(Transform).IsAssignableFrom(ft) ? null : owner.GetComponent(ft);
                     if (own != null) return own;
@@ -160,8 +160,9 @@ namespace UnityEngine
             return null;
         }
 
-        /// <summary>Adds the components (and the ones they require) quietly, fills their placeholders, and returns the first.</summary>
-        internal static Component BuildComponents(GameObject go, IEnumerable<Type> types, int depth)
+        /// <summary>Adds the components (and the ones they require) quietly, fills their placeholders (unless a scene's data
+        /// is still to come: FillComponents then), and returns the first.</summary>
+        internal static Component BuildComponents(GameObject go, IEnumerable<Type> types, int depth, bool fill = true)
         {
             Component first = null;
             var added = new List<Component>();
@@ -178,8 +179,13 @@ namespace UnityEngine
                 added.Add(c);
                 if (first == null) first = c;
             }
-            foreach (var c in added) if (!(c is Transform)) { FillPlaceholders(c, go, depth); AfterDeserialize(c); }
+            if (fill) FillComponents(added, go, depth);
             return first;
+        }
+
+        internal static void FillComponents(IEnumerable<Component> components, GameObject go, int depth)
+        {
+            foreach (var c in components.ToList()) if (!(c is Transform)) { FillPlaceholders(c, go, depth); AfterDeserialize(c); }
         }
 
         internal static void AfterDeserialize(object o) { (o as ISerializationCallbackReceiver)?.OnAfterDeserialize(); }

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine, JSONSerializeModule): JsonUtility, handed on to Newtonsoft.Json with
 // Unity's rules — the serialized fields only (public or [SerializeField]), no properties. A reference to an asset is
-// written as its name and read from a string as the Resources path of that asset.
+// written as its name and read from a string as the Resources path of that asset (or, in a scene's data, the path of an
+// object of that scene).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -38,7 +39,7 @@ namespace UnityEngine
             public override object ReadJson(JsonReader reader, Type objectType, object existing, JsonSerializer serializer)
             {
                 if (reader.TokenType == JsonToken.Null) return null;
-                if (reader.TokenType == JsonToken.String) return Resources.Load((string)reader.Value, objectType);
+                if (reader.TokenType == JsonToken.String) return SceneManagement.SceneValues.Find((string)reader.Value, objectType) ?? Resources.Load((string)reader.Value, objectType);
                 var target = existing ?? (typeof(ScriptableObject).IsAssignableFrom(objectType) ? ScriptableObject.CreateInstance(objectType) : null);
                 if (target == null) { reader.Skip(); return null; }
                 var token = Newtonsoft.Json.Linq.JToken.Load(reader);

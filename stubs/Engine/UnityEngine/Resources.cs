@@ -59,7 +59,7 @@ namespace UnityEngine
             }
             if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type) || type == typeof(Object))
             {
-                var prefab = LoadPrefab(name);
+                var prefab = LoadPrefab(name, file);
                 if (prefab == null) return null;
                 return type == typeof(GameObject) || type == typeof(Object) ? prefab : (Object)prefab.GetComponent(type);
             }
@@ -71,8 +71,8 @@ namespace UnityEngine
         }
 
         /// <summary>A prefab asset by name: a GameObject (outside every scene) carrying the components the prefab table
-        /// gives for that name, or the component of that name.</summary>
-        internal static GameObject LoadPrefab(string name)
+        /// gives for that name, or the component of that name; with the values of its data file (SceneValues).</summary>
+        internal static GameObject LoadPrefab(string name, string dataFile = null)
         {
             IEnumerable<Type> types;
             if (EngineSettings.Prefabs.TryGetValue(name, out var names))
@@ -86,7 +86,8 @@ namespace UnityEngine
             var parts = types.SelectMany(BaseTypes).SelectMany(b => EngineSettings.PrefabParts.TryGetValue(b.Name, out var p) ? p : new string[0])
                 .Select(n => EngineSerialization.FindType(n) ?? throw new ArgumentException($"Prefab parts: no component named {n}"));
             var go = new GameObject(name, 0);
-            EngineSerialization.BuildComponents(go, parts.Concat(types).Distinct(), EngineSerialization.PlaceholderDepth);
+            EngineSerialization.BuildComponents(go, parts.Concat(types).Distinct(), EngineSerialization.PlaceholderDepth, false);
+            SceneManagement.SceneValues.Fill(new List<GameObject> { go }, g => dataFile, EngineSerialization.PlaceholderDepth);
             return go;
         }
 
