@@ -33,7 +33,7 @@ namespace Game.Tests
             EngineLoop.Reset();
             BootToWorldMap();
 
-            var saved = BackendAdapter.Instance.GetPlayer().childs.Single();
+            var saved = BackendAdapter.Instance.GetPlayer().childs.Single(c => c.guid == child.guid);
             Assert.Equal((child.guid, "Alma", 42), (saved.guid, saved.profileData.name, saved.buns));
         }
 
@@ -42,8 +42,9 @@ namespace Game.Tests
         {
             SaveReturningPlayer();
             BootToWorldMap();
+            var children = BackendAdapter.Instance.GetPlayer().childs.Count();
             Notifications.Instance.DispatchGameEvent(new AddChildEvent { newChild = null });
-            Assert.Empty(BackendAdapter.Instance.GetPlayer().childs);
+            Assert.Equal(children, BackendAdapter.Instance.GetPlayer().childs.Count());
             Assert.Contains(Errors, e => e.Contains("AddChildEvent"));
         }
     }

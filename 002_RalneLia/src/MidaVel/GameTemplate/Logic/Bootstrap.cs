@@ -24,6 +24,8 @@ namespace MidaVel.GameTemplate.Logic
 		public static void InitializeSystems()
 		{
 			systems.Add(PopupMediator.PopupMediator.Instance);
+			SoundMediator.Initialize();
+			systems.Add(SoundMediator.Instance);
 		}
 		
 		public static void LoadApplicationDependencies()
