@@ -10,7 +10,7 @@ namespace RalneLia.TrashGame
     /// One piece of trash. It stays inert while in the pipe, gets dragged after a pickup, and gets
     /// thrown with its last frame's velocity when dropped.
     /// </summary>
-    public class TrashItem : DraggableItem<TrashItem>, IClickable
+    public class TrashItem : DraggableItem<TrashItem>, IClickable, IClickListener
     {
         public TrashType TrashType;
         public bool Delivered;
