@@ -14,7 +14,7 @@ public static class HostTables
 
         EngineSettings.Scenes["Preload"] = new List<string>
         {
-            "MainApplication", "BackendAdapter", "PreloaderDradeto", "SoundManager", "FacebookInit", "EventSystem",
+            "MainApplication", "BackendAdapter", "PreloaderDradeto", "SoundManager SoundPool", "FacebookInit", "EventSystem",
         };
         EngineSettings.Scenes["Preload"].Add("MiniGameController"); // issue 10
         EngineSettings.Scenes["Preload"].Add("BunGenerator"); // issue 10
@@ -43,6 +43,12 @@ public static class HostTables
         EngineSettings.Prefabs["ParentAreaPopup"] = new[] { "ParentAreaPopup", "SupportArea" };
         // issue 14: the weekly code board checks the code it sends
         EngineSettings.Prefabs["BilkajagtenPopup"] = new[] { "BilkajagtenPopup", "BilkajagtenCodeController" };
+        EngineSettings.Scenes["WorldMap"].Add("InputManager"); // issue 12
+        EngineSettings.Scenes["WorldMap"].Add("ParallaxController WorldMapButtons"); // issue 12: the map's layers and game buttons
+        EngineSettings.Scenes["WorldMap"].Add("WorldMapController"); // issue 12
+        EngineSettings.Scenes["WorldMap"].Add("Widget"); // issue 12: the buns widget
+        EngineSettings.Scenes["WorldMap"].Add("DradetoWidgetBehaviour DradetoHintDispatcher"); // issue 12
+        EngineSettings.Scenes["WorldMap"].Add("WorldmapIntroVideoButton"); // issue 12
 
         // Every popup prefab's root carries a canvas, its raycaster and the animation that shows and hides it.
         EngineSettings.PrefabParts["Popup"] = new[] { "Canvas", "GraphicRaycaster", "Animation" };

@@ -162,8 +162,9 @@ namespace UnityEngine
             return null;
         }
 
-        /// <summary>Adds the components (and the ones they require) quietly, fills their placeholders, and returns the first.</summary>
-        internal static Component BuildComponents(GameObject go, IEnumerable<Type> types, int depth)
+        /// <summary>Adds the components (and the ones they require) quietly, fills their placeholders (unless a scene's data
+        /// is still to come: FillComponents then), and returns the first.</summary>
+        internal static Component BuildComponents(GameObject go, IEnumerable<Type> types, int depth, bool fill = true)
         {
             Component first = null;
             var added = new List<Component>();
@@ -180,7 +181,7 @@ namespace UnityEngine
                 added.Add(c);
                 if (first == null) first = c;
             }
-            foreach (var c in added) if (!(c is Transform)) { FillPlaceholders(c, go, depth); AfterDeserialize(c); }
+            if (fill) FillComponents(added, go, depth);
             return first;
         }
 
@@ -204,6 +205,11 @@ namespace UnityEngine
 
         static GameObject LinkEnd(GameObject root, string path) =>
             path == "" ? root : root.transform.Find(path)?.gameObject ?? throw new ArgumentException("Prefab link: no object " + path);
+
+        internal static void FillComponents(IEnumerable<Component> components, GameObject go, int depth)
+        {
+            foreach (var c in components.ToList()) if (!(c is Transform)) { FillPlaceholders(c, go, depth); AfterDeserialize(c); }
+        }
 
         internal static void AfterDeserialize(object o) { (o as ISerializationCallbackReceiver)?.OnAfterDeserialize(); }
 

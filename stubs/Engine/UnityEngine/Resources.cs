@@ -74,9 +74,8 @@ namespace UnityEngine
         }
 
         /// <summary>A prefab asset by name: a GameObject (outside every scene) carrying the components the prefab table
-        /// gives for that name, or the component of that name, with that component's values from a .json data file of its
-        /// path where one ships.</summary>
-        internal static GameObject LoadPrefab(string name, string file = null)
+        /// gives for that name, or the component of that name; with the values of its data file (SceneValues).</summary>
+        internal static GameObject LoadPrefab(string name, string dataFile = null)
         {
             IEnumerable<Type> types;
             if (EngineSettings.Prefabs.TryGetValue(name, out var names))
@@ -90,10 +89,10 @@ namespace UnityEngine
             var parts = types.SelectMany(BaseTypes).SelectMany(b => EngineSettings.PrefabParts.TryGetValue(b.Name, out var p) ? p : new string[0])
                 .Select(n => EngineSerialization.FindType(n) ?? throw new ArgumentException($"Prefab parts: no component named {n}"));
             var go = new GameObject(name, 0);
-            EngineSerialization.BuildComponents(go, parts.Concat(types).Distinct(), EngineSerialization.PlaceholderDepth);
+            EngineSerialization.BuildComponents(go, parts.Concat(types).Distinct(), EngineSerialization.PlaceholderDepth, false);
+            SceneManagement.SceneValues.Fill(new List<GameObject> { go }, g => dataFile, EngineSerialization.PlaceholderDepth);
             if (EngineSettings.PrefabLinks.TryGetValue(name, out var links))
                 foreach (var link in links) EngineSerialization.Link(go, link);
-            if (file != null && file.EndsWith(".json")) JsonUtility.FromJsonOverwrite(File.ReadAllText(file), go.GetComponent(types.First()));
             return go;
         }
 
