@@ -1,5 +1,5 @@
 // Stand-in for TextMesh Pro (TMPro, com.unity.textmeshpro): TMP_InputField and TMP_Dropdown. Setting a field's text
-// raises onValueChanged; selecting a field raises onSelect, leaving it onDeselect; a dropdown's value raises
+// raises onValueChanged and shows it in the field's text component; selecting a field raises onSelect, leaving it onDeselect; a dropdown's value raises
 // onValueChanged. EngineInput.Type types into a field (and submits it: onSubmit) as the player would.
 using System;
 using UnityEngine;
@@ -16,6 +16,7 @@ namespace TMPro
         [Serializable] public class SelectionEvent : UnityEvent<string> { }
 
         [SerializeField] string m_Text = "";
+        [SerializeField] TMP_Text m_TextComponent;
         [SerializeField] OnChangeEvent m_OnValueChanged = new OnChangeEvent();
         [SerializeField] SubmitEvent m_OnSubmit = new SubmitEvent();
         [SerializeField] SelectionEvent m_OnSelect = new SelectionEvent();
@@ -34,6 +35,7 @@ namespace TMPro
                 var v = value ?? "";
                 if (v == m_Text) return;
                 m_Text = v;
+                if (m_TextComponent != null) m_TextComponent.text = m_Text;
                 m_OnValueChanged.Invoke(m_Text);
             }
         }

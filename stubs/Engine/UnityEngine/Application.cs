@@ -135,5 +135,8 @@ namespace UnityEngine
         /// <summary>Base class name → the components that every prefab of that kind carries beside its own (e.g. each
         /// popup prefab's canvas).</summary>
         public static readonly Dictionary<string, string[]> PrefabParts = new Dictionary<string, string[]>();
+        /// <summary>Prefab name → the references that the prefab sets between its own objects, each "path.field = path"
+        /// (paths from the prefab's root, e.g. "inputField/field.m_TextComponent = inputAnswerLabel").</summary>
+        public static readonly Dictionary<string, string[]> PrefabLinks = new Dictionary<string, string[]>();
     }
 }

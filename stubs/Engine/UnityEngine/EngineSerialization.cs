@@ -129,7 +129,7 @@ namespace UnityEngine
                 if (concrete == null) return null;
                 if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(concrete))
                 {
-                    bool asset = owner == null || owner.IsAsset || fieldName.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0;
+                    bool asset = owner == null || fieldName.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0;
                     // A reference to a component that the object itself carries points at that one, as it would in a scene.
                     var own = asset || ft == typeof(GameObject) || typeof(Transform).IsAssignableFrom(ft) ? null : owner.GetComponent(ft);
                     if (own != null) return own;
@@ -181,6 +181,27 @@ namespace UnityEngine
             foreach (var c in added) if (!(c is Transform)) { FillPlaceholders(c, go, depth); AfterDeserialize(c); }
             return first;
         }
+
+        /// <summary>Sets a reference that a prefab makes between its own objects: "path.field = path".</summary>
+        internal static void Link(GameObject root, string link)
+        {
+            var sides = link.Split('=');
+            var left = sides[0].Trim();
+            var dot = left.LastIndexOf('.');
+            var from = LinkEnd(root, left.Substring(0, dot));
+            var to = LinkEnd(root, sides[1].Trim());
+            foreach (var c in from.GetComponents<Component>())
+            {
+                var f = SerializedFields(c.GetType()).FirstOrDefault(x => x.Name == left.Substring(dot + 1));
+                if (f == null) continue;
+                f.SetValue(c, f.FieldType == typeof(GameObject) ? (object)to : to.GetComponent(f.FieldType));
+                return;
+            }
+            throw new ArgumentException("Prefab link: no field " + left);
+        }
+
+        static GameObject LinkEnd(GameObject root, string path) =>
+            path == "" ? root : root.transform.Find(path)?.gameObject ?? throw new ArgumentException("Prefab link: no object " + path);
 
         internal static void AfterDeserialize(object o) { (o as ISerializationCallbackReceiver)?.OnAfterDeserialize(); }
 

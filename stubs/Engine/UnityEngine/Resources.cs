@@ -87,6 +87,8 @@ namespace UnityEngine
                 .Select(n => EngineSerialization.FindType(n) ?? throw new ArgumentException($"Prefab parts: no component named {n}"));
             var go = new GameObject(name, 0);
             EngineSerialization.BuildComponents(go, parts.Concat(types).Distinct(), EngineSerialization.PlaceholderDepth);
+            if (EngineSettings.PrefabLinks.TryGetValue(name, out var links))
+                foreach (var link in links) EngineSerialization.Link(go, link);
             return go;
         }
 
