@@ -1,8 +1,9 @@
 // Stand-in for the Unity engine (UnityEngine, CoreModule): Resources and TextAsset. Text assets are read from the data
 // files under EngineSettings.ResourcesPath (Game/Resources); a ScriptableObject asset comes out as a fresh instance, with
 // the fields of a data file of the same path where one ships; a prefab is a blank GameObject carrying the component that
-// its name (or the prefab table) names; any other asset is a blank placeholder, filled from a .json data file of its
-// path where one ships (an animator controller's graph).
+// its name (or the prefab table) names, with that component's values from a .json data file of its path where one ships;
+// any other asset is a blank placeholder, filled from a .json data file of its path where one ships (an animator
+// controller's graph).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -59,7 +60,7 @@ namespace UnityEngine
             }
             if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type) || type == typeof(Object))
             {
-                var prefab = LoadPrefab(name);
+                var prefab = LoadPrefab(name, file);
                 if (prefab == null) return null;
                 return type == typeof(GameObject) || type == typeof(Object) ? prefab : (Object)prefab.GetComponent(type);
             }
@@ -71,8 +72,9 @@ namespace UnityEngine
         }
 
         /// <summary>A prefab asset by name: a GameObject (outside every scene) carrying the components the prefab table
-        /// gives for that name, or the component of that name.</summary>
-        internal static GameObject LoadPrefab(string name)
+        /// gives for that name, or the component of that name, with that component's values from a .json data file of its
+        /// path where one ships.</summary>
+        internal static GameObject LoadPrefab(string name, string file = null)
         {
             IEnumerable<Type> types;
             if (EngineSettings.Prefabs.TryGetValue(name, out var names))
@@ -89,6 +91,7 @@ namespace UnityEngine
             EngineSerialization.BuildComponents(go, parts.Concat(types).Distinct(), EngineSerialization.PlaceholderDepth);
             if (EngineSettings.PrefabLinks.TryGetValue(name, out var links))
                 foreach (var link in links) EngineSerialization.Link(go, link);
+            if (file != null && file.EndsWith(".json")) JsonUtility.FromJsonOverwrite(File.ReadAllText(file), go.GetComponent(types.First()));
             return go;
         }
 
