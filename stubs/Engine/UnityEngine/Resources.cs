@@ -1,9 +1,8 @@
 // Stand-in for the Unity engine (UnityEngine, CoreModule): Resources and TextAsset. Text assets are read from the data
 // files under EngineSettings.ResourcesPath (Game/Resources); a ScriptableObject asset comes out as a fresh instance, with
 // the fields of a data file of the same path where one ships; a prefab is a blank GameObject carrying the component that
-// its name (or the prefab table) names, with that component's values from a .json data file of its path where one ships;
-// any other asset is a blank placeholder, filled from a .json data file of its path where one ships (an animator
-// controller's graph).
+// its name (or the prefab table) names; any other asset is a blank placeholder, filled from a .json data file of its
+// path where one ships (an animator controller's graph).
 using System;
 using System.Collections.Generic;
 using System.IO;
