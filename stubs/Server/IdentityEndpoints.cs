@@ -31,6 +31,9 @@ namespace GameServerStandIn
                 return user == null ? Web.Error(401, "facebook token is not valid") : Web.Token(data.MakeToken(user));
             });
 
+            // The profile picture that the Facebook stand-in (stubs/Engine/Facebook.Unity) names: a blank one.
+            app.MapGet("/graph.facebook.example/{id}/picture", (string id) => Results.Bytes(ServerData.BlankPng, "image/png"));
+
             app.MapPost(Email + "/register", async (HttpRequest req) =>
             {
                 var body = await Web.ReadJson(req);

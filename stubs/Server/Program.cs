@@ -72,6 +72,9 @@ namespace GameServerStandIn
         /// <summary>Support tickets received, in order.</summary>
         public IReadOnlyList<SupportTicket> Tickets => m_Data.TicketsCopy();
 
+        /// <summary>A user signed up with this email and password, as register makes one; false when the email is taken.</summary>
+        public bool AddUser(string email, string password) => m_Data.Register(email, password) != null;
+
         /// <summary>A Facebook access token that facebook login accepts from now on (one user per token).</summary>
         public void AddFacebookToken(string facebookToken) => m_Data.AddFacebookToken(facebookToken);
 

@@ -99,7 +99,11 @@ namespace Facebook.Unity
         {
             public static string Token { get; private set; } = Environment.GetEnvironmentVariable("GAME_FB_TOKEN");
             public static List<string> Permissions { get; } = new List<string> { "public_profile", "email", "user_friends", "user_birthday" };
-            public static Dictionary<string, object> Profile { get; } = new Dictionary<string, object> { { "id", "1" }, { "name", "Test Parent" } };
+            public static Dictionary<string, object> Profile { get; } = new Dictionary<string, object>
+            {
+                { "id", "1" }, { "name", "Test Parent" }, { "first_name", "Test" },
+                { "picture", new Dictionary<string, object> { { "data", new Dictionary<string, object> { { "url", "https://graph.facebook.example/1/picture" } } } } },
+            };
 
             /// <summary>The next logins answer with this token (a test's own call).</summary>
             public static void GrantLogin(string token) { Token = token; }

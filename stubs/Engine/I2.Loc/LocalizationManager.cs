@@ -99,9 +99,9 @@ namespace I2.Loc
             if (source != null && !Sources.Contains(source)) Sources.Add(source);
         }
 
-        public static void UnRegisterSource(LanguageSource source)
+        public static void UnRegisterSource(LanguageSourceData source)
         {
-            if (source != null) Sources.Remove(source.SourceData);
+            Sources.Remove(source);
         }
 
         /// <summary>Nothing to refresh: the sources are read when asked.</summary>

@@ -72,7 +72,8 @@ namespace UnityEngine
 
         /// <summary>A prefab asset by name: a GameObject (outside every scene) carrying the components the prefab table
         /// gives for that name, or the component of that name, with that component's values from a .json data file of its
-        /// path where one ships.</summary>
+        /// path where one ships. A prefab that the data file names is nested: an instance of it under this one, named
+        /// after the field (in an array, after the prefab), in place of the field's placeholder.</summary>
         internal static GameObject LoadPrefab(string name, string file = null)
         {
             IEnumerable<Type> types;
@@ -90,8 +91,37 @@ namespace UnityEngine
             EngineSerialization.BuildComponents(go, parts.Concat(types).Distinct(), EngineSerialization.PlaceholderDepth);
             if (EngineSettings.PrefabLinks.TryGetValue(name, out var links))
                 foreach (var link in links) EngineSerialization.Link(go, link);
-            if (file != null && file.EndsWith(".json")) JsonUtility.FromJsonOverwrite(File.ReadAllText(file), go.GetComponent(types.First()));
+            if (file != null && file.EndsWith(".json")) FillPrefab(go.GetComponent(types.First()), File.ReadAllText(file));
             return go;
+        }
+
+        static void FillPrefab(Component main, string json)
+        {
+            var fields = EngineSerialization.SerializedFields(main.GetType());
+            var before = fields.Select(f => f.GetValue(main)).ToArray();
+            JsonUtility.FromJsonOverwrite(json, main);
+            for (int i = 0; i < fields.Length; i++)
+            {
+                var value = fields[i].GetValue(main);
+                if (value is Array array)
+                    for (int j = 0; j < array.Length; j++) array.SetValue(Nest(array.GetValue(j) as Object, main.transform, null) ?? array.GetValue(j), j);
+                else if (Nest(value as Object, main.transform, fields[i].Name) is Object nested)
+                {
+                    fields[i].SetValue(main, nested);
+                    var placeholder = before[i] as GameObject ?? (before[i] as Component)?.gameObject;
+                    if (placeholder != null && placeholder.transform.parent == main.transform) Object.DestroyImmediate(placeholder);
+                }
+            }
+        }
+
+        /// <summary>An instance under the root of a prefab that Resources loaded, or null for any other value.</summary>
+        static Object Nest(Object value, Transform root, string name)
+        {
+            var go = value as GameObject ?? (value as Component)?.gameObject;
+            if (go == null || !s_Cache.Values.Contains(value)) return null;
+            var instance = Object.Instantiate(value, root, false);
+            (instance as GameObject ?? ((Component)instance).gameObject).name = name ?? go.name;
+            return instance;
         }
 
         static IEnumerable<Type> BaseTypes(Type t) { for (; t != null; t = t.BaseType) yield return t; }
