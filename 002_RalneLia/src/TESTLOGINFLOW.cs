@@ -1,7 +1,7 @@
 using MidaVel.PopupMediator;
 using UnityEngine;
 using MidaVel.GameTemplate;
-using MidaVel.Plugin.SignupWizard_2_0.SignupPopup;
+using static MidaVel.Plugin.SignupWizard_2_0.SignupPopup;
 
 public class TESTLOGINFLOW : MonoBehaviour
 {

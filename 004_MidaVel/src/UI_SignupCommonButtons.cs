@@ -127,7 +127,19 @@ public class UI_SignupCommonButtons : MonoBehaviour
 
     }
 
+    /// <summary>
+    /// Every step has these buttons and registers them in the popup's one action table, so each
+    /// button's action id carries the step's id, e.g. "SignupId_ResetPassword_nextButton".
+    /// </summary>
     public void SetButtonEventIds(string callerId)
     {
+        foreach (var button in new[] { nextButton, nextDisabledButton, loginButton, createButton, tryAgainButton, playOfflineButton })
+        {
+            if (button)
+            {
+                button.overrideUIAction = true;
+                button.customUIAction = uiActionId + callerId + "_" + button.name;
+            }
+        }
     }
 }

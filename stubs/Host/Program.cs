@@ -10,7 +10,7 @@ using Object = UnityEngine.Object;
 
 public static class Program
 {
-    const string Help = "commands: click <object> | type <object> <text> | drag <object> <object> | hold <object> <seconds> | wait <seconds> | show | quit";
+    const string Help = "commands: click <object> | type <object> <text> | drag <object> <object> | hold <object> <seconds> | wait <seconds> | pick <date or option> | show | quit";
 
     public static int Main(string[] args)
     {
@@ -71,6 +71,10 @@ public static class Program
                 var to = parts[2].Split(' ')[0];
                 EngineInput.Drag(Find(parts[1]), Find(to), 30);
                 EngineLoop.RunSeconds(1f);
+                break;
+            case "pick":
+                if (!NativePicker.StandIn.Choose(string.Join(" ", parts.Skip(1)))) Console.WriteLine("[host] no picker open with that choice");
+                EngineLoop.RunSeconds(0.5f);
                 break;
             case "hold":
                 var rest = parts[2].Split(' ');

@@ -1,6 +1,6 @@
 using MidaVel.Plugin;
 using MidaVel.Plugin.Backend;
-using SignupPopup;
+using static MidaVel.Plugin.SignupWizard_2_0.SignupPopup;
 using UnityEngine;
 
 namespace MidaVel.Plugin.SignupWizard_2_0 {

@@ -303,7 +303,7 @@ namespace MidaVel.Plugin.SignupWizard_2_0
             // numberOfSteps.
             AnimationData data = new AnimationData(AnimationCurve.EaseInOut(0, 0, 1, 1), 0, 4);
             FloatAnimator animator = new FloatAnimator { from = progressBar.fillAmount, to = controller.StateController.GetProgress(signupData.numberOfSteps), target = (amount => { progressBar.fillAmount = amount; }) };
-            animationController.Animate(data, animator);
+            animationController.Animate(data, animator, null);
         }
 
         private void AnimateNavigationButtons(bool toHidden)
@@ -387,7 +387,7 @@ namespace MidaVel.Plugin.SignupWizard_2_0
             if (signupData.languageSource != null)
             {
                 
-                LocalizationManager.UnRegisterSource(standardLanguageSource);
+                LocalizationManager.UnRegisterSource(standardLanguageSource.SourceData);
                 LocalizationManager.RegisterSource(signupData.languageSource.SourceData);
                 
             }

@@ -18,7 +18,7 @@ namespace MidaVel.Plugin.SignupWizard_2_0
 
 		void OnPlayGameButtonClicked(object obj)
 		{
-			controller.CloseFlow();
+			controller.CloseFlow(false);
 		}
 
 		public override void ShowError(ErrorCode errorCode, string errorMessage)

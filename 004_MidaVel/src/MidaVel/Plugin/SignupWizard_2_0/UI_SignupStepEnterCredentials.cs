@@ -312,7 +312,7 @@ namespace MidaVel.Plugin.SignupWizard_2_0
 
             if (result == TokenResult.TokenNotOkay)
             {
-                passwordInputField.AnimateInvalid();
+                passwordInputField.AnimateInvalid(true);
                 // The forgot password button is hidden when the step is shown and appears only
                 // after a wrong password.
                 forgotPasswordButton.gameObject.SetActive(true);

@@ -80,7 +80,7 @@ namespace MidaVel.Plugin.SignupWizard_2_0
 
         private void OnNextDisabledClicked(object obj)
         {
-            emailInputField.AnimateInvalid();
+            emailInputField.AnimateInvalid(true);
         }
 
         private void OnNextButtonClicked(object obj)

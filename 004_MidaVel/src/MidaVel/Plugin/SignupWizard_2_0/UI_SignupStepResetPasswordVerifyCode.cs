@@ -68,7 +68,7 @@ namespace MidaVel.Plugin.SignupWizard_2_0
                     }
                     else if (result == TokenResult.TokenNotOkay)
                     {
-                        codeInputField.AnimateInvalid();
+                        codeInputField.AnimateInvalid(true);
                         buttons.SetButtonState(UI_SignupCommonButtons.ButtonStates.Input, false);
                     }
                     else if (result == TokenResult.NetworkError)
