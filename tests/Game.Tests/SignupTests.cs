@@ -1,0 +1,205 @@
+using System;
+using System.Linq;
+using MidaVel.Plugin;
+using MidaVel.Plugin.Backend;
+using MidaVel.Plugin.SignupWizard_2_0;
+using MidaVel.PopupMediator;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>The sign-up wizard as a first-time player reaches it: the pre-login popup's login button.</summary>
+    public class SignupTests : GameTest
+    {
+        public SignupTests()
+        {
+            EngineSettings.Platform = RuntimePlatform.Android; // the profile's pickers open on a phone only
+        }
+
+        public override void Dispose()
+        {
+            base.Dispose();
+            EngineSettings.Platform = RuntimePlatform.LinuxPlayer;
+        }
+
+        static string[] Open => PopupMediator.Instance.ActivePopups.Select(p => p.name).ToArray();
+
+        /// <summary>The active object whose path ends with this one (e.g. "ResetPassword/buttons/nextButton").</summary>
+        static GameObject At(string path) => UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject)
+            .Last(g => ("/" + Path(g)).EndsWith("/" + path));
+
+        static string Path(GameObject g) => g.transform.parent == null ? g.name : Path(g.transform.parent.gameObject) + "/" + g.name;
+
+        static bool Shown(string panel) => UnityEngine.Object.FindObjectsOfType<UI_SignupStep>().Any(s => s.name == panel);
+
+        static void Tap(string path)
+        {
+            EngineInput.Tap(At(path));
+            EngineLoop.RunSeconds(1f);
+        }
+
+        static void Type(string path, string text)
+        {
+            EngineInput.Type(At(path + "/field"), text);
+            EngineLoop.RunSeconds(0.2f);
+        }
+
+        static void BootToPreLogin()
+        {
+            EngineLoop.Boot("Preload");
+            EngineLoop.RunUntil(() => Open.Contains("PreLoginFlowPopup"), 30f);
+            EngineLoop.RunSeconds(1f);
+        }
+
+        static void OpenWizard()
+        {
+            BootToPreLogin();
+            Tap("PreLoginFlowPopup/loginButton");
+            EngineLoop.RunSeconds(1f);
+        }
+
+        static void EnterCredentials(string panel, string email, string password)
+        {
+            Type(panel + "/emailInputField", email);
+            Tap(panel + "/buttons/nextButton");
+            Type(panel + "/passwordInputField", password);
+            Tap(panel + "/buttons/nextButton");
+        }
+
+        static T Answer<T>(Action<Action<T>> call)
+        {
+            var answer = default(T);
+            var answered = false;
+            call(a => { answer = a; answered = true; });
+            EngineLoop.RunUntil(() => answered, 10f);
+            return answer;
+        }
+
+        [Fact]
+        public void A_first_time_player_gets_the_pre_login_popup_and_plays_on_to_the_world_map()
+        {
+            BootToPreLogin();
+            Assert.Equal(new[] { "PreLoginFlowPopup" }, Open);
+
+            Tap("PreLoginFlowPopup/playButton");
+            EngineLoop.RunUntil(() => ActiveScene == "WorldMap", 30f);
+
+            Assert.Equal("WorldMap", ActiveScene);
+            Assert.True(BackendAdapter.Instance.GetPlayer().userCompletedLoginFlow);
+            Assert.DoesNotContain(Errors, e => !e.StartsWith("Could not play sound"));
+        }
+
+        [Fact]
+        public void Creating_an_account_fills_the_profile_gives_both_consents_and_ends_on_the_world_map()
+        {
+            OpenWizard();
+            Tap("SignupIntro/signupButton");
+            Tap("SignupFacebookOrEmail/emailButton");
+            Tap("SignupCreateUserEnterCredentials/buttons/nextDisabledButton");
+            Assert.Equal("Det er ikke en gyldig e-mailadresse", At("SignupCreateUserEnterCredentials/emailInputField/errorText").GetComponent<TMP_Text>().text);
+            EnterCredentials("SignupCreateUserEnterCredentials", "ann@example.dk", "secret1");
+
+            Assert.True(Shown("SignupCreateUserDetails"));
+            Type("firstNameInput", "Ann");
+            Type("lastNameInput", "Hansen");
+            Type("zipCodeInput", "8000");
+            Tap("birthdayInput");
+            NativePicker.StandIn.Choose("1985-09-08");
+            Tap("countryInput");
+            NativePicker.StandIn.Choose("Danmark");
+            Tap("SignupCreateUserDetails/buttons/nextButton");
+            foreach (var consent in new[] { "SignupConsentMidavel", "SignupConsentPartners" })
+            {
+                Tap(consent + "/acceptAllButton");
+                Tap(consent + "/buttons/nextButton");
+            }
+            Tap("SignupCongratsComplete/playGameButton");
+            EngineLoop.RunUntil(() => ActiveScene == "WorldMap", 30f);
+
+            Assert.Equal("WorldMap", ActiveScene);
+            Assert.True(IdentityBackend.Instance.HasPVUser);
+            var profile = Answer<UserProfile>(done => IdentityBackend.Instance.GetProfileData((ok, p) => done(p)));
+            Assert.Equal(("Ann", "1985-09-08", "Danmark", "8000"), (profile.name, profile.birthday, profile.country, profile.zip));
+            Assert.False(Answer<bool>(done => IdentityBackend.Instance.DoesAnyTermsNeedConsent((ok, needed, all) => done(needed))));
+        }
+
+        [Fact]
+        public void Logging_in_with_email_and_password_signs_in_the_existing_user_and_asks_for_the_missing_profile()
+        {
+            Server.AddUser("bo@example.dk", "secret1");
+            OpenWizard();
+            Tap("SignupIntro/loginButton");
+            EnterCredentials("SignupLoginUserEnterCredentials", "bo@example.dk", "secret1");
+
+            Assert.True(IdentityBackend.Instance.HasPVUser);
+            Assert.True(Shown("SignupCreateUserDetails"));
+        }
+
+        [Fact]
+        public void A_wrong_password_offers_a_reset_whose_emailed_code_sets_a_new_password_that_logs_in()
+        {
+            Server.AddUser("cai@example.dk", "secret1");
+            OpenWizard();
+            Tap("SignupIntro/loginButton");
+            EnterCredentials("SignupLoginUserEnterCredentials", "cai@example.dk", "wrong-password");
+            Assert.False(IdentityBackend.Instance.HasPVUser);
+            Assert.True(At("SignupLoginUserEnterCredentials/passwordInputField/errorText").activeInHierarchy);
+
+            Tap("SignupLoginUserEnterCredentials/forgotPasswordButton");
+            Tap("SignupResetPassword/buttons/nextButton");
+            Type("SignupResetPasswordVerifyCode/codeInputField", Server.RecoveryCode("cai@example.dk"));
+            Tap("SignupResetPasswordVerifyCode/buttons/nextButton");
+            Type("SignupResetPasswordEnterPassword/passwordInputField", "secret2");
+            Tap("SignupResetPasswordEnterPassword/buttons/nextButton");
+            Tap("SignupResetPasswordComplete/buttons/nextButton");
+
+            Assert.True(Shown("SignupCreateUserDetails"));
+            Assert.Equal(TokenResult.TokenOk, Answer<TokenResult>(done => IdentityBackend.Instance.Login("cai@example.dk", "secret2", r => done(r))));
+        }
+
+        [Fact]
+        public void Signing_up_with_Facebook_logs_in_with_the_token_and_brings_the_Facebook_name_to_the_profile()
+        {
+            Server.AddFacebookToken("fb-token-1");
+            Facebook.Unity.FB.StandIn.GrantLogin("fb-token-1");
+            OpenWizard();
+            Tap("SignupIntro/signupButton");
+            Tap("SignupFacebookOrEmail/facebookButton");
+            EngineLoop.RunSeconds(1f);
+
+            Assert.True(IdentityBackend.Instance.HasPVUser);
+            Assert.True(Shown("SignupCreateUserDetails"));
+            Assert.Equal("Test", At("SignupCreateUserDetails/firstNameInput/field").GetComponent<TMP_InputField>().text);
+        }
+
+        [Fact]
+        public void A_partner_member_who_agrees_gets_the_partner_profile_in_the_profile_step()
+        {
+            Server.AddDalmeniaMember("dea@example.dk", "Dea Holm", "1990-05-01 00:00:00", 0, "Danmark", "2100");
+            OpenWizard();
+            Tap("SignupIntro/signupButton");
+            Tap("SignupFacebookOrEmail/emailButton");
+            EnterCredentials("SignupCreateUserEnterCredentials", "dea@example.dk", "secret1");
+
+            Tap("SignupDalmeniaConnect/AgreeButton");
+            Assert.True(Shown("SignupCreateUserDetails"));
+            Assert.Equal(("Dea", "Holm", "1990-05-01", "2100"), (At("firstNameInput/field").GetComponent<TMP_InputField>().text,
+                At("lastNameInput/field").GetComponent<TMP_InputField>().text, At("birthdayInput/text").GetComponent<TMP_Text>().text,
+                At("zipCodeInput/field").GetComponent<TMP_InputField>().text));
+        }
+
+        [Fact]
+        public void A_user_token_is_valid_until_half_its_life_has_passed()
+        {
+            long now = PVSettings.getTime();
+            Func<long, long, bool> valid = (iat, exp) => UserToken.Create("h." + Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(
+                "{\"id\":\"7\",\"role\":\"user\",\"iat\":" + iat + ",\"exp\":" + exp + "}")).TrimEnd('=') + ".s").IsValid();
+
+            Assert.True(valid(now - 1000, now + 3000));
+            Assert.False(valid(now - 3000, now + 1000));
+            Assert.False(valid(now + 10, now));
+        }
+    }
+}
