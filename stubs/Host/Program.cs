@@ -72,8 +72,11 @@ public static class Program
                 EngineInput.Drag(Find(parts[1]), Find(to), 30);
                 EngineLoop.RunSeconds(1f);
                 break;
-            case "pick":
-                if (!NativePicker.StandIn.Choose(string.Join(" ", parts.Skip(1)))) Console.WriteLine("[host] no picker open with that choice");
+            case "pick": // issue 9: the open date or option picker answers
+                var choice = string.Join(" ", parts.Skip(1));
+                var picked = DateTime.TryParseExact(choice, "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out var date)
+                    ? NativePicker.Instance.PickDate(date) : NativePicker.Instance.PickOption(choice);
+                if (!picked) Console.WriteLine("[host] no picker open with that choice");
                 EngineLoop.RunSeconds(0.5f);
                 break;
             case "hold":

@@ -106,9 +106,9 @@ namespace Game.Tests
             Type("lastNameInput", "Hansen");
             Type("zipCodeInput", "8000");
             Tap("birthdayInput");
-            NativePicker.StandIn.Choose("1985-09-08");
+            NativePicker.Instance.PickDate(new DateTime(1985, 9, 8));
             Tap("countryInput");
-            NativePicker.StandIn.Choose("Danmark");
+            NativePicker.Instance.PickOption("Danmark");
             Tap("SignupCreateUserDetails/buttons/nextButton");
             foreach (var consent in new[] { "SignupConsentMidavel", "SignupConsentPartners" })
             {

@@ -1,65 +1,53 @@
-// Stand-in for the native date and option picker plug-in (NativePicker), a device service that is not rebuilt: a picker
-// that is shown waits until the host or a test chooses an answer (NativePicker.StandIn.Choose), then answers as the
-// plug-in does, a date as Unix milliseconds and an option as its index.
+// Stand-in for the NativePicker plug-in (the device's date and option pickers, not rebuilt): a shown picker answers with the date or the option that the host or a test picks (PickDate, PickOption).
 using System;
 using UnityEngine;
 
 public class NativePicker
 {
     static NativePicker s_Instance;
+    Action<long> m_OnDate;
+    Action<long> m_OnOption;
+    string[] m_Options;
+
     public static NativePicker Instance => s_Instance ?? (s_Instance = new NativePicker());
-
-    static readonly DateTime Epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
-
-    Action<long> m_OnSelected;
-    string[] m_Items;
 
     public void ShowDatePicker(Rect screenRect, DateTime date, Action<long> onSelected)
     {
-        m_Items = null;
-        m_OnSelected = onSelected;
+        m_OnDate = onSelected;
     }
 
-    public void ShowCustomPicker(Rect screenRect, string[] items, Action<long> onSelected)
+    public void ShowCustomPicker(Rect screenRect, string[] options, Action<long> onSelected)
     {
-        m_Items = items;
-        m_OnSelected = onSelected;
+        m_Options = options;
+        m_OnOption = onSelected;
     }
 
-    public static Rect GetScreenRect(GameObject gameObject)
+    /// <summary>Stand-in only: the user picks this date in the open date picker. False when none is open.</summary>
+    public bool PickDate(DateTime date)
     {
-        var corners = new Vector3[4];
-        ((RectTransform)gameObject.transform).GetWorldCorners(corners);
-        return new Rect(corners[0].x, corners[0].y, corners[2].x - corners[0].x, corners[2].y - corners[0].y);
+        var onDate = m_OnDate;
+        m_OnDate = null;
+        onDate?.Invoke(new DateTimeOffset(DateTime.SpecifyKind(date, DateTimeKind.Utc)).ToUnixTimeSeconds());
+        return onDate != null;
     }
 
-    public static DateTime ConvertToDateTime(long value) => Epoch.AddMilliseconds(value);
-
-    /// <summary>The player's side of the picker (not the plug-in's API).</summary>
-    public static class StandIn
+    /// <summary>Stand-in only: the user picks this option in the open option picker. False when none is open or it
+    /// does not offer that option.</summary>
+    public bool PickOption(string option)
     {
-        /// <summary>Answers the open picker: a date picker with a date (yyyy-MM-dd), an option picker with an option's
-        /// text or index. False when no picker is open or the answer is not one it offers.</summary>
-        public static bool Choose(string answer)
-        {
-            var picker = Instance;
-            if (picker.m_OnSelected == null) return false;
-            long value;
-            if (picker.m_Items == null)
-            {
-                if (!DateTime.TryParseExact(answer, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture,
-                        System.Globalization.DateTimeStyles.AdjustToUniversal | System.Globalization.DateTimeStyles.AssumeUniversal, out var date)) return false;
-                value = (long)(date - Epoch).TotalMilliseconds;
-            }
-            else
-            {
-                value = Array.IndexOf(picker.m_Items, answer);
-                if (value < 0 && !(long.TryParse(answer, out value) && value >= 0 && value < picker.m_Items.Length)) return false;
-            }
-            var onSelected = picker.m_OnSelected;
-            picker.m_OnSelected = null;
-            onSelected(value);
-            return true;
-        }
+        var onOption = m_OnOption;
+        int index = m_Options == null ? -1 : Array.IndexOf(m_Options, option);
+        if (onOption == null || index < 0) return false;
+        m_OnOption = null;
+        onOption(index);
+        return true;
     }
+
+    public static Rect GetScreenRect(GameObject target)
+    {
+        var rect = target.transform as RectTransform;
+        return rect != null ? rect.rect : new Rect();
+    }
+
+    public static DateTime ConvertToDateTime(long value) => DateTimeOffset.FromUnixTimeSeconds(value).UtcDateTime;
 }
