@@ -3,6 +3,7 @@ using System.Linq;
 using System.Reflection;
 using MidaVel.Plugin;
 using MidaVel.Plugin.Backend;
+using MidaVel.Plugin.SignupWizard_2_0;
 using UnityEngine;
 
 /// <summary>
@@ -12,6 +13,10 @@ public class BackendAdapter : MonoBehaviour
 {
     public static BackendAdapter Instance { get; private set; }
     public static Dictionary<string, PVResourceData> Resources { get; private set; }
+    /// <summary>
+    /// Listens from the backend's start, so terms found changed at sign-in wait until it is activated.
+    /// </summary>
+    public ConsentChecker ConsentChecker { get; private set; }
 
     private GameVersionData versionData;
     private PVBackend _backend;
@@ -58,6 +63,7 @@ public class BackendAdapter : MonoBehaviour
             "https://backend.example",
             new int[] { 8, 4 });
 
+        ConsentChecker = new ConsentChecker();
         var backend = new GameObject("PVBackend").AddComponent<PVBackend>();
         _backend = backend;
         var resourceFactory = new ResourceVersionFactory();

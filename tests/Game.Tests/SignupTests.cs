@@ -1,5 +1,7 @@
 using System;
 using System.Linq;
+using System.Net.Http;
+using System.Net.Http.Headers;
 using MidaVel.Plugin;
 using MidaVel.Plugin.Backend;
 using MidaVel.Plugin.SignupWizard_2_0;
@@ -188,6 +190,34 @@ namespace Game.Tests
             Assert.Equal(("Dea", "Holm", "1990-05-01", "2100"), (At("firstNameInput/field").GetComponent<TMP_InputField>().text,
                 At("lastNameInput/field").GetComponent<TMP_InputField>().text, At("birthdayInput/text").GetComponent<TMP_Text>().text,
                 At("zipCodeInput/field").GetComponent<TMP_InputField>().text));
+        }
+
+        [Fact]
+        public void A_user_whose_consents_are_missing_gives_them_in_the_wizard_once_the_world_map_is_open()
+        {
+            // A user signed up elsewhere, with a full profile, whose token this device keeps from a login.
+            Server.AddUser("eva@example.dk", "secret1");
+            using (var http = new HttpClient())
+            {
+                var token = http.PostAsync(Server.Url + "/email-auth.midavel.example/login",
+                    new StringContent("{\"email\":\"eva@example.dk\",\"password\":\"secret1\"}")).Result.Content.ReadAsStringAsync().Result;
+                http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
+                http.PutAsync(Server.Url + "/users.midavel.example/users/" + UserToken.Create(token).Id,
+                    new StringContent("{\"name\":\"Eva\",\"birthday\":\"1980-01-02\",\"gender\":0,\"country\":\"Danmark\",\"zip\":\"8000\"}")).Wait();
+                PVStorage.SetString("PVPlugin.AuthToken", token);
+            }
+
+            BootToWorldMap();
+            EngineLoop.RunUntil(() => Shown("SignupConsentMidavel"), 10f);
+            foreach (var consent in new[] { "SignupConsentMidavel", "SignupConsentPartners" })
+            {
+                Tap(consent + "/acceptAllButton");
+                Tap(consent + "/buttons/nextButton");
+            }
+            Tap("SignupCongratsComplete/playGameButton");
+
+            Assert.Empty(Open);
+            Assert.False(Answer<bool>(done => IdentityBackend.Instance.DoesAnyTermsNeedConsent((ok, needed, all) => done(needed))));
         }
 
         [Fact]

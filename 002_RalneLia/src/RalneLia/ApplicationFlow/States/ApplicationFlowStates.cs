@@ -38,7 +38,8 @@ namespace RalneLia.ApplicationFlow.States
     }
 
     /// <summary>
-    /// Loads the world map, unless it is the scene already open.
+    /// Loads the world map, unless it is the scene already open; once it has loaded, a consent to
+    /// changed terms may be asked for.
     /// </summary>
     public class WorldMapState : IApplicationFlowState
     {
@@ -48,7 +49,7 @@ namespace RalneLia.ApplicationFlow.States
         {
             if (SceneManager.GetActiveScene().name != WorldMapScene)
             {
-                LoadManager.Instance.GetScene(WorldMapScene);
+                LoadManager.Instance.GetScene(WorldMapScene, BackendAdapter.Instance.ConsentChecker.Activate);
             }
         }
     }
