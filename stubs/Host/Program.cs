@@ -10,7 +10,7 @@ using Object = UnityEngine.Object;
 
 public static class Program
 {
-    const string Help = "commands: click <object> | type <object> <text> | drag <object> <object> | hold <object> <seconds> | wait <seconds> | page <message> | show | quit";
+    const string Help = "commands: click <object> | type <object> <text> | drag <object> <object> | hold <object> <seconds> | wait <seconds> | page <message> | pick <date or option> | show | quit";
 
     public static int Main(string[] args)
     {
@@ -75,6 +75,13 @@ public static class Program
                 var to = parts[2].Split(' ')[0];
                 EngineInput.Drag(Find(parts[1]), Find(to), 30);
                 EngineLoop.RunSeconds(1f);
+                break;
+            case "pick": // issue 9: the open date or option picker answers
+                var choice = string.Join(" ", parts.Skip(1));
+                var picked = DateTime.TryParseExact(choice, "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out var date)
+                    ? NativePicker.Instance.PickDate(date) : NativePicker.Instance.PickOption(choice);
+                if (!picked) Console.WriteLine("[host] no picker open with that choice");
+                EngineLoop.RunSeconds(0.5f);
                 break;
             case "hold":
                 var rest = parts[2].Split(' ');

@@ -1,4 +1,4 @@
-// Stand-in for the NativePicker plug-in (the device's date picker, not rebuilt): a shown picker answers with the date that the host or a test picks (PickDate).
+// Stand-in for the NativePicker plug-in (the device's date and option pickers, not rebuilt): a shown picker answers with the date or the option that the host or a test picks (PickDate, PickOption).
 using System;
 using UnityEngine;
 
@@ -6,6 +6,8 @@ public class NativePicker
 {
     static NativePicker s_Instance;
     Action<long> m_OnDate;
+    Action<long> m_OnOption;
+    string[] m_Options;
 
     public static NativePicker Instance => s_Instance ?? (s_Instance = new NativePicker());
 
@@ -14,12 +16,31 @@ public class NativePicker
         m_OnDate = onSelected;
     }
 
-    /// <summary>Stand-in only: the user picks this date in the open picker.</summary>
-    public void PickDate(DateTime date)
+    public void ShowCustomPicker(Rect screenRect, string[] options, Action<long> onSelected)
+    {
+        m_Options = options;
+        m_OnOption = onSelected;
+    }
+
+    /// <summary>Stand-in only: the user picks this date in the open date picker. False when none is open.</summary>
+    public bool PickDate(DateTime date)
     {
         var onDate = m_OnDate;
         m_OnDate = null;
         onDate?.Invoke(new DateTimeOffset(DateTime.SpecifyKind(date, DateTimeKind.Utc)).ToUnixTimeSeconds());
+        return onDate != null;
+    }
+
+    /// <summary>Stand-in only: the user picks this option in the open option picker. False when none is open or it
+    /// does not offer that option.</summary>
+    public bool PickOption(string option)
+    {
+        var onOption = m_OnOption;
+        int index = m_Options == null ? -1 : Array.IndexOf(m_Options, option);
+        if (onOption == null || index < 0) return false;
+        m_OnOption = null;
+        onOption(index);
+        return true;
     }
 
     public static Rect GetScreenRect(GameObject target)
