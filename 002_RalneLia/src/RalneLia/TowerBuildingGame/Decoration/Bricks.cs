@@ -20,6 +20,10 @@ namespace RalneLia.TowerBuildingGame.Decoration
             CalculateBounds();
         }
 
+        public void Populate()
+        {
+        }
+
         void SetSticks()
         {
             if(stick1 == null || stick2 == null)

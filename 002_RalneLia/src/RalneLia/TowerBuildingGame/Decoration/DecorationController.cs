@@ -143,7 +143,7 @@ namespace RalneLia.TowerBuildingGame.Decoration
             wallDecorationOverlays.CreatePolicy();
         }
 
-        internal T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Component
+        internal T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace = false) where T : Component
         {
             // A null list is replaced by an empty one, so tracking works even if this runs before
             // the field is set.

@@ -74,7 +74,7 @@ namespace RalneLia.TowerBuildingGame.Decoration
                 return false;
             }
 
-            if (NeededFacilitator != DecorationCollider.FacilitatorTypes.None)
+            if (NeededFacilitator != DecorationCollider.FacilitatorTypes.NONE)
             {
                 if(facilitatorRequirements == FacilitatorMethods.Encapsulated)
                 {

@@ -84,6 +84,17 @@ namespace RalneLia.TowerBuildingGame.Decoration
             return sortedElemtents.First().LocalBounds;
         }
 
+        public Bounds Bounds()
+        {
+            // The bounds that hold every element's local bounds.
+            var bounds = elements.First().LocalBounds;
+            foreach (var element in elements)
+            {
+                bounds.Encapsulate(element.LocalBounds);
+            }
+            return bounds;
+        }
+
         internal Element GetNextItem()
         {
             // The upper bound of Random.Range for ints is exclusive, so every index is valid; an
