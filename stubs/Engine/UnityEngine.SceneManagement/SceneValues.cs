@@ -1,8 +1,8 @@
 // Stand-in for the values a Unity scene stores for its objects (an engine asset, not written): where a job needs them, a
 // root object's values ship as a data file Scenes/<scene>/<root object>.json under Resources (Game/Resources), and a
 // prefab's as a data file of the prefab's Resources path:
-//   { "<Component>": { fields }, "m_Children": [ { "m_Name": "Map", "m_LocalPosition": { "x": 0, "y": 0, "z": 0 },
-//     "<Component>": { fields }, "m_Children": [ ... ] } ] }
+//   { "<Component>": { fields }, "m_LocalPosition": { "x": 0, "y": 0, "z": -10 }, "m_Children": [ { "m_Name": "Map",
+//     "m_LocalPosition": { "x": 0, "y": 0, "z": 0 }, "<Component>": { fields }, "m_Children": [ ... ] } ] }
 // A key names a component of the object (added where the table didn't give it); its fields are read as JsonUtility reads
 // them (an asset as its Resources path), and a string where a component or GameObject is expected names an object of the
 // scene by its path from the root ("ParallaxController/Map/CakeGame"). The values go in before the blank placeholders, so
@@ -45,6 +45,7 @@ namespace UnityEngine.SceneManagement
 
         static void Build(GameObject go, JObject data, List<(GameObject, JObject)> filled, int depth)
         {
+            if (data["m_LocalPosition"] != null) go.transform.localPosition = JsonUtility.FromJson<Vector3>(data["m_LocalPosition"].ToString());
             var types = ComponentKeys(data).Select(p => EngineSerialization.FindType(p.Name)
                 ?? throw new ArgumentException($"Scene data: no component named {p.Name}")).Where(t => go.GetComponent(t) == null);
             EngineSerialization.BuildComponents(go, types, depth, false);
@@ -54,7 +55,6 @@ namespace UnityEngine.SceneManagement
                 var child = new GameObject((string)childData["m_Name"] ?? "GameObject", go.m_Scene);
                 child.transform.m_Parent = go.transform;
                 go.transform.m_Children.Add(child.transform);
-                if (childData["m_LocalPosition"] != null) child.transform.localPosition = JsonUtility.FromJson<Vector3>(childData["m_LocalPosition"].ToString());
                 Build(child, childData, filled, depth);
             }
         }
