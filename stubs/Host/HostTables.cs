@@ -50,6 +50,25 @@ public static class HostTables
         EngineSettings.Scenes["WorldMap"].Add("DradetoWidgetBehaviour DradetoHintDispatcher"); // issue 12
         EngineSettings.Scenes["WorldMap"].Add("WorldmapIntroVideoButton"); // issue 12
 
+        // issue 11: the tower game (its objects' values: Scenes/TowerBuildingGame/*.json) and its prefabs
+        EngineSettings.Scenes["TowerBuildingGame"] = new List<string> { "Camera TowerMoveCamera", "InputManager", "DecorationController", "TowerBase",
+            "TowerBuildingGameController", "MiniGameScoreWidget", "TowerBuildingHighscorePlacer", "PostGameTowerAdmiration", "BlockTransporterGraphics",
+            "LilliesLift", "BackButton" };
+        EngineSettings.Prefabs["FallingBlock"] = new[] { "SpriteRenderer", "Rigidbody2D" }; // issue 11
+        EngineSettings.Prefabs["PlacementParticles"] = new[] { "ParticleSystem" }; // issue 11
+        EngineSettings.Prefabs["PerfectHitParticles"] = new[] { "ParticleSystem" }; // issue 11
+        foreach (var element in new[] { "DefaultWindow", "WoodWindow", "CastleWindow", "PinkWindow", "Flag", "Plant" })
+            EngineSettings.Prefabs[element] = new[] { "Element" }; // issue 11: tower decorations
+
+        // issue 11: the trash game (its objects' values: Scenes/TrashGame/*.json), its items and bins
+        EngineSettings.Scenes["TrashGame"] = new List<string> { "Camera", "InputManager", "TrashGameController", "TrashItemKillCollider",
+            "MiniGameScoreWidget", "TrashBatteryWidget", "BackButton" };
+        foreach (var item in new[] { "Banana", "Phone", "Can", "Bottle", "Battery" })
+            EngineSettings.Prefabs[item] = new[] { "TrashItem" }; // issue 11: trash items
+        foreach (var bin in new[] { "BioBin", "ElectronicBin", "MetalBin", "PlasticBin" })
+            EngineSettings.Prefabs[bin] = new[] { "TrashItemReceiver" }; // issue 11: bins
+        EngineSettings.Prefabs["ToxicBin"] = new[] { "ChemistryTrashReceiver" }; // issue 11
+
         // Every popup prefab's root carries a canvas, its raycaster and the animation that shows and hides it.
         EngineSettings.PrefabParts["Popup"] = new[] { "Canvas", "GraphicRaycaster", "Animation" };
     }

@@ -51,6 +51,7 @@ namespace RalneLia.TrashGame
         public void OnReceiveItem(DraggableItem<TrashItem> item)
         {
             var trashItem = item as TrashItem;
+            trashItem.Delivered = true;
             bool match = trashItem.TrashType == BinType;
             PlayConsume(item, match);
         }

@@ -1,0 +1,112 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using MidaVel.PopupMediator;
+using RalneLia.MiniGameBase;
+using RalneLia.TowerBuildingGame;
+using RalneLia.TowerBuildingGame.Decoration;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>The tower building game, loaded from the booted world map through MiniGameController; a tap drops the
+    /// swinging block where the test has put it.</summary>
+    public class TowerTests : GameTest
+    {
+        static Child Child => AccountService.Child;
+
+        static TowerBuildingGameController Controller => Object.FindObjectOfType<TowerBuildingGameController>();
+
+        static List<BuildingBlock> Placed => Get<List<BuildingBlock>>(Controller, "placedBlocks");
+
+        static T Get<T>(object o, string field) => (T)o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
+
+        static bool IsOpen(string popup) => PopupMediator.Instance.ActivePopups.Any(p => p.name == popup);
+
+        static void StartTower(System.Action<Child> saved = null)
+        {
+            SaveReturningPlayer();
+            BootToWorldMap();
+            saved?.Invoke(Child);
+            MiniGameController.LoadMinigame(Resources.Load<MiniGameIdentity>("Minigames/TowerBuildingGame"));
+            EngineLoop.RunUntil(() => ActiveScene == "TowerBuildingGame" && !UnityEngine.SceneManagement.SceneManager.GetSceneByName("LoadScreen").IsValid(), 30f);
+            EngineLoop.RunSeconds(2f);
+        }
+
+        static void Tap(string name)
+        {
+            EngineInput.Tap(Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Last(g => g.name == name));
+            EngineLoop.RunSeconds(2f);
+        }
+
+        /// <summary>The player taps as the swinging block passes x.</summary>
+        static void Drop(float x)
+        {
+            var block = Controller.GetCurrentBlock().transform;
+            block.position = new Vector3(x, block.position.y, block.position.z);
+            EngineInput.Tap(new Vector2(960, 300));
+            EngineLoop.RunSeconds(0.5f);
+        }
+
+        [Fact]
+        public void Taps_stack_blocks_decorated_in_the_shop_s_theme_and_a_miss_ends_the_game_with_rewards_and_a_highscore()
+        {
+            int buns = 0;
+            StartTower(child => { child.boughtItems = new[] { "tower_castle" }; child.highscores["TowerBuildingGame"] = 1; buns = child.buns; });
+            Tap("tower_castle");
+            Tap("playbutton");
+            var towerBase = Object.FindObjectOfType<TowerBase>();
+            Assert.Same(Get<BuildingBlock>(towerBase, "castleStartingBlock"), TowerBase.Block);
+            Assert.Equal(new[] { "CastleBase" }, towerBase.transform.Cast<Transform>().Where(t => t.gameObject.activeSelf && t.name != "ViewBottom").Select(t => t.name));
+
+            Drop(0);
+            Drop(0.02f);
+            var wallpapers = Object.FindObjectsOfType<WallPaper>().Single(w => w.Theme == Themes.CastleTower).Wallpapers;
+            Assert.All(Placed.Take(2), b => Assert.Contains(Get<SpriteRenderer>(b.GetComponent<BuildingBlockDecorator>(), "background").sprite, wallpapers));
+            var windows = Object.FindObjectsOfType<Element>().Where(e => e.name == "CastleWindow(Clone)" && e.gameObject.activeInHierarchy).ToList();
+            Assert.Equal(Placed.Take(2).Select(b => b.GetBounds().center.y), windows.Select(w => w.transform.position.y).OrderBy(y => y));
+            Assert.Equal("2", Find<TMPro.TextMeshProUGUI>("currentScoreObject").text);
+
+            Drop(8f);
+            Assert.Same(Resources.Load<Sprite>("Tower/CastleTower/roof"), Get<SpriteRenderer>(Placed[2], "wallRenderer").sprite);
+            EngineLoop.RunUntil(() => IsOpen("BunRewardPopup"), 15f);
+            Assert.True(IsOpen("BunRewardPopup"));
+            Assert.Equal(2, System.Convert.ToInt32(Child.highscores["TowerBuildingGame"]));
+            Assert.True(BunGenerator.BunsEarnedLastGame > 0);
+            Assert.Equal(buns + BunGenerator.BunsEarnedLastGame, Child.buns);
+            Assert.DoesNotContain(Errors, e => !e.StartsWith("Could not play"));
+        }
+
+        [Fact]
+        public void A_perfect_drop_keeps_the_width_an_overhang_is_cut_off_the_speed_rises_and_too_small_a_block_ends_the_game()
+        {
+            StartTower();
+            Tap("playbutton");
+            var identity = (TowerBuildingGameIdentity)Controller.gameModel.GameData.GameIdentity;
+
+            Drop(0);
+            Assert.Equal(3f, Placed[0].GetWidth(), 3);
+            var particles = Placed[0].GetComponentsInChildren<ParticleSystem>().Single(p => p.name == "PerfectHitParticles(Clone)");
+            Assert.Equal(3f, particles.main.startSizeX.constant, 3);
+
+            // 1 over the right edge: more than the overshoot threshold, so it is cut off flush with the block below.
+            Drop(1f);
+            Assert.Equal(2f, Placed[1].GetWidth(), 3);
+            Assert.Equal(0.5f, Placed[1].transform.position.x, 3);
+            Assert.Contains(Object.FindObjectsOfType<SpriteRenderer>(), r => r.name == "FallingBlock(Clone)" && Mathf.Approximately(r.size.x, 1f));
+
+            // 0.3 over: within the threshold, the block stays as it was dropped.
+            Drop(0.8f);
+            Assert.Equal(2f, Placed[2].GetWidth(), 3);
+            Assert.Equal(0.8f, Placed[2].transform.position.x, 3);
+            Assert.Equal(Mathf.Lerp(0.5f, 10f, 3 / 50f), identity.Speed, 4);
+            Assert.False(Get<bool>(Controller, "gameOver"));
+
+            // 1.6 over a 2 wide block leaves 0.4, under the minimum size.
+            Drop(2.4f);
+            Assert.True(Get<bool>(Controller, "gameOver"));
+            Assert.Equal("3", Find<TMPro.TextMeshProUGUI>("currentScoreObject").text);
+        }
+    }
+}
