@@ -34,7 +34,9 @@ namespace UnityEngine
         {
             if (string.IsNullOrEmpty(path)) return null;
             if (s_Cache.TryGetValue((path, type), out var cached) && cached) return cached;
-            var asset = LoadNew(path, type);
+            // One asset, whichever of its types it is asked for by (a ScriptableObject by its base class, say).
+            var loaded = s_Cache.FirstOrDefault(p => p.Key.Item1 == path && p.Value && type.IsInstanceOfType(p.Value) && p.Value is ScriptableObject).Value;
+            var asset = loaded ?? LoadNew(path, type);
             if (asset != null) s_Cache[(path, type)] = asset;
             return asset;
         }
