@@ -63,8 +63,8 @@ public static class Program
                 UniWebView.ReceiveMessage(parts[1]);
                 EngineLoop.RunSeconds(0.5f);
                 break;
-            case "click":
-                EngineInput.Tap(Find(parts[1]));
+            case "click": // issue 10: a name may hold spaces (a memory card's "row: 0, column:1")
+                EngineInput.Tap(Find(string.Join(" ", parts.Skip(1))));
                 EngineLoop.RunSeconds(1f);
                 break;
             case "type":
@@ -99,7 +99,7 @@ public static class Program
     static GameObject Find(string name)
     {
         var found = Object.FindObjectsOfType<Transform>().Select(t => t.gameObject)
-            .Where(g => g.name == name || Path(g).EndsWith("/" + name)).ToList();
+            .Where(g => g.name == name || ("/" + Path(g)).EndsWith("/" + name)).ToList();
         if (found.Count == 0) throw new ArgumentException("no active object called " + name);
         return found.Last();
     }

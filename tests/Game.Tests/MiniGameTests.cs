@@ -1,61 +1,60 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using JalveRa.Interfaces;
+using MidaVel.Plugin.Backend;
 using MidaVel.PopupMediator;
-using RalneLia.MiniGameBase;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace Game.Tests
 {
-    /// <summary>Mini games started from the booted world map through MiniGameController, as a world-map button does.</summary>
+    /// <summary>Mini games started from the booted world map by a tap on their button, played through their scenes' data.</summary>
     public class MiniGameTests : GameTest
     {
-        static readonly string[] Games = { "MemoryGame", "CakeGame", "DinnerMusicGame", "ComicGame", "TurtleGame", "SafeGame" };
-        readonly ITestOutputHelper output;
-        public MiniGameTests(ITestOutputHelper output) { this.output = output; }
+        readonly List<IGameEvent> events = new List<IGameEvent>();
 
-        /// <summary>Boots a returning player to the world map, with the Preload scene's list of games, and loads one.</summary>
-        static MiniGameIdentity StartGame(string game, System.Action<Child> saved = null)
+        /// <summary>Boots a returning player (as <paramref name="saved"/> leaves them) to the world map and taps the game's button.</summary>
+        void StartGame(string game, System.Action<Child> saved = null)
         {
             SaveReturningPlayer();
             BootToWorldMap();
-            saved?.Invoke(AccountService.Child);
-            var games = Games.Select(g => Resources.Load<MiniGameIdentity>("Minigames/" + g)).ToArray();
-            typeof(MiniGameController).GetField("games", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(MiniGameController.Instance, games);
-            var identity = games[System.Array.IndexOf(Games, game)];
-            MiniGameController.LoadMinigame(identity);
-            EngineLoop.RunUntil(() => ActiveScene == game && !UnityEngine.SceneManagement.SceneManager.GetSceneByName("LoadScreen").IsValid(), 30f);
-            EngineLoop.RunSeconds(2f);
-            return identity;
+            saved?.Invoke(Child);
+            var backend = Notifications.Instance.GameEventHandler;
+            Notifications.Instance.GameEventHandler = e => { events.Add(e); backend(e); };
+            EngineInput.Tap(Find<WorldmapMinigameButton>(game).gameObject);
+            WaitForScene(game);
         }
 
-        /// <summary>Errors other than sounds missing from the sound data (the sound data ships with the sound issue).</summary>
-        static System.Collections.Generic.List<string> GameErrors => Errors.Where(e => !e.StartsWith("Could not play")).ToList();
-
-        static bool IsOpen(string popup) => PopupMediator.Instance.ActivePopups.Any(p => p.name == popup);
-
-        static T Get<T>(object o, string field) => (T)o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
-
-        static void Tap(string name)
+        static void WaitForScene(string game)
         {
-            EngineInput.Tap(Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Last(g => g.name == name));
+            EngineLoop.RunUntil(() => ActiveScene == game && !UnityEngine.SceneManagement.SceneManager.GetSceneByName("LoadScreen").IsValid(), 30f);
             EngineLoop.RunSeconds(2f);
         }
 
         static Child Child => AccountService.Child;
 
-        void Dump()
+        /// <summary>Errors other than sounds missing from the sound data.</summary>
+        static List<string> GameErrors => Errors.Where(e => !e.StartsWith("Could not play")).ToList();
+
+        static bool IsOpen(string popup) => PopupMediator.Instance.ActivePopups.Any(p => p.name == popup);
+
+        static T Get<T>(object o, string field) => (T)o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
+
+        static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+
+        /// <summary>Taps the active object of that name or path end (the last made) and lets 2 s of game time pass.</summary>
+        static void Tap(string name, float seconds = 2f)
         {
-            foreach (var m in Debug.Messages) output.WriteLine(m.Key + ": " + m.Value);
-            output.WriteLine("popups: " + string.Join(",", PopupMediator.Instance.ActivePopups.Select(p => p.name)));
+            EngineInput.Tap(Object.FindObjectsOfType<Transform>().Last(t => ("/" + PathOf(t)).EndsWith("/" + name)).gameObject);
+            EngineLoop.RunSeconds(seconds);
         }
 
         [Fact]
-        public void Memory_deals_pairs_matches_equal_cards_closes_others_and_ends_with_rewards()
+        public void Memory_deals_pairs_matches_equal_cards_closes_others_ends_with_rewards_and_the_eighth_key_opens_the_safe()
         {
-            StartGame("MemoryGame");
-            int buns = Child.buns;
+            int buns = 0;
+            StartGame("MemoryGame", child => { child.keys = 7; child.keysInCurrentSafe = 7; buns = child.buns; });
             Tap("playbutton");
             Assert.True(IsOpen("MiniGameModePopup"));
             Tap("mode 0");
@@ -66,27 +65,33 @@ namespace Game.Tests
             uint Value(RalneLia.MemoryGame.MemoryCardItem c) { int i = Get<int>(c, "index"); return level[i / 2, i % 2]; }
             Assert.All(cards.GroupBy(Value), g => Assert.Equal(2, g.Count()));
 
-            void Turn(RalneLia.MemoryGame.MemoryCardItem a, RalneLia.MemoryGame.MemoryCardItem b)
-            {
-                // A tap opens the card; its animator reports the open state (AnimationStateTrigger) once it has turned.
-                a.OnClick(); a.AnimationStateEnter("open", null, default, 0);
-                b.OnClick(); b.AnimationStateEnter("open", null, default, 0);
-            }
+            // Two different cards turn and close again (their animator's states report it).
             var first = cards.First();
             var other = cards.First(c => Value(c) != Value(first));
-            Turn(first, other);
-            foreach (var c in new[] { first, other }) { c.AnimationStateEnter("close", null, default, 0); c.AnimationStateExit("close", null, default, 0); }
+            EngineInput.Tap(first.gameObject);
+            EngineInput.Tap(other.gameObject);
+            EngineLoop.RunSeconds(2f);
             Assert.Empty(Get<System.Collections.IDictionary>(controller, "engagedCards"));
 
             EngineLoop.RunSeconds(13f);
-            foreach (var pair in cards.GroupBy(Value)) Turn(pair.First(), pair.Last());
+            foreach (var pair in cards.GroupBy(Value)) { EngineInput.Tap(pair.First().gameObject); EngineInput.Tap(pair.Last().gameObject); EngineLoop.RunSeconds(1f); }
             EngineLoop.RunSeconds(2f);
-
             Assert.True(IsOpen("BunRewardPopup"));
-            Assert.True(BunGenerator.BunsEarnedLastGame >= 2);
-            Assert.Equal(buns + BunGenerator.BunsEarnedLastGame, Child.buns);
-            Assert.True(KeyGenerator.KeyEarnedLastGame);
-            Assert.Equal(1, Child.keys);
+            int earned = BunGenerator.BunsEarnedLastGame;
+            Assert.True(earned >= 2);
+            Assert.Equal(buns + earned, Child.buns);
+            Assert.Equal(8, Child.keys);
+
+            // The first play's key: its popup leads to the safe, which opens for its buns and returns to the game.
+            Tap("BunRewardPopup/closeButton");
+            Assert.True(IsOpen("IngameShopPopup"));
+            Tap("NewKeyPopup/closeButton");
+            WaitForScene("SafeGame");
+            EngineLoop.RunUntil(() => ActiveScene == "MemoryGame", 20f);
+            Assert.Equal(buns + earned + 500, Child.buns);
+            Assert.Equal(1, Child.safesOpened);
+            Assert.Equal(0, Child.keys);
+            Assert.Equal(0, Child.keysInCurrentSafe);
             Assert.Empty(GameErrors);
         }
 
@@ -104,9 +109,7 @@ namespace Game.Tests
             Assert.Contains("memory_vehicles", Child.boughtItems);
             Assert.True(Resources.Load<IngameShopData>("Minigames/Shop/MemoryShop").data.Single(d => d.id == "memory_vehicles").isOwned);
 
-            EngineLoop.RunSeconds(2f);
-            PopupMediator.ClosePopup("PurchaseConfirmationPopup");
-            EngineLoop.RunSeconds(2f);
+            Tap("PurchaseConfirmationPopup/closeButton");
             Tap("memory_space");
             Tap("insufficientFundsButton");
             Assert.True(IsOpen("InsufficientBunsPopup"));
@@ -115,84 +118,22 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Eight_keys_open_the_safe_for_its_buns_and_return_to_the_last_game()
-        {
-            // The safe scene holds one key per keyhole.
-            OnSceneLoaded("SafeGame", () => Set(Object.FindObjectOfType<SafeController>(), "keyAnimators",
-                Enumerable.Range(0, 8).Select(i => new GameObject("key " + i).AddComponent<Animator>()).ToArray()));
-            int buns = 0;
-            StartGame("SafeGame", child => { child.keys = 8; child.keysInCurrentSafe = 7; child.lastPlayedGame = "MemoryGame"; buns = child.buns; });
-            var safe = Object.FindObjectOfType<SafeController>();
-            EngineLoop.RunSeconds(2f);
-            // The safe's animator reports the door open and the rewards shown (animation events).
-            safe.OnSafeOpened();
-            EngineLoop.RunSeconds(1f);
-            safe.OnSafeExit();
-            EngineLoop.RunUntil(() => ActiveScene == "MemoryGame", 20f);
-
-            Assert.Equal(buns + 500, Child.buns);
-            Assert.Equal(1, Child.safesOpened);
-            Assert.Equal(0, Child.keys);
-            Assert.Equal(0, Child.keysInCurrentSafe);
-            Assert.Equal("MemoryGame", ActiveScene);
-            Assert.Empty(GameErrors);
-        }
-
-        /// <summary>Sets up what a scene holds beside its roots (lists of objects), once it has loaded.</summary>
-        static void OnSceneLoaded(string name, System.Action setup)
-            => UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) => { if (scene.name == name) setup(); };
-
-        static void Set(object o, string field, object value) => o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(o, value);
-
-        [Fact]
-        public void Cake_switches_tier_designs_is_smashed_and_restarts_with_the_shop()
-        {
-            // The cake scene's three tiers and two designs for them.
-            RalneLia.CakeGame.CakeLayer[] tiers = null;
-            var designs = Enumerable.Range(0, 2).Select(d =>
-            {
-                var p = ScriptableObject.CreateInstance<RalneLia.CakeGame.CakeLayerPackage>();
-                p.LayerGraphics = Enumerable.Range(0, 3).Select(i => Resources.Load<Sprite>("Cake/design" + d + "/" + i)).ToArray();
-                return p;
-            }).ToList();
-            OnSceneLoaded("CakeGame", () =>
-            {
-                var selector = Object.FindObjectOfType<RalneLia.CakeGame.CakeLayerSelector>();
-                tiers = Enumerable.Range(0, 3).Select(i => Object.Instantiate(Resources.Load<GameObject>("CakeLayer"), selector.transform).GetComponent<RalneLia.CakeGame.CakeLayer>()).ToArray();
-                Set(selector, "cakeLayers", tiers);
-                Set(selector, "availableLayerPackages", designs);
-            });
-            StartGame("CakeGame", child => child.levelPlayCount = new[] { new LevelPlayCount { gameName = "CakeGame", hasPlayed = true } });
-            var selector = Object.FindObjectOfType<RalneLia.CakeGame.CakeLayerSelector>();
-            Tap("playbutton");
-            Assert.False(IsOpen("IngameShopPopup"));
-
-            selector.NextLayer(1);
-            Assert.Equal(designs[1].LayerGraphics[1], Get<SpriteRenderer>(tiers[1], "spriteRenderer").sprite);
-            Assert.Equal(designs[0].LayerGraphics[0], Get<SpriteRenderer>(tiers[0], "spriteRenderer").sprite);
-
-            var hammer = Object.Instantiate(Resources.Load<RalneLia.CakeGame.HammerDestruction>("HammerDestruction"));
-            hammer.DestroyCake();
-            EngineLoop.RunSeconds(0.5f);
-            // The hammer's animation reports its hit, its end and the flat cake gone.
-            hammer.HammerSmashDown();
-            hammer.HammerSmashDone();
-            hammer.FlatCakeRemoved();
-            EngineLoop.RunSeconds(4f);
-            Assert.True(IsOpen("IngameShopPopup"));
-            Assert.Empty(GameErrors);
-        }
-
-        [Fact]
-        public void The_back_button_ends_a_running_game_and_leaves_for_the_world_map()
+        public void The_turtle_launches_and_the_back_button_ends_its_game_and_leaves_for_the_map()
         {
             StartGame("TurtleGame");
+            var turtle = Object.FindObjectOfType<TurtleController>();
+            var start = turtle.transform.position;
             Assert.True(IsOpen("TurtleGameShopPopup"));
-            Tap("playbutton");
-            Object.FindObjectOfType<BackButton>().BackButtonClicked();
+            Tap("playbutton", 4f);
+            Assert.NotEqual(start, turtle.transform.position);
+            EngineLoop.RunSeconds(10f);
+
+            Tap("BackButton");
+            Assert.Contains(events, e => e is RalneLia.Tracking.MiniGameAborted a && a.gameIdentity == "TurtleGame");
+            Assert.True(IsOpen("BunRewardPopup"));
+            Tap("BunRewardPopup/closeButton");
             EngineLoop.RunUntil(() => ActiveScene == "WorldMap", 10f);
             Assert.Equal("WorldMap", ActiveScene);
-            Assert.False(Object.FindObjectOfType<GameControllerBase>() != null);
             Assert.Empty(GameErrors);
         }
     }

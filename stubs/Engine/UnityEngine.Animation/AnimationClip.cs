@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's AnimationClip (UnityEngine, AnimationModule): a clip with a name and a length that
-// samples nothing; a blank placeholder clip lasts one second.
+// samples nothing; a blank placeholder clip lasts one second. AnimationEvent: a call a clip makes at a time of it.
 namespace UnityEngine
 {
     public partial class AnimationClip
@@ -15,5 +15,13 @@ namespace UnityEngine
         public bool legacy { get; set; }
 
         public void SampleAnimation(GameObject go, float time) { }
+    }
+
+    [System.Serializable]
+    public class AnimationEvent
+    {
+        public float time;
+        public string functionName;
+        public string stringParameter;
     }
 }

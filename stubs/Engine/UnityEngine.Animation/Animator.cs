@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's Animator (UnityEngine, AnimationModule): remembers its parameters, plays nothing, and
-// walks the state graph of its controller so that StateMachineBehaviours see their states entered and exited.
+// walks the state graph of its controller so that StateMachineBehaviours see their states entered and exited and the
+// animation events of a state's clip reach the scripts on its GameObject.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -100,6 +101,9 @@ namespace UnityEngine
         // The frame loop's update (a message method of this component).
         void Update() { Step(Time.deltaTime); }
 
+        // As in Unity, a disabled animator starts over from its default state with cleared parameters when enabled again.
+        void OnDisable() { Rebind(); }
+
         // One step of the plain rule: the default state is entered first; a state asked for by Play is entered (the
         // one before it exited); the current state's time runs on; then at most one transition whose conditions
         // hold (and whose exit time is reached) is taken, using up its triggers.
@@ -116,7 +120,9 @@ namespace UnityEngine
                 var first = States()[0];
                 Enter(first, first.Key.Hash, 0f);
             }
+            var before = m_CurrentTime;
             m_CurrentTime += deltaTime * speed * (m_Current != null ? m_Current.speed : 1f);
+            if (FireEvents(before)) return;
             if (m_Controller == null || m_Controller.transitions == null || !m_Entered) return;
 
             var normalized = m_CurrentTime / LengthOf(m_Current);
@@ -133,6 +139,20 @@ namespace UnityEngine
                 Enter(target, StringToHash(t.to), 0f);
                 return;
             }
+        }
+
+        // The clip's animation events passed in this step call the method of that name on the scripts of this GameObject
+        // (with the event's string); true when one of them left the state or disabled the animator.
+        bool FireEvents(float before)
+        {
+            var state = m_Current;
+            foreach (var e in state?.events ?? new AnimationEvent[0])
+            {
+                if (e.time < before || e.time >= m_CurrentTime) continue;
+                gameObject.SendMessage(e.functionName, e.stringParameter);
+                if (m_Current != state || !isActiveAndEnabled) return true;
+            }
+            return false;
         }
 
         bool Holds(RuntimeAnimatorController.Condition c)

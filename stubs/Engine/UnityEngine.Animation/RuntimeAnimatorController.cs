@@ -9,7 +9,8 @@ using Newtonsoft.Json.Linq;
 namespace UnityEngine
 {
     /// <summary>The graph of one layer, as a data file under Game/Resources gives it (the stand-in's own format):
-    /// { "states": [{ "name", "length", "speed", "behaviours": [{ "type": "SomeBehaviour", ...its fields }] }],
+    /// { "states": [{ "name", "length", "speed", "behaviours": [{ "type": "SomeBehaviour", ...its fields }],
+    ///                "events": [{ "time" (seconds into the state), "functionName", "stringParameter" }] (its clip's events) }],
     ///   "transitions": [{ "from" (empty: any state), "to", "hasExitTime", "exitTime",
     ///                     "conditions": [{ "parameter", "mode": If|IfNot|Greater|Less|Equals|NotEqual, "threshold" }] }] }.
     /// The first state is the default state.</summary>
@@ -23,6 +24,7 @@ namespace UnityEngine
             public float speed = 1f;
             [JsonConverter(typeof(BehavioursConverter))]
             public StateMachineBehaviour[] behaviours;
+            public AnimationEvent[] events;
             internal int Hash => Animator.StringToHash(name);
         }
 

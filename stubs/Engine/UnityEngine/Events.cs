@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine.Events, CoreModule): UnityEvent and UnityAction with runtime listeners, and
-// the persistent calls that a scene wires (a method without arguments on a target; given in a scene's data, SceneValues).
+// the persistent calls that a scene wires (a method on a target, without an argument or with the one the call gives; given
+// in a scene's data, SceneValues).
 using System;
 using System.Collections.Generic;
 
@@ -24,18 +25,34 @@ namespace UnityEngine.Events
             foreach (var call in m_PersistentCalls ?? new PersistentCall[0])
             {
                 var target = call.m_Target is GameObject go ? go.GetComponent(EngineSerialization.FindType(call.m_TargetAssemblyTypeName)) : call.m_Target;
-                (target as MonoBehaviour)?.InvokeByName(call.m_MethodName, null);
+                (target as MonoBehaviour)?.InvokeByName(call.m_MethodName, call.Argument);
             }
         }
     }
 
-    /// <summary>A call wired in the inspector: the target (a GameObject: its script of that type) and the method's name.</summary>
+    /// <summary>A call wired in the inspector: the target (a GameObject: its script of that type), the method's name and
+    /// the argument its mode names (3 int, 4 float, 5 string, 6 bool; else none).</summary>
     [Serializable]
     class PersistentCall
     {
         [SerializeField] internal Object m_Target;
         [SerializeField] internal string m_TargetAssemblyTypeName;
         [SerializeField] internal string m_MethodName;
+        [SerializeField] internal int m_Mode;
+        [SerializeField] internal ArgumentCache m_Arguments;
+
+        internal object Argument => m_Arguments == null ? null
+            : m_Mode == 3 ? m_Arguments.m_IntArgument : m_Mode == 4 ? m_Arguments.m_FloatArgument
+            : m_Mode == 5 ? m_Arguments.m_StringArgument : m_Mode == 6 ? (object)m_Arguments.m_BoolArgument : null;
+    }
+
+    [Serializable]
+    class ArgumentCache
+    {
+        [SerializeField] internal int m_IntArgument;
+        [SerializeField] internal float m_FloatArgument;
+        [SerializeField] internal string m_StringArgument;
+        [SerializeField] internal bool m_BoolArgument;
     }
 
     [Serializable]
