@@ -118,6 +118,29 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void Cake_tiers_switch_design_toppings_go_on_the_cake_the_hammer_smashes_it_and_the_game_restarts_with_the_shop()
+        {
+            StartGame("CakeGame");
+            Tap("playbutton");
+            var tier = Find<RalneLia.CakeGame.CakeLayer>("layer1");
+            var designs = new[] { "Plain", "Chocolate" }.Select(d => Resources.Load<RalneLia.CakeGame.CakeLayerPackage>("Minigames/Cake/Tiers/" + d)).ToArray();
+            Assert.Same(designs[0].LayerGraphics[1], tier.GetComponent<SpriteRenderer>().sprite);
+            Tap("nextTier1");
+            Assert.Same(designs[1].LayerGraphics[1], tier.GetComponent<SpriteRenderer>().sprite);
+            Assert.Same(designs[0].LayerGraphics[0], Find<SpriteRenderer>("layer0").sprite);
+
+            EngineInput.Drag(Find<Transform>("Candle(Clone)").gameObject, Find<Transform>("layer0").gameObject);
+            Assert.Equal("layer0", Object.FindObjectOfType<RalneLia.CakeGame.CakeItem>().transform.parent.name);
+
+            Tap("hammerButton", 6f);
+            Assert.Null(Object.FindObjectOfType<RalneLia.CakeGame.CakeItem>());
+            Assert.True(IsOpen("BunRewardPopup"));
+            Tap("BunRewardPopup/closeButton");
+            Assert.True(IsOpen("IngameShopPopup"));
+            Assert.Empty(GameErrors);
+        }
+
+        [Fact]
         public void The_turtle_launches_and_the_back_button_ends_its_game_and_leaves_for_the_map()
         {
             StartGame("TurtleGame");

@@ -2,7 +2,7 @@
 // root object's values ship as a data file Scenes/<scene>/<root object>.json under Resources (Game/Resources), and a
 // prefab's as a data file of the prefab's Resources path:
 //   { "<Component>": { fields }, "m_Children": [ { "m_Name": "Map", "m_LocalPosition": { "x": 0, "y": 0, "z": 0 },
-//     "<Component>": { fields }, "m_Children": [ ... ] } ] }
+//     "m_IsActive": false (a child that starts inactive), "<Component>": { fields }, "m_Children": [ ... ] } ] }
 // A key names a component of the object (added where the table didn't give it); its fields are read as JsonUtility reads
 // them (an asset as its Resources path), and a string where a component or GameObject is expected names an object of the
 // scene by its path from the root ("ParallaxController/Map/CakeGame"). The values go in before the blank placeholders, so
@@ -56,6 +56,7 @@ namespace UnityEngine.SceneManagement
                 go.transform.m_Children.Add(child.transform);
                 if (childData["m_LocalPosition"] != null) child.transform.localPosition = JsonUtility.FromJson<Vector3>(childData["m_LocalPosition"].ToString());
                 Build(child, childData, filled, depth);
+                if (childData["m_IsActive"]?.Value<bool>() == false) child.SetActive(false);
             }
         }
 

@@ -74,7 +74,8 @@ namespace UnityEngine
         }
 
         /// <summary>A prefab asset by name: a GameObject (outside every scene) carrying the components the prefab table
-        /// gives for that name, or the component of that name; with the values of its data file (SceneValues).</summary>
+        /// gives for that name, or the component of that name (or else those its data file names); with the values of its
+        /// data file (SceneValues).</summary>
         internal static GameObject LoadPrefab(string name, string dataFile = null)
         {
             IEnumerable<Type> types;
@@ -83,8 +84,9 @@ namespace UnityEngine
             else
             {
                 var t = EngineSerialization.FindType(name);
-                if (t == null || !typeof(Component).IsAssignableFrom(t) || t.IsAbstract) return null;
-                types = new[] { t };
+                if (t != null && typeof(Component).IsAssignableFrom(t) && !t.IsAbstract) types = new[] { t };
+                else if (dataFile != null && dataFile.EndsWith(".json")) types = new Type[0]; // its data file names its components
+                else return null;
             }
             var parts = types.SelectMany(BaseTypes).SelectMany(b => EngineSettings.PrefabParts.TryGetValue(b.Name, out var p) ? p : new string[0])
                 .Select(n => EngineSerialization.FindType(n) ?? throw new ArgumentException($"Prefab parts: no component named {n}"));
