@@ -24,7 +24,7 @@ public static class HostTables
         EngineSettings.Scenes["WorldMap"] = new List<string> { "Camera" };
         EngineSettings.Scenes["MemoryGame"] = new List<string> { "Camera", "InputManager", "MemoryGameController", "BackButton" }; // issue 10
         EngineSettings.Scenes["CakeGame"] = new List<string> { "Camera", "InputManager", "CakeGameController", "BackButton" }; // issue 10
-        EngineSettings.Scenes["DinnerMusicGame"] = new List<string> { "Camera", "DinnerGameController", "DinnerMusicRecorder" }; // issue 10
+        EngineSettings.Scenes["DinnerMusicGame"] = new List<string> { "Camera", "InputManager", "DinnerGameController", "DinnerMusicRecorder", "BackButton" }; // issue 10
         EngineSettings.Scenes["ComicGame"] = new List<string> { "Camera", "ComicGameController", "BackButton" }; // issue 10
         EngineSettings.Scenes["TurtleGame"] = new List<string> { "Camera", "TurtleGameController", "TurtleController", "BackButton" }; // issue 10
         EngineSettings.Scenes["SafeGame"] = new List<string> { "Camera", "SafeGameController" }; // issue 10

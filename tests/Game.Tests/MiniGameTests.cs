@@ -141,6 +141,32 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void Dinner_feeding_sets_a_voice_a_key_plays_its_note_and_the_recorder_plays_back_what_it_recorded()
+        {
+            StartGame("DinnerMusicGame");
+            Tap("playbutton");
+            var singer = Find<RalneLia.DinnerMusic.DinnerCharacter>("character1");
+            var voice = singer.GetComponent<AudioSource>();
+            EngineInput.Drag(Find<Transform>("Broccoli(Clone)").gameObject, singer.gameObject);
+            Assert.Equal(DinnerItem.CharacterVoiceType.Fart, singer.VoiceType);
+            Assert.Same(Resources.Load<AudioClip>("Minigames/Dinner/Fart/D"), voice.clip);
+
+            var played = new List<string>();
+            RalneLia.DinnerMusic.DinnerCharacter.OnCharacterNoteDown += c => played.Add(c.name);
+            Tap("recordButton");
+            EngineInput.Hold(singer.gameObject, 0.5f, false);
+            EngineLoop.RunSeconds(0.2f);
+            Assert.True(voice.isPlaying);
+            EngineLoop.RunSeconds(1f);
+            Tap("character0");
+            Tap("recordButton");
+            played.Clear();
+            Tap("playbackButton", 4f);
+            Assert.Equal(new[] { "character1", "character0" }, played.Take(2));
+            Assert.Empty(GameErrors);
+        }
+
+        [Fact]
         public void The_turtle_launches_and_the_back_button_ends_its_game_and_leaves_for_the_map()
         {
             StartGame("TurtleGame");
