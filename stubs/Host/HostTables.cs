@@ -19,13 +19,14 @@ public static class HostTables
         EngineSettings.Scenes["Preload"].Add("MiniGameController"); // issue 10
         EngineSettings.Scenes["Preload"].Add("BunGenerator"); // issue 10
         EngineSettings.Scenes["Preload"].Add("KeyGenerator"); // issue 10
+        EngineSettings.Scenes["Preload"].Add("ComicPreloader"); // issue 10: caches the comic sheet for the bookcase
         EngineSettings.Scenes["LoadScreen"] = new List<string> { "Camera", "LoadingBar" };
         EngineSettings.Scenes["LoginScene"] = new List<string> { "Camera" };
         EngineSettings.Scenes["WorldMap"] = new List<string> { "Camera" };
         EngineSettings.Scenes["MemoryGame"] = new List<string> { "Camera", "InputManager", "MemoryGameController", "BackButton" }; // issue 10
         EngineSettings.Scenes["CakeGame"] = new List<string> { "Camera", "InputManager", "CakeGameController", "BackButton" }; // issue 10
         EngineSettings.Scenes["DinnerMusicGame"] = new List<string> { "Camera", "InputManager", "DinnerGameController", "DinnerMusicRecorder", "BackButton" }; // issue 10
-        EngineSettings.Scenes["ComicGame"] = new List<string> { "Camera", "ComicGameController", "BackButton" }; // issue 10
+        EngineSettings.Scenes["ComicGame"] = new List<string> { "Camera", "InputManager", "ComicGameController", "BackButton" }; // issue 10
         EngineSettings.Scenes["TurtleGame"] = new List<string> { "Camera", "TurtleGameController", "TurtleController", "BackButton" }; // issue 10
         EngineSettings.Scenes["SafeGame"] = new List<string> { "Camera", "SafeGameController" }; // issue 10
 

@@ -167,6 +167,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void Comics_the_bookcase_lists_the_sheet_s_comics_and_one_read_to_its_end_is_recorded_read()
+        {
+            StartGame("ComicGame");
+            var books = Object.FindObjectsOfType<ComicBook>().OrderBy(b => Get<TMPro.TextMeshPro>(b, "comicNumber").text).ToArray();
+            Assert.Equal(new[] { "comic1.mp4", "comic2.mp4", "comic3.mp4" }, books.Select(b => ComicBook.GetComicKey(Get<string>(b, "videoUrl"))));
+
+            EngineInput.Tap(books[1].gameObject);
+            EngineLoop.RunSeconds(4f);
+            var url = Get<string>(books[1], "videoUrl");
+            Assert.Contains(events, e => e is ReadComicEvent r && r.comicUrl == url);
+            Assert.Equal(new[] { url }, Child.readComics);
+            Assert.True(Get<GameObject>(books[1], "checkMark").activeSelf);
+            Assert.False(Get<GameObject>(books[0], "checkMark").activeSelf);
+            Assert.Empty(GameErrors);
+        }
+
+        [Fact]
         public void The_turtle_launches_and_the_back_button_ends_its_game_and_leaves_for_the_map()
         {
             StartGame("TurtleGame");
