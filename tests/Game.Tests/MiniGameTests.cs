@@ -34,9 +34,6 @@ namespace Game.Tests
 
         static Child Child => AccountService.Child;
 
-        /// <summary>Errors other than sounds missing from the sound data.</summary>
-        static List<string> GameErrors => Errors.Where(e => !e.StartsWith("Could not play")).ToList();
-
         static bool IsOpen(string popup) => PopupMediator.Instance.ActivePopups.Any(p => p.name == popup);
 
         static T Get<T>(object o, string field) => (T)o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
@@ -92,7 +89,7 @@ namespace Game.Tests
             Assert.Equal(1, Child.safesOpened);
             Assert.Equal(0, Child.keys);
             Assert.Equal(0, Child.keysInCurrentSafe);
-            Assert.Empty(GameErrors);
+            Assert.Empty(Errors);
         }
 
         [Fact]
@@ -114,7 +111,7 @@ namespace Game.Tests
             Tap("insufficientFundsButton");
             Assert.True(IsOpen("InsufficientBunsPopup"));
             Assert.Equal(50, Child.buns);
-            Assert.Empty(GameErrors);
+            Assert.Empty(Errors);
         }
 
         [Fact]
@@ -137,7 +134,7 @@ namespace Game.Tests
             Assert.True(IsOpen("BunRewardPopup"));
             Tap("BunRewardPopup/closeButton");
             Assert.True(IsOpen("IngameShopPopup"));
-            Assert.Empty(GameErrors);
+            Assert.Empty(Errors);
         }
 
         [Fact]
@@ -163,7 +160,7 @@ namespace Game.Tests
             played.Clear();
             Tap("playbackButton", 4f);
             Assert.Equal(new[] { "character1", "character0" }, played.Take(2));
-            Assert.Empty(GameErrors);
+            Assert.Empty(Errors);
         }
 
         [Fact]
@@ -180,7 +177,7 @@ namespace Game.Tests
             Assert.Equal(new[] { url }, Child.readComics);
             Assert.True(Get<GameObject>(books[1], "checkMark").activeSelf);
             Assert.False(Get<GameObject>(books[0], "checkMark").activeSelf);
-            Assert.Empty(GameErrors);
+            Assert.Empty(Errors);
         }
 
         [Fact]
@@ -200,7 +197,7 @@ namespace Game.Tests
             Tap("BunRewardPopup/closeButton");
             EngineLoop.RunUntil(() => ActiveScene == "WorldMap", 10f);
             Assert.Equal("WorldMap", ActiveScene);
-            Assert.Empty(GameErrors);
+            Assert.Empty(Errors);
         }
     }
 }
