@@ -93,6 +93,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void Memory_turns_no_third_card_while_two_are_turning()
+        {
+            StartGame("MemoryGame");
+            Tap("playbutton");
+            Tap("mode 0");
+            var controller = Object.FindObjectOfType<RalneLia.MemoryGame.MemoryGameController>();
+            foreach (var card in Object.FindObjectsOfType<RalneLia.MemoryGame.MemoryCardItem>().Take(3)) EngineInput.Tap(card.gameObject, false);
+            EngineLoop.RunFrames(3);
+            Assert.Equal(2, Get<System.Collections.IDictionary>(controller, "engagedCards").Count);
+        }
+
+        [Fact]
         public void The_shop_lists_owned_items_first_then_by_price_and_sells_for_buns()
         {
             StartGame("MemoryGame", child => { child.buns = 200; child.boughtItems = new[] { "memory_monsters" }; });
