@@ -50,6 +50,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void A_popup_asked_for_on_a_notification_opens_on_its_first_dispatch_only()
+        {
+            PopupUtility.OpenPopupOnNotification("Comic sheet failed", "ComicNoInternetPopup");
+            EngineLoop.RunSeconds(1.5f);
+            Assert.Empty(Open);
+
+            MidaVel.Plugin.Backend.Notifications.Instance.Dispatch("Comic sheet failed");
+            MidaVel.Plugin.Backend.Notifications.Instance.Dispatch("Comic sheet failed");
+            EngineLoop.RunSeconds(1.5f);
+            Assert.Equal(new[] { "ComicNoInternetPopup" }, Open);
+        }
+
+        [Fact]
         public void A_queued_popup_opens_once_the_open_one_has_closed()
         {
             PopupMediator.OpenPopup("ComicNoInternetPopup");

@@ -47,5 +47,24 @@ namespace Game.Tests
             Assert.Equal(children, BackendAdapter.Instance.GetPlayer().childs.Count());
             Assert.Contains(Errors, e => e.Contains("AddChildEvent"));
         }
+
+        [Fact]
+        public void A_version_below_the_required_one_stays_at_the_update_message()
+        {
+            SaveReturningPlayer();
+            EngineSettings.Version = "0.0.0";
+            try
+            {
+                EngineLoop.Boot("Preload");
+                EngineLoop.RunSeconds(10f);
+            }
+            finally
+            {
+                EngineSettings.Version = "1.0.0";
+            }
+
+            Assert.Equal("Preload", ActiveScene);
+            Assert.Equal(new[] { "DradetoMessagePopup" }, MidaVel.PopupMediator.PopupMediator.Instance.ActivePopups.Select(p => p.name));
+        }
     }
 }
