@@ -10,7 +10,7 @@ using Object = UnityEngine.Object;
 
 public static class Program
 {
-    const string Help = "commands: click <object> | type <object> <text> | drag <object> <object> | hold <object> <seconds> | wait <seconds> | page <message> | pick <date or option> | show | quit";
+    const string Help = "commands: click <object> | type <object> <text> | drag <object> <object> | hold <object> <seconds> | wait <seconds> | page <message> | pick <date or option> | choose <dropdown> <option index> | show | quit";
 
     public static int Main(string[] args)
     {
@@ -83,6 +83,10 @@ public static class Program
                 if (!picked) Console.WriteLine("[host] no picker open with that choice");
                 EngineLoop.RunSeconds(0.5f);
                 break;
+            case "choose": // issue 14: the dropdown's option of that index
+                if (!EngineInput.Choose(Find(parts[1]), int.Parse(parts[2]))) Console.WriteLine("[host] no dropdown there");
+                EngineLoop.RunSeconds(0.5f);
+                break;
             case "hold":
                 var rest = parts[2].Split(' ');
                 EngineInput.Hold(Find(parts[1]), float.Parse(rest[0], CultureInfo.InvariantCulture));
@@ -99,7 +103,7 @@ public static class Program
     static GameObject Find(string name)
     {
         var found = Object.FindObjectsOfType<Transform>().Select(t => t.gameObject)
-            .Where(g => g.name == name || Path(g).EndsWith("/" + name)).ToList();
+            .Where(g => g.name == name || ("/" + Path(g)).EndsWith("/" + name)).ToList();
         if (found.Count == 0) throw new ArgumentException("no active object called " + name);
         return found.Last();
     }
@@ -117,7 +121,7 @@ public static class Program
         Console.WriteLine("popups: " + string.Join(", ", MidaVel.PopupMediator.PopupMediator.Instance.ActivePopups.Select(p => p.name)));
         var interactive = Object.FindObjectsOfType<UnityEngine.UI.Selectable>().Select(s => s.gameObject)
             .Concat(Object.FindObjectsOfType<TMPro.TMP_InputField>().Select(s => s.gameObject))
-            .Concat(Object.FindObjectsOfType<MonoBehaviour>().Where(m => m is IClickable || m is IDraggable || m is IHoldable).Select(m => m.gameObject))
+            .Concat(Object.FindObjectsOfType<MonoBehaviour>().Where(m => m is IClickable || m is IDraggable || m is IHoldable || m is UnityEngine.EventSystems.EventTrigger).Select(m => m.gameObject))
             .Distinct().Select(Path).OrderBy(p => p);
         Console.WriteLine("buttons: " + string.Join(", ", interactive));
         foreach (var text in Object.FindObjectsOfType<TMPro.TMP_Text>().Where(t => !string.IsNullOrEmpty(t.text)))

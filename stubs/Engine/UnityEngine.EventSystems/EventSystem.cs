@@ -22,6 +22,7 @@ namespace UnityEngine.EventSystems
     public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
     public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+    public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
     public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
     public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
@@ -139,6 +140,7 @@ namespace UnityEngine.EventSystems
                 if (!data.m_Dragging && (position - data.m_PressPosition).sqrMagnitude >= DragThreshold * DragThreshold)
                 {
                     data.m_Dragging = true;
+                    ExecuteEvents.Execute<IBeginDragHandler>(data.m_PointerDrag, h => h.OnBeginDrag(data));
                     if (data.m_PointerPress != data.m_PointerDrag)
                     {
                         ExecuteEvents.Execute<IPointerUpHandler>(data.m_PointerPress, h => h.OnPointerUp(data));

@@ -6,7 +6,7 @@
 // A key names a component of the object (added where the table didn't give it); its fields are read as JsonUtility reads
 // them (an asset as its Resources path), and a string where a component or GameObject is expected names an object of the
 // scene by its path from the root ("ParallaxController/Map/CakeGame"). The values go in before the blank placeholders, so
-// what they set gets none.
+// what they set gets none. A child with "m_IsActive": false starts inactive.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -54,6 +54,7 @@ namespace UnityEngine.SceneManagement
                 var child = new GameObject((string)childData["m_Name"] ?? "GameObject", go.m_Scene);
                 child.transform.m_Parent = go.transform;
                 go.transform.m_Children.Add(child.transform);
+                if (childData["m_IsActive"]?.Value<bool>() == false) child.SetActive(false);
                 if (childData["m_LocalPosition"] != null) child.transform.localPosition = JsonUtility.FromJson<Vector3>(childData["m_LocalPosition"].ToString());
                 Build(child, childData, filled, depth);
             }
