@@ -56,9 +56,14 @@ namespace RalneLia.ChildrenAccountFlow
             Notifications.Instance.Dispatch("Adding Child Closed");
         }
         
+        /// <summary>
+        /// The Edit flow starts at this view, so going back from it leaves the flow and closes the popup, as the
+        /// other views' close buttons do.
+        /// </summary>
         private void OnCancelPressed(object obj)
         {
             manager.StateMachine.ActivateNextStep("Cancel", currentPayload);
+            PopupUtility.ClosePopup(null);
         }
     }
 
