@@ -39,10 +39,11 @@ public static class HostTables
         // issue 8: the captcha's answer label is the text its input field shows
         EngineSettings.PrefabLinks["ParentCaptchaPopup"] = new[] { "inputField/field.m_TextComponent = inputAnswerLabel" };
 
-        // issue 14: the parent area's panels sit in the popup's prefab
-        EngineSettings.Prefabs["ParentAreaPopup"] = new[] { "ParentAreaPopup", "SupportArea" };
-        // issue 14: the weekly code board checks the code it sends
-        EngineSettings.Prefabs["BilkajagtenPopup"] = new[] { "BilkajagtenPopup", "BilkajagtenCodeController" };
+        // issue 14: popups that take no view object and show only art and a close button
+        EngineSettings.Prefabs["BarcodePopup"] = new[] { "Popup" };
+        EngineSettings.Prefabs["BilkajagtenAlreadyGuessedPopup"] = new[] { "Popup" };
+        EngineSettings.Scenes["WorldMap"].Add("VoucherPointsWidget"); // issue 14: the voucher points, or the sign-up when logged out
+        EngineSettings.Scenes["WorldMap"].Add("BilkajagtenWidget"); // issue 14: the weekly code contest
         EngineSettings.Scenes["WorldMap"].Add("InputManager"); // issue 12
         EngineSettings.Scenes["WorldMap"].Add("ParallaxController WorldMapButtons"); // issue 12: the map's layers and game buttons
         EngineSettings.Scenes["WorldMap"].Add("WorldMapController"); // issue 12
