@@ -1,20 +1,30 @@
 using System.Linq;
+using com.adjust.sdk;
 using MidaVel.Plugin;
 using MidaVel.Plugin.Backend;
 using MidaVel.PopupMediator;
+using RalneLia.ChildrenAccountFlow;
 using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>The parent area's services, opened through PopupMediator from a booted world map.</summary>
+    /// <summary>The parent area's services, with the popups' shipped data, from a booted world map.</summary>
     public class ParentAreaTests : GameTest
     {
         public ParentAreaTests()
         {
+            EngineSettings.Platform = RuntimePlatform.Android; // the pickers open on a phone only
             SaveReturningPlayer();
             BootToWorldMap();
+        }
+
+        public override void Dispose()
+        {
+            base.Dispose();
+            EngineSettings.Platform = RuntimePlatform.LinuxPlayer;
         }
 
         static T Open<T>(string name, object viewObject = null) where T : Popup
@@ -24,13 +34,41 @@ namespace Game.Tests
             return (T)PopupMediator.Instance.ActivePopups.Last();
         }
 
-        static GameObject Child(Component parent, string name)
-            => parent.GetComponentsInChildren<Transform>(true).First(t => t.name == name).gameObject;
+        static string[] Popups => PopupMediator.Instance.ActivePopups.Select(p => p.name).ToArray();
+        static Popup Top => PopupMediator.Instance.ActivePopups.Last();
+
+        /// <summary>The object of that name under the parent, an active one before an inactive one.</summary>
+        static GameObject Child(Component parent, string name) => parent.GetComponentsInChildren<Transform>(true)
+            .Where(t => t.name == name).OrderBy(t => !t.gameObject.activeInHierarchy).First().gameObject;
 
         static void Tap(Component parent, string child)
         {
             EngineInput.Tap(Child(parent, child));
             EngineLoop.RunSeconds(1.5f);
+        }
+
+        static void TapMap(string name)
+        {
+            EngineInput.Tap(Find<Transform>(name).gameObject);
+            EngineLoop.RunSeconds(1.5f);
+        }
+
+        static string Text(Component parent, string child) => Child(parent, child).GetComponent<TMP_Text>().text;
+
+        /// <summary>The parent area (as the captcha opens it) with one of its sections chosen by its toggle.</summary>
+        static ParentAreaPopup ParentArea(string section = "account")
+        {
+            var area = Open<ParentAreaPopup>("ParentAreaPopup");
+            if (section != "account") Tap(area, section + "Toggle");
+            return area;
+        }
+
+        static void LogIn(string email)
+        {
+            Server.AddUser(email, "secret1");
+            var done = false;
+            IdentityBackend.Instance.Login(email, "secret1", r => done = true);
+            EngineLoop.RunUntil(() => done, 10f);
         }
 
         [Fact]
@@ -53,14 +91,122 @@ namespace Game.Tests
             AccountService.Player.vp = 250;
             UniWebView.ReceiveMessage("uniwebview://vouchers-updated");
             EngineLoop.RunSeconds(4.5f);
-            Assert.Equal("250", PopupMediator.Instance.ActivePopups.Last().GetComponentsInChildren<TextMeshProUGUI>(true).First(t => t.name == "VPLabel").text);
+            Assert.Equal("250", Text(Top, "VPLabel"));
         }
-    
+
+        [Fact]
+        public void Logging_in_from_the_account_panel_shows_the_account_and_logging_out_reloads_the_map_logged_out()
+        {
+            Server.AddUser("far@example.dk", "secret1");
+            var area = ParentArea();
+            Assert.True(Child(area, "logOutPanel").activeSelf);
+            Tap(area, "logInButton");
+            Tap(Top, "loginButton");
+            EngineInput.Type(Child(Top, "emailInputField"), "far@example.dk");
+            Tap(Top, "nextButton");
+            EngineInput.Type(Child(Top, "passwordInputField"), "secret1");
+            Tap(Top, "nextButton");
+            // The wizard asks the new user's profile and consents before it closes.
+            foreach (var (field, text) in new[] { ("firstNameInput", "Far"), ("lastNameInput", "Holm"), ("zipCodeInput", "8000") })
+                EngineInput.Type(Child(Top, field), text);
+            Tap(Top, "birthdayInput");
+            NativePicker.Instance.PickDate(new System.DateTime(1980, 1, 2));
+            Tap(Top, "countryInput");
+            NativePicker.Instance.PickOption("Danmark");
+            Tap(Top, "nextButton");
+            for (int i = 0; i < 2; i++)
+            {
+                Tap(Top, "acceptAllButton");
+                Tap(Top, "nextButton");
+            }
+            Tap(Top, "playGameButton");
+            Assert.True(Child(area, "logInPanel").activeSelf);
+            Assert.True(Child(area, "logOutButton").activeSelf);
+
+            Tap(area, "logOutButton");
+            EngineLoop.RunUntil(() => ActiveScene == "WorldMap" && Find<Transform>("WorldMapController") != null, 10f);
+            Assert.False(PlayerUtility.IsLoggedIn);
+            Assert.True(Child(ParentArea(), "logOutPanel").activeSelf);
+        }
+
+        /// <summary>Adds a child through the open add-child form.</summary>
+        static void FillForm(string name, int gender)
+        {
+            var form = Top.GetComponentInChildren<AddChild>();
+            EngineInput.Choose(Child(form, "genderInput"), gender);
+            Tap(form, "birthdayInput");
+            NativePicker.Instance.PickDate(new System.DateTime(2018, 3, 4));
+            Assert.False(Child(form, "addButton").GetComponent<PopupButton>().interactable);
+            EngineInput.Type(Child(form, "nameInput"), name);
+            Tap(form, "addButton");
+        }
+
+        [Fact]
+        public void A_child_slot_adds_edits_and_deletes_a_child_and_the_first_fires_ChildAdded()
+        {
+            var area = ParentArea();
+            Tap(area, "childButton0");
+            Assert.Equal("LoginMessagePopup", Top.name);
+            PopupMediator.ClosePopup(Top);
+            EngineLoop.RunSeconds(1.1f);
+
+            LogIn("mor2@example.dk");
+            Tap(area, "childButton0");
+            FillForm("Ida", 2);
+            Assert.Contains("YOUR_CHILD_ADDED_TOKEN", Adjust.StandIn.Tracked);
+            Tap(Top, "addAgainButton");
+            FillForm("Bo", 1);
+            Tap(Top, "okButton");
+            Assert.Equal(new[] { ("Ida", 1, "2018-03-04"), ("Bo", 0, "2018-03-04") },
+                AccountService.Player.childs.Select(c => (c.profileData.name, c.profileData.gender, c.profileData.birthdate)));
+            Assert.Equal("Bo", Text(Child(area, "childButton1").transform, "label"));
+
+            Tap(area, "childButton1");
+            Tap(Top, "cancelButton");
+            Assert.Equal(new[] { "ParentAreaPopup" }, Popups);
+            Assert.Equal(2, AccountService.Player.childs.Length);
+
+            Tap(area, "childButton1");
+            Tap(Top, "okButton");
+            Assert.Equal("Bo", Text(Top, "textName"));
+            Tap(Top, "okButton");
+            Assert.Equal("Ida", Assert.Single(AccountService.Player.childs).profileData.name);
+            Assert.Equal("Opret barn", Text(Child(area, "childButton1").transform, "label"));
+        }
+
+        [Fact]
+        public void A_seventh_child_is_refused()
+        {
+            for (int i = 0; i < 7; i++)
+                Notifications.Instance.DispatchGameEvent(new AddChildEvent { newChild = new Child() });
+            Assert.Equal(6, AccountService.Player.childs.Length);
+        }
+
+        [Fact]
+        public void Settings_show_the_selected_childs_avatar_and_name_and_another_child_can_be_selected()
+        {
+            var lookup = Resources.Load<ChildAvatarLookup>("ChildAvatarLookup");
+            foreach (var (name, gender, avatar) in new[] { ("Ida", Gender.Girl, 2), ("Bo", Gender.Boy, 1) })
+                Notifications.Instance.DispatchGameEvent(new AddChildEvent { newChild = new Child
+                    { profileData = { name = name, gender = gender, avatar = avatar, isDefaultCreated = false } } });
+
+            AccountService.Child = AccountService.Player.childs[1];
+            var settings = Open<SettingsPopup>("SettingsPopup");
+            Assert.Equal("Ida", Text(settings, "selectedChildName"));
+            Assert.Same(lookup.girlAvatarSprites[2], Child(settings, "selectedChildAvatar").GetComponent<Image>().sprite);
+
+            Tap(settings, "selectChildButton");
+            Tap(Top, "child2");
+            Assert.Equal("Bo", AccountService.Child.profileData.name);
+            settings = Open<SettingsPopup>("SettingsPopup");
+            Assert.Equal("Bo", Text(settings, "selectedChildName"));
+            Assert.Same(lookup.boyAvatarSprites[1], Child(settings, "selectedChildAvatar").GetComponent<Image>().sprite);
+        }
 
         [Fact]
         public void A_support_ticket_reaches_the_server_and_an_invalid_email_is_refused()
         {
-            var area = Open<ParentAreaPopup>("ParentAreaPopup").GetComponent<SupportArea>();
+            var area = ParentArea("support");
             var send = Child(area, "sendButton");
             EngineInput.Type(Child(area, "nameInput"), "Mor");
             EngineInput.Type(Child(area, "messageInput"), "Spillet hænger");
@@ -76,26 +222,49 @@ namespace Game.Tests
             Assert.StartsWith("Spillet hænger", ticket.Body);
             Assert.Equal("Tak! Din besked er blevet sendt.", Child(area, "messageInput").GetComponent<TMP_InputField>().text);
         }
-    
 
-        /// <summary>Opened, or asked for by a prefab name that no popup class carries yet.</summary>
-        static bool Asked(string popup) => PopupMediator.Instance.ActivePopups.Any(p => p.name == popup)
-            || Debug.Messages.Any(m => m.Value == "There is no popup called " + popup);
-
-        static BilkajagtenPopup CodeBoard()
+        [Fact]
+        public void The_kids_club_offer_shows_a_member_the_barcode_and_a_non_member_the_sign_up()
         {
-            var board = Open<BilkajagtenPopup>("BilkajagtenPopup");
-            // The prefab's code file.
-            typeof(BilkajagtenCodeController).GetField("codeFile", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                .SetValue(board.GetComponent<BilkajagtenCodeController>(), Resources.Load<TextAsset>("BilkajagtenCodes"));
-            return board;
+            Server.AddKidsClubMember("klub@example.dk");
+            var area = ParentArea("club");
+            Tap(area, "offerImageButton");
+            Assert.Equal("ChildrenClubSignupEnterEmail", Top.name);
+
+            EngineInput.Type(Child(Top, "emailInputField"), "ny@example.dk");
+            Tap(Top, "activateButton");
+            Assert.Equal("ChildrensClubPreSignupPopup", Top.name);
+            PopupMediator.ClosePopup(Top);
+            Tap(area, "offerImageButton");
+            EngineInput.Type(Child(Top, "emailInputField"), "Klub@example.dk");
+            Tap(Top, "activateButton");
+            EngineLoop.RunSeconds(4f);
+            Assert.Equal("BarcodePopup", Top.name);
+            Assert.Equal("klub@example.dk", PVStorage.GetString(ChildrensClubArea.MELRIRIX_CHILDRENS_CLUB_EMAIL_KEY, ""));
         }
 
-        static void Guess(BilkajagtenPopup board, string code)
+        [Fact]
+        public void Logged_out_the_voucher_widget_and_the_game_ending_popup_open_the_sign_up()
         {
-            var character = Object.Instantiate(Resources.Load<BilkajagtenCharacter>("BilkajagtenCharacter"));
-            for (int i = 0; i < code.Length; i++) board.SetCharacter(i, code[i].ToString(), null, character);
-            Tap(board, "submitButton");
+            TapMap("vouchersButton");
+            Assert.Equal(new[] { "SignupPopup" }, Popups);
+            PopupMediator.ClosePopup(Top);
+            EngineLoop.RunSeconds(1.5f);
+
+            var ending = Open<GameEndingPopup>("GameEndingPopup", new GameEndingPopupVO { vouchersEarned = 40 });
+            Assert.False(Child(ending, "LoggedInUI").activeSelf);
+            Tap(ending, "registerButton");
+            Assert.Equal(new[] { "GameEndingPopup", "SignupPopup" }, Popups);
+        }
+
+        [Fact]
+        public void The_parent_areas_shop_sells_the_real_money_packs()
+        {
+            var area = ParentArea("shop");
+            var rows = area.GetComponentsInChildren<IAPPackageContentUI>().Select(r => r.name).ToArray();
+            Assert.Equal(24, rows.Length);
+            Assert.Equal("29,00 kr.", Text(Child(area, "CakePackTier2").transform, "packagePriceTxt"));
+            Assert.False(Child(area, "AccountPanel").activeSelf);
         }
 
         static int Week => System.Globalization.CultureInfo.InvariantCulture.Calendar.GetWeekOfYear(
@@ -105,14 +274,32 @@ namespace Game.Tests
         static string ThisWeeksCode => Resources.Load<TextAsset>("BilkajagtenCodes").text.Split('\n')
             .Select(l => l.Split(',')).First(l => l[0] == Week.ToString() && l[1] == System.DateTime.UtcNow.Year.ToString())[2];
 
+        /// <summary>The world map's weekly code widget, its intro's play button, then the code board.</summary>
+        static BilkajagtenPopup CodeBoard()
+        {
+            TapMap("bilkajagtenButton");
+            Tap(Top, "playButton");
+            return (BilkajagtenPopup)Top;
+        }
+
+        /// <summary>Drags the characters of the code onto the board's slots, then submits.</summary>
+        static void Guess(BilkajagtenPopup board, string code)
+        {
+            for (int i = 0; i < code.Length; i++)
+                EngineInput.Drag(Child(board, "character" + code[i]), Child(board, "slot" + i));
+            Tap(board, "submitButton");
+        }
+
         [Fact]
         public void The_right_weekly_code_gives_the_bun_reward_and_records_the_guess()
         {
             Guess(CodeBoard(), ThisWeeksCode);
 
-            var reward = PopupMediator.Instance.ActivePopups.OfType<BunRewardPopup>().Single();
+            Assert.Equal("500", Text(PopupMediator.Instance.ActivePopups.OfType<BunRewardPopup>().Single(), "bunsLabel"));
             Assert.Equal(Week, AccountService.Child.guessedBilkajagtenForWeek);
             Assert.Equal(1, AccountService.Child.bilkajagtenAttempts[Week.ToString()]);
+            TapMap("bilkajagtenButton");
+            Assert.Equal("BilkajagtenAlreadyGuessedPopup", Top.name);
         }
 
         [Fact]
@@ -122,17 +309,20 @@ namespace Game.Tests
             var wrong = ThisWeeksCode == "111" ? "222" : "111";
             Guess(board, wrong);
             Assert.Equal(1, AccountService.Child.bilkajagtenAttempts[Week.ToString()]);
-            Assert.True(Asked("BilkajagtenWrongAnswerPopup"));
-            Assert.False(Asked("BilkajagtenNoMoreTriesPopup"));
+            Assert.Equal("2", Text(Top, "triesLeftText"));
+            Tap(Top, "closeButton");
 
             Guess(board, wrong);
+            Tap(Top, "closeButton");
             Guess(board, wrong);
-            Assert.True(Asked("BilkajagtenNoMoreTriesPopup"));
-            Guess(board, ThisWeeksCode);
+            Assert.Equal("BilkajagtenNoMoreTriesPopup", Top.name);
+            Tap(Top, "closeButton");
+            EngineLoop.RunSeconds(1f);
+            Assert.Empty(Popups);
+            TapMap("bilkajagtenButton");
+            Assert.Equal("BilkajagtenNoMoreTriesPopup", Top.name);
             Assert.Equal(3, AccountService.Child.bilkajagtenAttempts[Week.ToString()]);
-            Assert.Empty(PopupMediator.Instance.ActivePopups.OfType<BunRewardPopup>());
         }
-    
 
         [Fact]
         public void A_known_promo_code_is_accepted_and_an_unknown_one_refused()
@@ -147,105 +337,21 @@ namespace Game.Tests
             Assert.Contains((false, 404L), answers);
         }
 
-        static Quavitec.Views.Popups.ReviewPopup ReviewPrompt()
-        {
-            // The prefab's five stars, each with its animator, and its store link.
-            var prefab = Resources.Load<GameObject>("ReviewPopup").GetComponent<Quavitec.Views.Popups.ReviewPopup>();
-            var stars = Enumerable.Range(1, 5).Select(i => new GameObject("star" + i, typeof(UnityEngine.UI.Image))).ToArray();
-            foreach (var star in stars) star.transform.SetParent(prefab.transform);
-            prefab.googleURL = "https://store.example/game";
-            typeof(Quavitec.Views.Popups.ReviewPopup).GetField("stars", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                .SetValue(prefab, stars.Select(s => s.AddComponent<PopupButton>()).ToArray());
-            typeof(Quavitec.Views.Popups.ReviewPopup).GetField("starAnimators", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                .SetValue(prefab, stars.Select(s => new GameObject("fill", typeof(Animator)) { transform = { parent = s.transform } }.GetComponent<Animator>()).ToArray());
-            return Open<Quavitec.Views.Popups.ReviewPopup>("ReviewPopup");
-        }
-
         [Fact]
         public void Four_or_five_stars_open_the_store_and_one_to_three_the_text_form()
         {
-            Tap(ReviewPrompt(), "star4");
-            Assert.Contains("https://store.example/game", Application.OpenedURLs);
-            Assert.False(Asked("ReviewTextPopup"));
+            var review = Open<Quavitec.Views.Popups.ReviewPopup>("ReviewPopup");
+            Tap(review, "star4");
+            Assert.Equal(new[] { review.googleURL }, Application.OpenedURLs);
+            Assert.DoesNotContain("ReviewTextPopup", Popups);
 
             Application.OpenedURLs.Clear();
             PopupMediator.ClosePopup("ReviewPopup");
             EngineLoop.RunSeconds(1.1f);
-            Tap(ReviewPrompt(), "star3");
+            Tap(Open<Quavitec.Views.Popups.ReviewPopup>("ReviewPopup"), "star3");
             Assert.Empty(Application.OpenedURLs);
-            Assert.True(Asked("ReviewTextPopup"));
+            Assert.Contains("ReviewTextPopup", Popups);
         }
-    
-
-        static void SetField(object target, string field, object value)
-            => target.GetType().GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(target, value);
-
-        /// <summary>The add-child popup's prefab: its state machine's graph and a view under it for each state.</summary>
-        static RalneLia.ChildrenAccountFlow.AddChildFlowPopup ChildFlow(RalneLia.ChildrenAccountFlow.AddChildFlowPopup.AddChildFlowVO vo)
-        {
-            var manager = Resources.Load<GameObject>("AddChildFlowPopup").GetComponentInChildren<RalneLia.ChildrenAccountFlow.AddChildFlowStateMachine>(true);
-            if (manager.GetComponentsInChildren<RalneLia.ChildrenAccountFlow.AddChildFlowState>(true).Length == 0)
-            {
-                typeof(MidaVel.GameTemplate.GenericStateMachine.StateMachineDefaultManager).GetField("IsMonoBehaviourSelfContained", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(manager, true);
-                manager.GetComponent<Animator>().runtimeAnimatorController = Resources.Load<RuntimeAnimatorController>("AddChildFlowStateMachine");
-                foreach (var (view, id) in new[] { ("AddChild", "AddChild"), ("AddChildDone", "AddDone"), ("DeleteChild", "DeleteChild"), ("DeleteChildDone", "DeleteDone") })
-                {
-                    var asset = Resources.Load<RalneLia.ChildrenAccountFlow.AddChildFlowState>(view);
-                    asset.gameObject.SetActive(false);
-                    var state = Object.Instantiate(asset);
-                    state.name = view;
-                    state.stateId = new MidaVel.GameTemplate.GenericStateMachine.StateId(id);
-                    state.transform.SetParent(manager.transform);
-                    if (state is RalneLia.ChildrenAccountFlow.AddChild)
-                        state.GetComponentInChildren<MidaVel.Plugin.SignupWizard_2_0.UI_AnimateableInputField>(true).gameObject.AddComponent<PopupButton>();
-                    // Each view's buttons have their own action ids.
-                    foreach (var button in state.GetComponentsInChildren<PopupButton>(true))
-                        (button.overrideUIAction, button.customUIAction) = (true, view + "." + button.name);
-                }
-            }
-            return Open<RalneLia.ChildrenAccountFlow.AddChildFlowPopup>("AddChildFlowPopup", vo);
-        }
-
-        static void AddChild(string name)
-        {
-            var popup = ChildFlow(new RalneLia.ChildrenAccountFlow.AddChildFlowPopup.AddChildFlowVO { behaviour = RalneLia.ChildrenAccountFlow.AddChildFlowPopup.AddChildFlowVO.Behaviour.Add });
-            var form = popup.GetComponentInChildren<RalneLia.ChildrenAccountFlow.AddChild>();
-            EngineInput.Choose(Child(form, "genderInput"), 2);
-            Tap(form, "birthdayInput");
-            Assert.False(Child(form, "addButton").GetComponent<PopupButton>().interactable);
-            EngineInput.Type(Child(form, "nameInput"), name);
-            Tap(form, "addButton");
-            Tap(popup.GetComponentInChildren<RalneLia.ChildrenAccountFlow.AddChildDone>(), "okButton");
-        }
-
-        [Fact]
-        public void A_child_is_added_edited_and_deleted_through_the_add_child_flow()
-        {
-            AddChild("Ida");
-            var ida = Assert.Single(AccountService.Player.childs);
-            Assert.Equal(("Ida", 1, "1986-08-20", false), (ida.profileData.name, ida.profileData.gender, ida.profileData.birthdate, ida.profileData.isDefaultCreated));
-
-            AddChild("Bo");
-            Assert.Equal(new[] { "Ida", "Bo" }, AccountService.Player.childs.Select(c => c.profileData.name));
-
-            var popup = ChildFlow(new RalneLia.ChildrenAccountFlow.AddChildFlowPopup.AddChildFlowVO
-            {
-                behaviour = RalneLia.ChildrenAccountFlow.AddChildFlowPopup.AddChildFlowVO.Behaviour.Edit, childForEdit = AccountService.Player.childs[1]
-            });
-            Tap(popup.GetComponentInChildren<RalneLia.ChildrenAccountFlow.DeleteChild>(), "okButton");
-            Assert.Equal("Ida", Assert.Single(AccountService.Player.childs).profileData.name);
-            Tap(popup.GetComponentInChildren<RalneLia.ChildrenAccountFlow.DeleteChildDone>(), "okButton");
-            Assert.Empty(PopupMediator.Instance.ActivePopups);
-        }
-
-        [Fact]
-        public void A_seventh_child_is_refused()
-        {
-            for (int i = 0; i < 7; i++)
-                Notifications.Instance.DispatchGameEvent(new AddChildEvent { newChild = new Child() });
-            Assert.Equal(6, AccountService.Player.childs.Length);
-        }
-    
 
         [Fact]
         public void The_voucher_list_loads_and_offers_the_active_vouchers_nearest_the_players_points()
