@@ -7,7 +7,7 @@
 // A key names a component of the object (added where the table didn't give it); its fields are read as JsonUtility reads
 // them (an asset as its Resources path), and a string where a component or GameObject is expected names an object of the
 // scene by its path from the root ("ParallaxController/Map/CakeGame"). The values go in before the blank placeholders, so
-// what they set gets none.
+// what they set gets none. A child with "m_IsActive": false starts inactive.
 using System;
 using System.Collections.Generic;
 using System.IO;
