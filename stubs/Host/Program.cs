@@ -20,6 +20,7 @@ public static class Program
             server = GameServer.Start();
             EngineSettings.ServerUrl = server.Url;
             server.RecoveryCodeSent += (email, code) => Console.WriteLine($"[server] password recovery code for {email}: {code}");
+            if (Facebook.Unity.FB.StandIn.Token != null) server.AddFacebookToken(Facebook.Unity.FB.StandIn.Token); // GAME_FB_TOKEN logs in
         }
         Console.WriteLine($"[host] server {EngineSettings.ServerUrl}, data {EngineSettings.PersistentDataPath}");
 
