@@ -70,6 +70,24 @@ namespace Game.Tests
             Tap(panel + "/buttons/nextButton");
         }
 
+        /// <summary>The profile step's zip, birthday and country, both consents, then play on to the world map.</summary>
+        static void FinishProfileAndConsents()
+        {
+            Type("zipCodeInput", "8000");
+            Tap("birthdayInput");
+            NativePicker.Instance.PickDate(new DateTime(1985, 9, 8));
+            Tap("countryInput");
+            NativePicker.Instance.PickOption("Danmark");
+            Tap("SignupCreateUserDetails/buttons/nextButton");
+            foreach (var consent in new[] { "SignupConsentMidavel", "SignupConsentPartners" })
+            {
+                Tap(consent + "/acceptAllButton");
+                Tap(consent + "/buttons/nextButton");
+            }
+            Tap("SignupCongratsComplete/playGameButton");
+            EngineLoop.RunUntil(() => ActiveScene == "WorldMap", 30f);
+        }
+
         static T Answer<T>(Action<Action<T>> call)
         {
             var answer = default(T);
@@ -106,19 +124,7 @@ namespace Game.Tests
             Assert.True(Shown("SignupCreateUserDetails"));
             Type("firstNameInput", "Ann");
             Type("lastNameInput", "Hansen");
-            Type("zipCodeInput", "8000");
-            Tap("birthdayInput");
-            NativePicker.Instance.PickDate(new DateTime(1985, 9, 8));
-            Tap("countryInput");
-            NativePicker.Instance.PickOption("Danmark");
-            Tap("SignupCreateUserDetails/buttons/nextButton");
-            foreach (var consent in new[] { "SignupConsentMidavel", "SignupConsentPartners" })
-            {
-                Tap(consent + "/acceptAllButton");
-                Tap(consent + "/buttons/nextButton");
-            }
-            Tap("SignupCongratsComplete/playGameButton");
-            EngineLoop.RunUntil(() => ActiveScene == "WorldMap", 30f);
+            FinishProfileAndConsents();
 
             Assert.Equal("WorldMap", ActiveScene);
             Assert.True(IdentityBackend.Instance.HasPVUser);
@@ -162,7 +168,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Signing_up_with_Facebook_logs_in_with_the_token_and_brings_the_Facebook_name_to_the_profile()
+        public void Signing_up_with_Facebook_logs_in_with_the_token_brings_the_Facebook_name_to_the_profile_and_closes_the_pre_login_popup()
         {
             Server.AddFacebookToken("fb-token-1");
             Facebook.Unity.FB.StandIn.GrantLogin("fb-token-1");
@@ -174,6 +180,10 @@ namespace Game.Tests
             Assert.True(IdentityBackend.Instance.HasPVUser);
             Assert.True(Shown("SignupCreateUserDetails"));
             Assert.Equal("Test", At("SignupCreateUserDetails/firstNameInput/field").GetComponent<TMP_InputField>().text);
+
+            FinishProfileAndConsents();
+            Assert.Equal("WorldMap", ActiveScene);
+            Assert.Empty(Open);
         }
 
         [Fact]

@@ -32,7 +32,7 @@ namespace MidaVel.Plugin.SignupWizard_2_0
 
         /// <summary>
         /// Reports LoginAborted once the user closes the flow; otherwise it reports whatever the
-        /// last successful create, login or reset set.
+        /// last successful create, Facebook sign-up, login or reset set.
         /// </summary>
         public AuthenticationMethod SignupAuthenticationMethod {get { return userModel.AuthenticationMethod; }} 
         public StateMachineController StateController { get; private set; }
@@ -101,6 +101,7 @@ namespace MidaVel.Plugin.SignupWizard_2_0
                 if (error == ErrorCode.NONE)
                 {
                     userModel.ActiveUserProfile = userProfile;
+                    userModel.AuthenticationMethod = AuthenticationMethod.NewUser;
                     callback(true);
                 }
                 else
