@@ -26,6 +26,16 @@ namespace GameServerStandIn
                 var profile = data.DalmeniaProfile(CallerKey(req, data));
                 return profile == null ? Web.Error(404, "no member was checked") : Web.Json(profile);
             });
+            // The stand-in's own way to make a partner member (a form of email, name, birthday, gender, country, zip).
+            app.MapPost("/dalmenia-sender.example/members", async (HttpRequest req) =>
+            {
+                var form = req.HasFormContentType ? await req.ReadFormAsync() : FormCollection.Empty;
+                var fields = new[] { "email", "name", "birthday", "gender", "country", "zip" }.Select(f => form[f].ToString()).ToArray();
+                if (fields.Any(string.IsNullOrEmpty) || !fields[0].Contains('@') || !int.TryParse(fields[3], out var gender))
+                    return Web.Error(400, "email, name, birthday, gender (a number), country and zip are required");
+                data.AddDalmeniaMember(fields[0], fields[1], fields[2], gender, fields[4], fields[5]);
+                return Web.Json(new JsonObject { ["email"] = fields[0] }, 201);
+            });
 
             // --- support tickets (004 ZenDesk/*): Basic auth is the requester's email in base64, 201 when kept ---
             foreach (var host in new[] { "midavel.zendesk.com", "helpdesk.example" })
