@@ -116,19 +116,11 @@ namespace UnityEngine
 
             s_Phase = Phase.Update;
             BeforeUpdate?.Invoke();
-            for (int pass = 0; pass < 4; pass++)
-            {
-                var toStart = s_Behaviours.Where(b => !b.m_Started && !b.m_Destroyed && b.isActiveAndEnabled).ToList();
-                if (toStart.Count == 0) break;
-                foreach (var b in toStart)
-                {
-                    if (b.m_Started || b.m_Destroyed || !b.isActiveAndEnabled) continue;
-                    b.m_Started = true;
-                    if (Call(b, "Start") is IEnumerator routine && b is MonoBehaviour mb) StartCoroutine(mb, routine, null);
-                }
-            }
+            StartPending();
             ForEachStarted("Update");
             RunCoroutines(Phase.Update);
+            // Behaviours made during Update or by a coroutine start within the same frame, before LateUpdate.
+            StartPending();
             ForEachStarted("LateUpdate");
 
             s_Phase = Phase.EndOfFrame;
@@ -141,6 +133,21 @@ namespace UnityEngine
             {
                 s_PendingDestroy.Remove(p);
                 try { p.Key.DestroyNow(); } catch (Exception e) { Debug.LogException(e); }
+            }
+        }
+
+        static void StartPending()
+        {
+            for (int pass = 0; pass < 4; pass++)
+            {
+                var toStart = s_Behaviours.Where(b => !b.m_Started && !b.m_Destroyed && b.isActiveAndEnabled).ToList();
+                if (toStart.Count == 0) break;
+                foreach (var b in toStart)
+                {
+                    if (b.m_Started || b.m_Destroyed || !b.isActiveAndEnabled) continue;
+                    b.m_Started = true;
+                    if (Call(b, "Start") is IEnumerator routine && b is MonoBehaviour mb) StartCoroutine(mb, routine, null);
+                }
             }
         }
 
