@@ -52,6 +52,8 @@ public static class HostTables
         EngineSettings.Scenes["WorldMap"].Add("DradetoWidgetBehaviour DradetoHintDispatcher"); // issue 12
         EngineSettings.Scenes["WorldMap"].Add("WorldmapIntroVideoButton"); // issue 12
 
+        EngineSettings.Scenes["CakeGame"].Add("CakeCameraButton"); // photographs the cake into the gallery
+
         // issue 11: the tower game (its objects' values: Scenes/TowerBuildingGame/*.json) and its prefabs
         EngineSettings.Scenes["TowerBuildingGame"] = new List<string> { "Camera TowerMoveCamera", "InputManager", "DecorationController", "TowerBase",
             "TowerBuildingGameController", "MiniGameScoreWidget", "TowerBuildingHighscorePlacer", "PostGameTowerAdmiration", "BlockTransporterGraphics",
