@@ -150,6 +150,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void Cake_after_the_hammer_the_camera_button_saves_a_photo_to_the_gallery_and_the_frame_s_close_brings_the_buttons_back()
+        {
+            StartGame("CakeGame");
+            Tap("playbutton");
+            Tap("hammerButton", 6f);
+            var backButton = Find<Transform>("BackButton").gameObject;
+            Tap("cameraButton");
+            Assert.StartsWith("Dradeto/Cake_", Assert.Single(NativeGallery.StandIn.Saved));
+            Assert.False(backButton.activeSelf);
+
+            Tap("CakeGameFrame(Clone)/closeButton");
+            Assert.Null(GameObject.Find("CakeGameFrame(Clone)"));
+            Assert.True(backButton.activeSelf);
+            Assert.Empty(Errors);
+        }
+
+        [Fact]
         public void Dinner_feeding_sets_a_voice_a_key_plays_its_note_and_the_recorder_plays_back_what_it_recorded()
         {
             StartGame("DinnerMusicGame");
@@ -189,6 +206,29 @@ namespace Game.Tests
             Assert.Equal(new[] { url }, Child.readComics);
             Assert.True(Get<GameObject>(books[1], "checkMark").activeSelf);
             Assert.False(Get<GameObject>(books[0], "checkMark").activeSelf);
+            Assert.Empty(Errors);
+        }
+
+        [Fact]
+        public void Comics_the_close_button_stops_a_comic_before_its_end_and_a_downloaded_comic_is_deleted_after_confirming()
+        {
+            StartGame("ComicGame");
+            var book = Object.FindObjectsOfType<ComicBook>().First();
+            var url = Get<string>(book, "videoUrl");
+            var reader = Find<GameTemplate.VideoPlayer.VideoPlayer>("comicReader").gameObject;
+            EngineInput.Tap(book.gameObject);
+            EngineLoop.RunSeconds(0.5f);
+            Tap("closeButton");
+            Assert.False(reader.activeSelf);
+            Assert.Empty(Child.readComics);
+
+            Assert.True(PVStorage.HasKey(ComicBook.GetComicKey(url)));
+            Tap("deleteButton");
+            Assert.True(IsOpen("ComicConfirmDeletePopup"));
+            Tap("confirmButton");
+            Assert.False(PVStorage.HasKey(ComicBook.GetComicKey(url)));
+            Assert.False(Get<GameObject>(book, "deleteButton").activeSelf);
+            Assert.Equal(0.4f, Get<SpriteRenderer>(book, "bookCover").color.a, 3);
             Assert.Empty(Errors);
         }
 
