@@ -108,5 +108,23 @@ namespace Game.Tests
             Assert.True(Get<bool>(Controller, "gameOver"));
             Assert.Equal("3", Find<TMPro.TextMeshProUGUI>("currentScoreObject").text);
         }
+
+        [Fact]
+        public void The_back_button_drops_no_block_and_ends_the_game_with_its_reward_then_leaves_for_the_map()
+        {
+            StartTower();
+            Tap("playbutton");
+            Drop(0);
+            EngineLoop.RunSeconds(5f);
+
+            Tap("BackButton");
+            Assert.Equal(2, Placed.Count);
+            Assert.False(Get<bool>(Controller, "gameOver"));
+            Assert.True(IsOpen("BunRewardPopup"));
+            Tap("closeButton");
+            EngineLoop.RunUntil(() => ActiveScene == "WorldMap", 10f);
+            Assert.Equal("WorldMap", ActiveScene);
+            Assert.DoesNotContain(Errors, e => !e.StartsWith("Could not play"));
+        }
     }
 }

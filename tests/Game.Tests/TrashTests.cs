@@ -68,6 +68,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void The_back_button_ends_the_game_with_its_reward_and_leaves_for_the_map()
+        {
+            StartTrash();
+            EngineLoop.RunSeconds(8f);
+            EngineInput.Tap(Find<Transform>("BackButton").gameObject);
+            EngineLoop.RunSeconds(1.5f);
+            Assert.True(IsOpen("BunRewardPopup"));
+
+            EngineInput.Tap(Object.FindObjectOfType<BunRewardPopup>().transform.Find("closeButton").gameObject);
+            EngineLoop.RunUntil(() => ActiveScene == "WorldMap", 10f);
+            Assert.Equal("WorldMap", ActiveScene);
+            Assert.DoesNotContain(Errors, e => !e.StartsWith("Could not play"));
+        }
+
+        [Fact]
         public void Items_come_ever_faster_until_a_full_pipe_clogs_and_ends_the_game()
         {
             float start = 0;

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine.Events, CoreModule): UnityEvent and UnityAction with runtime listeners, and
-// the persistent calls that a scene wires (a method on a target, without an argument or with the one the call gives; given
-// in a scene's data, SceneValues).
+// the persistent calls that a scene wires (a method on a target, without an argument, with the one the call gives or
+// with the event's own; given in a scene's data, SceneValues).
 using System;
 using System.Collections.Generic;
 
@@ -19,19 +19,21 @@ namespace UnityEngine.Events
 
         public int GetPersistentEventCount() => m_PersistentCalls?.Length ?? 0;
 
-        /// <summary>The persistent calls run before the listeners added at run time, as in Unity.</summary>
-        protected void InvokePersistent()
+        /// <summary>The persistent calls run before the listeners added at run time, as in Unity; a dynamic call
+        /// (mode 0) gets the event's argument.</summary>
+        protected void InvokePersistent(object eventArgument = null)
         {
             foreach (var call in m_PersistentCalls ?? new PersistentCall[0])
             {
                 var target = call.m_Target is GameObject go ? go.GetComponent(EngineSerialization.FindType(call.m_TargetAssemblyTypeName)) : call.m_Target;
-                (target as MonoBehaviour)?.InvokeByName(call.m_MethodName, call.Argument);
+                var argument = call.m_Mode == 0 ? eventArgument : call.Argument;
+                (target as MonoBehaviour)?.InvokeByName(call.m_MethodName, argument);
             }
         }
     }
 
     /// <summary>A call wired in the inspector: the target (a GameObject: its script of that type), the method's name and
-    /// the argument its mode names (3 int, 4 float, 5 string, 6 bool; else none).</summary>
+    /// the argument its mode names (0 the event's, 3 int, 4 float, 5 string, 6 bool; else none).</summary>
     [Serializable]
     class PersistentCall
     {
@@ -75,7 +77,7 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent<T0> : UnityEventBase<UnityAction<T0>>
     {
-        public void Invoke(T0 a) { InvokePersistent(); foreach (var l in Listeners) l(a); }
+        public void Invoke(T0 a) { InvokePersistent(a); foreach (var l in Listeners) l(a); }
     }
 
     [Serializable]
