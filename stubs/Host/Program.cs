@@ -99,13 +99,17 @@ public static class Program
         return true;
     }
 
-    /// <summary>An active object by its name or by the end of its path (e.g. SettingsPopup/closeButton).</summary>
+    /// <summary>An active object by its name or by the end of its path (e.g. SettingsPopup/closeButton), one the player
+    /// can reach: not under an open popup, which would take the tap.</summary>
     static GameObject Find(string name)
     {
         var found = Object.FindObjectsOfType<Transform>().Select(t => t.gameObject)
             .Where(g => g.name == name || ("/" + Path(g)).EndsWith("/" + name)).ToList();
         if (found.Count == 0) throw new ArgumentException("no active object called " + name);
-        return found.Last();
+        var reachable = found.Where(g => EngineInput.PopupOver(g) == null).ToList();
+        if (reachable.Count == 0)
+            throw new ArgumentException($"tap blocked: {name} is under the open popup {EngineInput.PopupOver(found.Last()).name}");
+        return reachable.Last();
     }
 
     static string Path(GameObject g) => g.transform.parent == null ? g.name : Path(g.transform.parent.gameObject) + "/" + g.name;

@@ -234,7 +234,7 @@ namespace Game.Tests
             EngineInput.Type(Child(Top, "emailInputField"), "ny@example.dk");
             Tap(Top, "activateButton");
             Assert.Equal("ChildrensClubPreSignupPopup", Top.name);
-            PopupMediator.ClosePopup(Top);
+            Tap(Top, "closeButton");
             Tap(area, "offerImageButton");
             EngineInput.Type(Child(Top, "emailInputField"), "Klub@example.dk");
             Tap(Top, "activateButton");
@@ -298,6 +298,8 @@ namespace Game.Tests
             Assert.Equal("500", Text(PopupMediator.Instance.ActivePopups.OfType<BunRewardPopup>().Single(), "bunsLabel"));
             Assert.Equal(Week, AccountService.Child.guessedBilkajagtenForWeek);
             Assert.Equal(1, AccountService.Child.bilkajagtenAttempts[Week.ToString()]);
+            Tap(Top, "closeButton"); // the reward, then the code board
+            Tap(Top, "closeButton");
             TapMap("bilkajagtenButton");
             Assert.Equal("BilkajagtenAlreadyGuessedPopup", Top.name);
         }

@@ -30,14 +30,20 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void A_tap_on_a_game_button_loads_that_game()
+        public void A_tap_on_a_game_button_loads_that_game_but_goes_to_a_popup_open_over_it()
         {
             SaveReturningPlayer();
             BootToWorldMap();
             object requested = null;
             Notifications.Instance.Register("RequestLoadMinigame", p => requested = p);
-
             var comics = Find<WorldmapMinigameButton>("ComicGame");
+            EngineInput.Tap(Named("settingsButton"));
+            EngineLoop.RunSeconds(1.5f);
+
+            EngineInput.Tap(comics.gameObject);
+            Assert.Null(requested);
+            EngineInput.Tap(Named("closeButton"));
+            EngineLoop.RunSeconds(1.5f);
             EngineInput.Tap(comics.gameObject);
 
             Assert.Same(comics.MinigameIdentity, requested);

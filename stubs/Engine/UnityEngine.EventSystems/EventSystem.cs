@@ -1,5 +1,6 @@
 // Stand-in for Unity UI's event system (UnityEngine.EventSystems, com.unity.ugui): UIBehaviour, EventSystem with
-// RaycastAll over the UI under a point, the pointer events it sends to the handler interfaces, and the event data.
+// RaycastAll over the UI under a point (the topmost open popup's canvas taking what lies under it), the pointer events
+// it sends to the handler interfaces, and the event data.
 // The pointers come from the stand-in's EngineInput (UnityEngine.Input folder), one per finger, each frame.
 using System;
 using System.Collections.Generic;
@@ -104,7 +105,7 @@ namespace UnityEngine.EventSystems
         }
 
         /// <summary>The UI under the pointer's position, topmost first: objects that a gesture of EngineInput names at
-        /// that point, then the raycast targets whose screen rectangle holds it.</summary>
+        /// that point, then the raycast targets whose screen rectangle holds it, then the topmost open popup.</summary>
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
         {
             raycastResults.Clear();
@@ -173,15 +174,34 @@ namespace UnityEngine.EventSystems
         internal static List<GameObject> Hits(Vector2 point)
         {
             var hits = new List<GameObject>();
+            var popup = TopPopup();
             if (NamedTargets != null)
                 foreach (var go in NamedTargets(point))
-                    if (go != null && !hits.Contains(go) && !IsBlocked(go)) hits.Add(go);
+                    if (go != null && !hits.Contains(go) && !IsBlocked(go) && !IsUnder(go, popup)) hits.Add(go);
             var graphics = Object.FindObjectsOfType<Graphic>()
-                .Where(g => g.raycastTarget && g.canvas != null && !IsBlocked(g.gameObject) && ScreenRect(g.rectTransform).Contains(point))
+                .Where(g => g.raycastTarget && g.canvas != null && !IsBlocked(g.gameObject) && !IsUnder(g.gameObject, popup)
+                            && ScreenRect(g.rectTransform).Contains(point))
                 .Select(g => new { g, order = g.canvas.rootCanvas.sortingOrder, depth = HierarchyIndex(g.transform) })
                 .OrderByDescending(x => x.order).ThenByDescending(x => x.depth, new ListComparer());
             foreach (var x in graphics) if (!hits.Contains(x.g.gameObject)) hits.Add(x.g.gameObject);
+            if (popup != null && !hits.Contains(popup.gameObject)) hits.Add(popup.gameObject);
             return hits;
+        }
+
+        /// <summary>The topmost open popup: the enabled canvas with a GraphicRaycaster (a popup's) of the highest
+        /// sorting order, the last made of equals. It covers the screen, so it takes every tap on what lies under
+        /// it.</summary>
+        internal static Canvas TopPopup() => Object.FindObjectsOfType<GraphicRaycaster>()
+            .Select(r => r.GetComponent<Canvas>()).Where(c => c != null && c.enabled)
+            .OrderBy(c => c.sortingOrder).ThenBy(c => c.GetInstanceID()).LastOrDefault();
+
+        /// <summary>Under the popup: outside it and not in a canvas sorted above it (a world object is under every
+        /// canvas).</summary>
+        internal static bool IsUnder(GameObject go, Canvas popup)
+        {
+            if (popup == null || go.transform.IsChildOf(popup.transform)) return false;
+            var canvas = go.GetComponentInParent<Canvas>();
+            return canvas == null || canvas.rootCanvas.sortingOrder <= popup.sortingOrder;
         }
 
         /// <summary>Inactive, or under a CanvasGroup that doesn't block raycasts.</summary>

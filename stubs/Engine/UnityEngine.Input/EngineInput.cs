@@ -2,7 +2,8 @@
 // GameObject, press keys and type into input fields. A gesture plays over frames as a finger's touches (Began, then
 // Moved or Stationary, then Ended) that Input reports and that the EventSystem turns into pointer events. A GameObject
 // gives its screen point: a world object through Camera.main.WorldToScreenPoint, a UI object from its canvas; a UI
-// object (or one with pointer handlers) also counts as under the finger at that point, since nothing is laid out.
+// object (or one with pointer handlers) also counts as under the finger at that point, since nothing is laid out,
+// unless it lies under an open popup, which takes the tap.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -77,21 +78,25 @@ namespace UnityEngine
 
         /// <summary>Types into the input field on the object (or its children) as the player does: selects it (onSelect),
         /// sets the text (onValueChanged), and leaves it (onDeselect) or, with submit, presses return (onSubmit). False
-        /// when there is no field, or it is inactive or not interactable, as the player couldn't type there.</summary>
+        /// when there is no field, or it is inactive, not interactable or under an open popup, as the player couldn't
+        /// type there.</summary>
         public static bool Type(GameObject target, string text, bool submit = false)
         {
             var field = target.GetComponentInChildren<ITypeTarget>(true);
-            if (!(field is Selectable s) || !s.IsActive() || !s.IsInteractable()) { Debug.LogWarning($"EngineInput.Type: no input field to type into on {target.name}"); return false; }
+            if (!(field is Selectable s) || !s.IsActive() || !s.IsInteractable() || PopupOver(s.gameObject) != null)
+            { Debug.LogWarning($"EngineInput.Type: no input field to type into on {target.name}"); return false; }
             EnsureEventSystem();
             field.TypeText(text, submit);
             return true;
         }
 
-        /// <summary>Picks the option with that index in the dropdown on the object (or its children), as the player does.</summary>
+        /// <summary>Picks the option with that index in the dropdown on the object (or its children), as the player
+        /// does (not under an open popup).</summary>
         public static bool Choose(GameObject target, int option)
         {
             var dropdown = target.GetComponentInChildren<TMPro.TMP_Dropdown>(true);
-            if (dropdown == null || !dropdown.IsActive() || !dropdown.IsInteractable()) { Debug.LogWarning($"EngineInput.Choose: no dropdown to choose in on {target.name}"); return false; }
+            if (dropdown == null || !dropdown.IsActive() || !dropdown.IsInteractable() || PopupOver(dropdown.gameObject) != null)
+            { Debug.LogWarning($"EngineInput.Choose: no dropdown to choose in on {target.name}"); return false; }
             dropdown.value = option;
             return true;
         }
@@ -103,6 +108,14 @@ namespace UnityEngine
             if (IsUI(target)) return UIRaycast.ScreenRect((RectTransform)target.transform).center;
             var cam = Camera.main;
             return cam != null ? (Vector2)cam.WorldToScreenPoint(target.transform.position) : (Vector2)target.transform.position;
+        }
+
+        /// <summary>The open popup that takes a tap on the object, which lies under it; null when the tap reaches the
+        /// object.</summary>
+        public static GameObject PopupOver(GameObject target)
+        {
+            var popup = UIRaycast.TopPopup();
+            return UIRaycast.IsUnder(target, popup) ? popup.gameObject : null;
         }
 
         // ---- playing ----
