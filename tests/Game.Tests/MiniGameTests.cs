@@ -150,11 +150,11 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Cake_after_the_hammer_the_camera_button_saves_a_photo_to_the_gallery_and_the_frame_s_close_brings_the_buttons_back()
+        public void Cake_the_camera_button_saves_a_photo_of_the_decorated_cake_to_the_gallery_and_the_frame_s_close_brings_the_buttons_back()
         {
             StartGame("CakeGame");
             Tap("playbutton");
-            Tap("hammerButton", 6f);
+            EngineInput.Drag(Find<Transform>("Candle(Clone)").gameObject, Find<Transform>("layer0").gameObject);
             var backButton = Find<Transform>("BackButton").gameObject;
             Tap("cameraButton");
             Assert.StartsWith("Dradeto/Cake_", Assert.Single(NativeGallery.StandIn.Saved));
