@@ -1,6 +1,8 @@
 // Stand-in for the Unity engine's 2D physics (UnityEngine, Physics2DModule): Physics2D queries over the live colliders
 // (enabled, on active objects), and the fixed step that moves the bodies and raises the trigger and collision messages
-// for pairs that begin or end overlapping. No contact is resolved: bodies pass through each other.
+// for pairs that begin or end overlapping or touching. The one contact resolved: a dynamic body that runs into a
+// non-trigger collider of no dynamic body is put back out of it and loses its speed into it, so it rests on it or slides
+// along it; dynamic bodies pass through each other.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -25,6 +27,10 @@ namespace UnityEngine
 
         static Collider2D[] LiveColliders() => Object.FindObjectsOfType<Collider2D>().Where(c => c.IsLive).ToArray();
 
+        /// <summary>The colliders a query without a layer mask sees: Unity's default mask (DefaultRaycastLayers) leaves out
+        /// the Ignore Raycast layer (2).</summary>
+        static IEnumerable<Collider2D> QueriedColliders() => LiveColliders().Where(c => c.gameObject.layer != 2);
+
         // ---- queries ----
         /// <summary>The colliders that a 3D ray passes through where it crosses each collider's plane (its z), nearest first.</summary>
         public static int GetRayIntersectionNonAlloc(Ray ray, RaycastHit2D[] results) => GetRayIntersectionNonAlloc(ray, results, Mathf.Infinity);
@@ -33,7 +39,7 @@ namespace UnityEngine
             var hits = new List<RaycastHit2D>();
             if (Math.Abs(ray.direction.z) > 1e-6f)
             {
-                foreach (var c in LiveColliders())
+                foreach (var c in QueriedColliders())
                 {
                     var t = (c.transform.position.z - ray.origin.z) / ray.direction.z;
                     if (t < 0 || t > distance) continue;
@@ -57,7 +63,7 @@ namespace UnityEngine
             var dir = direction.normalized;
             var best = new RaycastHit2D();
             float bestT = float.PositiveInfinity;
-            foreach (var c in LiveColliders())
+            foreach (var c in QueriedColliders())
             {
                 float t; Vector2 normal;
                 if (c is CircleCollider2D circle)
@@ -110,8 +116,11 @@ namespace UnityEngine
                     bool trigger = a.isTrigger || b.isTrigger;
                     // Unity reports a collision only where a dynamic body takes part; a trigger needs any body.
                     if (!trigger && !(ra != null && !ra.isKinematic) && !(rb != null && !rb.isKinematic)) continue;
+                    var key = a.GetInstanceID() < b.GetInstanceID() ? (a, b) : (b, a);
+                    // A body held at a collider stays in touch with it: one contact while it rests or slides there.
+                    if (!trigger && (PushOut(a, ra, b, rb) || PushOut(b, rb, a, ra))) { now[key] = false; continue; }
                     if (!Overlaps(a, b)) continue;
-                    now[a.GetInstanceID() < b.GetInstanceID() ? (a, b) : (b, a)] = trigger;
+                    now[key] = trigger;
                 }
             }
             var began = now.Where(p => !s_Contacts.ContainsKey(p.Key)).ToList();
@@ -140,6 +149,54 @@ namespace UnityEngine
             self.gameObject.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
             var body = self.m_Destroyed ? null : self.attachedRigidbody;
             if (body != null && body.gameObject != self.gameObject) body.gameObject.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
+        }
+
+        /// <summary>A dynamic body's collider overlapping a collider of no dynamic body: the body moves out along the
+        /// shortest way and its velocity into the other is taken away.</summary>
+        static bool PushOut(Collider2D self, Rigidbody2D body, Collider2D other, Rigidbody2D otherBody)
+        {
+            if (body == null || body.isKinematic || otherBody != null && !otherBody.isKinematic) return false;
+            if (!Penetration(self, other, out var normal, out var depth)) return false;
+            var p = body.transform.position;
+            body.transform.position = new Vector3(p.x + normal.x * depth, p.y + normal.y * depth, p.z);
+            var into = Vector2.Dot(body.velocity, normal);
+            if (into < 0) body.velocity -= normal * into;
+            return true;
+        }
+
+        /// <summary>How far and which way a has to move to stop overlapping b (each a circle or a box).</summary>
+        static bool Penetration(Collider2D a, Collider2D b, out Vector2 normal, out float depth)
+        {
+            normal = Vector2.zero;
+            depth = 0;
+            if (!Overlaps(a, b)) return false;
+            if (a is CircleCollider2D ca && b is CircleCollider2D cb)
+            {
+                var d = ca.Center - cb.Center;
+                normal = d.sqrMagnitude > 0 ? d.normalized : Vector2.up;
+                depth = ca.WorldRadius + cb.WorldRadius - d.magnitude;
+                return true;
+            }
+            Bounds box = b.bounds, self = a.bounds;
+            if (a is CircleCollider2D circle && !box.Contains(new Vector3(circle.Center.x, circle.Center.y, box.center.z)))
+            {
+                var closest = new Vector2(Mathf.Clamp(circle.Center.x, box.min.x, box.max.x), Mathf.Clamp(circle.Center.y, box.min.y, box.max.y));
+                var d = circle.Center - closest;
+                normal = d.normalized;
+                depth = circle.WorldRadius - d.magnitude;
+                return true;
+            }
+            if (b is CircleCollider2D)
+            {
+                Penetration(b, a, out normal, out depth);
+                normal = -normal;
+                return true;
+            }
+            // Boxes (or a circle whose centre is inside the box): out through the nearest side.
+            float left = self.max.x - box.min.x, right = box.max.x - self.min.x, down = self.max.y - box.min.y, up = box.max.y - self.min.y;
+            depth = Math.Min(Math.Min(left, right), Math.Min(down, up));
+            normal = depth == up ? Vector2.up : depth == down ? Vector2.down : depth == left ? Vector2.left : Vector2.right;
+            return true;
         }
 
         // ---- shapes ----

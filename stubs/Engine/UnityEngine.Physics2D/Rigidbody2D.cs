@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's Rigidbody2D (UnityEngine, Physics2DModule): a body that the frame loop's fixed step
-// moves by its velocity, with gravity and forces for a dynamic body; it resolves no contacts (see Physics2D).
+// moves by its velocity, with gravity and forces for a dynamic body; Physics2D's step resolves its contacts.
 namespace UnityEngine
 {
     public enum ForceMode2D { Force = 0, Impulse = 1 }

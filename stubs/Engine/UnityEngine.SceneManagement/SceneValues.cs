@@ -7,7 +7,8 @@
 // A key names a component of the object (added where the table didn't give it); its fields are read as JsonUtility reads
 // them (an asset as its Resources path), and a string where a component or GameObject is expected names an object of the
 // scene by its path from the root ("ParallaxController/Map/CakeGame"). The values go in before the blank placeholders, so
-// what they set gets none. A child with "m_IsActive": false starts inactive.
+// what they set gets none. A child with "m_IsActive": false starts inactive; "m_Layer" puts an object on a layer
+// (2: Ignore Raycast).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -47,6 +48,7 @@ namespace UnityEngine.SceneManagement
         static void Build(GameObject go, JObject data, List<(GameObject, JObject)> filled, int depth)
         {
             if (data["m_LocalPosition"] != null) go.transform.localPosition = JsonUtility.FromJson<Vector3>(data["m_LocalPosition"].ToString());
+            if (data["m_Layer"] != null) go.layer = data["m_Layer"].Value<int>();
             var types = ComponentKeys(data).Select(p => EngineSerialization.FindType(p.Name)
                 ?? throw new ArgumentException($"Scene data: no component named {p.Name}")).Where(t => go.GetComponent(t) == null);
             EngineSerialization.BuildComponents(go, types, depth, false);
