@@ -28,6 +28,7 @@ public static class HostTables
         EngineSettings.Scenes["DinnerMusicGame"] = new List<string> { "Camera", "InputManager", "DinnerGameController", "DinnerMusicRecorder", "BackButton" }; // issue 10
         EngineSettings.Scenes["ComicGame"] = new List<string> { "Camera", "InputManager", "ComicGameController", "BackButton" }; // issue 10
         EngineSettings.Scenes["TurtleGame"] = new List<string> { "Camera", "TurtleGameController", "TurtleController", "BackButton" }; // issue 10
+        EngineSettings.Scenes["TurtleGame"].Add("TurtleGroundSpawner"); // the ground tiles under the turtle (its camera: Scenes/TurtleGame/Camera.json)
         EngineSettings.Scenes["SafeGame"] = new List<string> { "Camera", "SafeGameController" }; // issue 10
 
         EngineSettings.Prefabs["IAPPurchaseSuccessPopup"] = new[] { "IAPPurchaseSuccessPopup", "IAPSprites" }; // issue 13: the pack's large image

@@ -193,6 +193,28 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void The_turtle_comes_down_on_the_ground_that_follows_it_the_camera_follows_and_a_tap_launches_it_again()
+        {
+            StartGame("TurtleGame");
+            var turtle = Object.FindObjectOfType<TurtleController>().transform;
+            var ground = Find<BoxCollider2D>("ground");
+            for (int launch = 0; launch < 2; launch++)
+            {
+                // A tap (here the shop's play button, then the camera) launches the turtle 2 s later from where it began.
+                Tap(launch == 0 ? "playbutton" : "Camera", 2.1f);
+                Assert.InRange(turtle.position.x, 0f, 3f);
+                EngineLoop.RunSeconds(8f);
+                // It rests on the ground's top, which the predicted landing has brought under it.
+                Assert.Equal(ground.bounds.max.y + 0.5f, turtle.position.y, 3);
+                Assert.InRange(turtle.position.x, ground.bounds.min.x, ground.bounds.max.x);
+                Assert.True(turtle.position.x > 5f);
+                Assert.Equal(turtle.position.x, Camera.main.transform.position.x, 3);
+                Assert.Contains(new[] { "tile0", "tile1", "tile2" }.Select(Find<SpriteRenderer>), tile => tile.bounds.min.x <= turtle.position.x && turtle.position.x <= tile.bounds.max.x);
+            }
+            Assert.Empty(Errors);
+        }
+
+        [Fact]
         public void The_turtle_launches_and_the_back_button_ends_its_game_and_leaves_for_the_map()
         {
             StartGame("TurtleGame");
