@@ -64,8 +64,11 @@ namespace Game.Tests
             Drop(0.02f);
             var wallpapers = Object.FindObjectsOfType<WallPaper>().Single(w => w.Theme == Themes.CastleTower).Wallpapers;
             Assert.All(Placed.Take(2), b => Assert.Contains(Get<SpriteRenderer>(b.GetComponent<BuildingBlockDecorator>(), "background").sprite, wallpapers));
-            var windows = Object.FindObjectsOfType<Element>().Where(e => e.name == "CastleWindow(Clone)" && e.gameObject.activeInHierarchy).ToList();
-            Assert.Equal(Placed.Take(2).Select(b => b.GetBounds().center.y), windows.Select(w => w.transform.position.y).OrderBy(y => y));
+            // The castle's wall templates take turns: its fence on the first block's top, a window on the second.
+            var fence = Object.FindObjectsOfType<Element>().Single(e => e.name == "CastleFence(Clone)");
+            Assert.Equal(Placed[0].GetBounds().max.y, fence.transform.position.y, 3);
+            var window = Object.FindObjectsOfType<Element>().Single(e => e.name == "CastleWindow(Clone)" && e.gameObject.activeInHierarchy);
+            Assert.Equal(Placed[1].GetBounds().center.y, window.transform.position.y, 3);
             Assert.Equal("2", Find<TMPro.TextMeshProUGUI>("currentScoreObject").text);
 
             Drop(8f);
@@ -76,6 +79,26 @@ namespace Game.Tests
             Assert.True(BunGenerator.BunsEarnedLastGame > 0);
             Assert.Equal(buns + BunGenerator.BunsEarnedLastGame, Child.buns);
             Assert.DoesNotContain(Errors, e => !e.StartsWith("Could not play"));
+        }
+
+        /// <summary>Each theme's decorations are laid out on the first blocks, each under its template's parent in the tower's scene.</summary>
+        [Theory]
+        [InlineData("tower_default", "DefaultWindow", "Scaffold", "NormalFence", "Bush", "ColouredLights")]
+        [InlineData("tower_wood", "WoodFence", "Door", "WoodWindow", "EmptyWall", "Bush", "ClothsLine")]
+        [InlineData("tower_castle", "CastleFence", "Merlon", "CastleWindow", "Bricks")]
+        [InlineData("tower_pink", "WoodFence", "Door", "PinkWindow", "Bush", "ColouredLights")]
+        public void Blocks_are_decorated_with_the_theme_s_windows_doors_fences_scaffolds_sides_and_lights(string theme, params string[] kinds)
+        {
+            StartTower(child => child.boughtItems = new[] { theme });
+            Tap(theme);
+            Tap("playbutton");
+            for (int i = 0; i < 5; i++) Drop(0);
+
+            // What the templates lay out hangs under their own parents, made in the tower's scene once the game has begun.
+            var laidOut = Object.FindObjectsOfType<Transform>().Where(t => t.gameObject.activeInHierarchy && t.root != t
+                && t.gameObject.scene.name == "TowerBuildingGame" && t.root.name != "DecorationController").Select(t => t.name.Replace("(Clone)", "")).ToList();
+            Assert.All(kinds.Concat(new[] { "SideWall", "Chimney", "Ladder" }), kind => Assert.Contains(kind, laidOut));
+            Assert.Empty(Errors);
         }
 
         [Fact]

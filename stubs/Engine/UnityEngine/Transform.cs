@@ -103,7 +103,8 @@ namespace UnityEngine
         public void SetParent(Transform p) { SetParent(p, true); }
         public void SetParent(Transform p, bool worldPositionStays)
         {
-            if (p == m_Parent) return;
+            // Unity refuses a parent that is the transform itself or one below it.
+            if (p == m_Parent || p != null && p.IsChildOf(this)) return;
             var wasActive = gameObject.activeInHierarchy;
             Vector3 pos = position; Quaternion rot = rotation; Vector3 scale = lossyScale;
             m_Parent?.m_Children.Remove(this);
