@@ -10,7 +10,7 @@ using Object = UnityEngine.Object;
 
 public static class Program
 {
-    const string Help = "commands: click <object> | type <object> <text> | drag <object> <object> | hold <object> <seconds> | wait <seconds> | page <message> | pick <date or option> | choose <dropdown> <option index> | show | quit";
+    const string Help = "commands: click <object> | type <object> <text> | drag <object> <object> | hold <object> <seconds> | wait <seconds> | page <message> | pick <date or option> | choose <dropdown> <option index> | show [object] | quit";
 
     public static int Main(string[] args)
     {
@@ -57,7 +57,8 @@ public static class Program
                 EngineLoop.RunSeconds(float.Parse(parts[1], CultureInfo.InvariantCulture));
                 break;
             case "show":
-                Show();
+                if (parts.Length > 1) ShowObject(Find(string.Join(" ", parts.Skip(1))));
+                else Show();
                 break;
             case "page": // issue 14: the open web page sends a uniwebview:// message
                 UniWebView.ReceiveMessage(parts[1]);
@@ -109,6 +110,13 @@ public static class Program
     }
 
     static string Path(GameObject g) => g.transform.parent == null ? g.name : Path(g.transform.parent.gameObject) + "/" + g.name;
+
+    /// <summary>An object and the active objects under it, each with its place in the world.</summary>
+    static void ShowObject(GameObject root)
+    {
+        foreach (var t in root.GetComponentsInChildren<Transform>())
+            Console.WriteLine(FormattableString.Invariant($"{Path(t.gameObject)} at ({t.position.x:0.##}, {t.position.y:0.##})"));
+    }
 
     static void Show()
     {
