@@ -71,6 +71,14 @@ public static class HostTables
             EngineSettings.Prefabs[bin] = new[] { "TrashItemReceiver" }; // issue 11: bins
         EngineSettings.Prefabs["ToxicBin"] = new[] { "ChemistryTrashReceiver" }; // issue 11
 
+        // The buns counter in every mini game (its controller, shop and rewards send it the balance), the shop button in
+        // the games whose shop is the common IngameShopPopup, and the safe's way out.
+        foreach (var game in new[] { "MemoryGame", "CakeGame", "DinnerMusicGame", "ComicGame", "TurtleGame", "SafeGame", "TowerBuildingGame", "TrashGame" })
+            EngineSettings.Scenes[game].Add("Widget");
+        foreach (var game in new[] { "MemoryGame", "CakeGame", "DinnerMusicGame", "TowerBuildingGame", "TrashGame" })
+            EngineSettings.Scenes[game].Add("InGameShopWidget");
+        EngineSettings.Scenes["SafeGame"].Add("BackButton");
+
         // Every popup prefab's root carries a canvas, its raycaster and the animation that shows and hides it.
         EngineSettings.PrefabParts["Popup"] = new[] { "Canvas", "GraphicRaycaster", "Animation" };
     }
