@@ -127,9 +127,7 @@ public class SafeController : MonoBehaviour
         {
             if (AccountService.Child.safesOpened == (gameSettings.safeProgression.Length - 1))
             {
-                // This line passes no callback, so returnToGame is never set and the routine does
-                // not reach the exit.
-                finalSafeAllKeys.Post();
+                finalSafeAllKeys.Post(callback);
             }
             else
             {

@@ -126,5 +126,8 @@ public static class Program
         Console.WriteLine("buttons: " + string.Join(", ", interactive));
         foreach (var text in Object.FindObjectsOfType<TMPro.TMP_Text>().Where(t => !string.IsNullOrEmpty(t.text)))
             Console.WriteLine($"text {Path(text.gameObject)}: {text.text}");
+        // Pictures the game or its data chose (an image's own blank sprite is left out).
+        foreach (var image in Object.FindObjectsOfType<UnityEngine.UI.Image>().Where(i => i.sprite != null && i.sprite.name != "m_Sprite"))
+            Console.WriteLine($"image {Path(image.gameObject)}: {image.sprite.name}");
     }
 }
