@@ -202,7 +202,9 @@ public abstract class GameControllerBase : MonoBehaviour
                 rewardLocationName = gameModel.GameData.GameIdentity.name,
                 Buns = BunGenerator.BunsEarnedLastGame,
                 NewHighscore = isNewHighscore ? score.GetHighscore().ToString() : null,
-                CloseCallback = overriddenCloseCallback != null ? overriddenCloseCallback : RestartGame,
+                // The popup opens the key popup after its close callback; a caller's callback leaves the scene, which
+                // would take the key popup with it, so a game that earned a key restarts under the key popup instead.
+                CloseCallback = overriddenCloseCallback != null && !KeyGenerator.KeyEarnedLastGame ? overriddenCloseCallback : RestartGame,
                 PrematureEnd = endedPrematurely,
                 OpenedAction = popupOpenedAction
             });
