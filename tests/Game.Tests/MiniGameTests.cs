@@ -115,11 +115,13 @@ namespace Game.Tests
             Tap("memory_vehicles");
             Tap("buyButton");
             Assert.Equal(50, Child.buns);
+            Assert.Equal("50", Find<TMPro.TextMeshProUGUI>("countLabel").text);
             Assert.Contains("memory_vehicles", Child.boughtItems);
             Assert.True(Resources.Load<IngameShopData>("Minigames/Shop/MemoryShop").data.Single(d => d.id == "memory_vehicles").isOwned);
 
             Tap("PurchaseConfirmationPopup/closeButton");
             Tap("memory_space");
+            Assert.False(Get<PopupButton>(Object.FindObjectOfType<PrePurchaseConfirmationPopup>(), "confirmButton").gameObject.activeInHierarchy);
             Tap("insufficientFundsButton");
             Assert.True(IsOpen("InsufficientBunsPopup"));
             Assert.Equal(50, Child.buns);
@@ -193,7 +195,39 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void The_turtle_launches_and_the_back_button_ends_its_game_and_leaves_for_the_map()
+        public void The_shop_button_in_a_game_reopens_its_shop()
+        {
+            StartGame("DinnerMusicGame");
+            Tap("playbutton");
+            Assert.False(IsOpen("IngameShopPopup"));
+            Tap("InGameShopWidget");
+            Assert.True(IsOpen("IngameShopPopup"));
+        }
+
+        [Fact]
+        public void The_last_safe_shows_the_keys_in_it_and_the_progression_pays_and_returns_to_the_game()
+        {
+            int buns = 0;
+            StartGame("CakeGame", child => { child.keys = 7; child.keysInCurrentSafe = 7; child.safesOpened = 2; buns = child.buns; });
+            Tap("playbutton");
+            Tap("hammerButton", 6f);
+            Tap("NewKeyPopup/closeButton", 0f);
+            EngineLoop.RunUntil(() => ActiveScene == "SafeGame" && !UnityEngine.SceneManagement.SceneManager.GetSceneByName("LoadScreen").IsValid(), 30f);
+            EngineLoop.RunFrames(2);
+            var keys = Get<Animator[]>(Object.FindObjectOfType<SafeController>(), "keyAnimators");
+            Assert.Equal(7, keys.Count(k => k.gameObject.activeSelf));
+            string Look(SafeIconController icon, string part) => icon.transform.Find(part).GetComponent<UnityEngine.UI.Image>().sprite.name;
+            var icons = Object.FindObjectsOfType<SafeIconController>().OrderBy(i => i.name).Select(i => Look(i, "safe") + "/" + Look(i, "gem"));
+            Assert.Equal(new[] { "SafeUnlocked/GemOpened", "SafeUnlocked/GemOpened", "SafeUnlocked/GemClosed" }, icons);
+
+            EngineLoop.RunUntil(() => ActiveScene == "CakeGame", 20f);
+            Assert.Equal(buns + 1000, Child.buns);
+            Assert.Equal(3, Child.safesOpened);
+            Assert.Empty(Errors);
+        }
+
+        [Fact]
+        public void The_turtle_launches_and_the_back_button_ends_its_game_shows_its_key_and_the_safe_s_back_button_leaves_for_the_map()
         {
             StartGame("TurtleGame");
             var turtle = Object.FindObjectOfType<TurtleController>();
@@ -207,6 +241,9 @@ namespace Game.Tests
             Assert.Contains(events, e => e is RalneLia.Tracking.MiniGameAborted a && a.gameIdentity == "TurtleGame");
             Assert.True(IsOpen("BunRewardPopup"));
             Tap("BunRewardPopup/closeButton");
+            Tap("NewKeyPopup/closeButton");
+            WaitForScene("SafeGame");
+            Tap("BackButton");
             EngineLoop.RunUntil(() => ActiveScene == "WorldMap", 10f);
             Assert.Equal("WorldMap", ActiveScene);
             Assert.Empty(Errors);
