@@ -140,6 +140,7 @@ namespace Game.Tests
             Drop(0);
             EngineLoop.RunSeconds(5f);
 
+            Child.safesOpened = 3; // every safe opened: no key comes between the reward and the way out
             Tap("BackButton");
             Assert.Equal(2, Placed.Count);
             Assert.False(Get<bool>(Controller, "gameOver"));

@@ -72,6 +72,7 @@ namespace Game.Tests
         {
             StartTrash();
             EngineLoop.RunSeconds(8f);
+            Child.safesOpened = 3; // every safe opened: no key comes between the reward and the way out
             EngineInput.Tap(Find<Transform>("BackButton").gameObject);
             EngineLoop.RunSeconds(1.5f);
             Assert.True(IsOpen("BunRewardPopup"));
