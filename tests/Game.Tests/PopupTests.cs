@@ -28,8 +28,6 @@ namespace Game.Tests
         [Fact]
         public void A_popup_opened_over_another_covers_it_until_its_CLOSE_POPUP_button_closes_it()
         {
-            // The message popup's button closes it by the default action, as its prefab sets.
-            new GameObject("CLOSE_POPUP", typeof(PopupButton)).transform.SetParent(Resources.Load<GameObject>("DradetoMessagePopup").transform);
             PopupMediator.OpenPopup("ComicNoInternetPopup");
             EngineLoop.RunSeconds(1.5f);
             var closed = false;
@@ -41,7 +39,7 @@ namespace Game.Tests
             Tap(In("ComicNoInternetPopup", "closeButton"));
             Assert.Equal(2, Open.Length);
 
-            Tap(In("DradetoMessagePopup", "CLOSE_POPUP"));
+            Tap(In("DradetoMessagePopup", "closeButton"));
             Assert.True(closed);
             Assert.Equal(new[] { "ComicNoInternetPopup" }, Open);
 
