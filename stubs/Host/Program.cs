@@ -124,6 +124,7 @@ public static class Program
             .Concat(Object.FindObjectsOfType<MonoBehaviour>().Where(m => m is IClickable || m is IDraggable || m is IHoldable || m is UnityEngine.EventSystems.EventTrigger).Select(m => m.gameObject))
             .Distinct().Select(Path).OrderBy(p => p);
         Console.WriteLine("buttons: " + string.Join(", ", interactive));
+        Console.WriteLine("playing: " + string.Join(", ", Object.FindObjectsOfType<AudioSource>().Where(s => s.isPlaying && s.clip != null).Select(s => s.clip.name)));
         foreach (var text in Object.FindObjectsOfType<TMPro.TMP_Text>().Where(t => !string.IsNullOrEmpty(t.text)))
             Console.WriteLine($"text {Path(text.gameObject)}: {text.text}");
     }
