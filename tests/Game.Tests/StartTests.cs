@@ -66,5 +66,20 @@ namespace Game.Tests
             Assert.Equal("Preload", ActiveScene);
             Assert.Equal(new[] { "DradetoMessagePopup" }, MidaVel.PopupMediator.PopupMediator.Instance.ActivePopups.Select(p => p.name));
         }
+
+        [Fact]
+        public void A_cached_resource_is_used_until_it_is_as_old_as_the_cache_interval_then_it_comes_from_the_server()
+        {
+            SaveReturningPlayer();
+            var now = PVSettings.getTime();
+            PVStorage.SetString("PVPlugin.cache.gameSettings-1.0.0", "{\"bilkajagtenTries\":7}");
+            PVStorage.SetInt("PVPlugin.timestamp.gameSettings-1.0.0", now - PVSettings.CacheUpdateInterval + 60);
+            PVStorage.SetString("PVPlugin.cache.links-1.0.0", "{\"faq\":\"https://old.example/faq\"}");
+            PVStorage.SetInt("PVPlugin.timestamp.links-1.0.0", now - PVSettings.CacheUpdateInterval);
+            BootToWorldMap();
+
+            Assert.Equal(7, BackendAdapter.Instance.GetGameSettings().bilkajagtenTries);
+            Assert.Equal("https://new.midavel.com/faq/?application_id=5&lang=da", BackendAdapter.Instance.GetObjectData<PlatformLinks>("links").faq);
+        }
     }
 }

@@ -1,4 +1,5 @@
 using System.Linq;
+using MidaVel.Plugin;
 using MidaVel.Plugin.Backend;
 using MidaVel.PopupMediator;
 using TMPro;
@@ -26,6 +27,25 @@ namespace Game.Tests
             Assert.Equal("1.000", label.text);
             Notifications.Instance.Dispatch("Updated widget counts", new BunsWidget { getCount = () => 1234 });
             Assert.Equal("1.234", label.text);
+            Assert.Empty(Errors);
+        }
+
+        [Fact]
+        public void The_voucher_counter_shows_the_points_as_soon_as_the_player_logs_in_and_when_the_map_loads_again()
+        {
+            SaveReturningPlayer();
+            BootToWorldMap();
+            Assert.Equal("LOG IND", Find<TextMeshProUGUI>("vp").text);
+
+            Server.AddUser("ida@example.dk", "secret1");
+            var done = false;
+            IdentityBackend.Instance.Login("ida@example.dk", "secret1", r => done = true);
+            EngineLoop.RunUntil(() => done, 10f);
+            Assert.Equal("0", Find<TextMeshProUGUI>("vp").text);
+
+            UnityEngine.SceneManagement.SceneManager.LoadScene("WorldMap");
+            EngineLoop.RunSeconds(1f);
+            Assert.Equal("0", Find<TextMeshProUGUI>("vp").text);
             Assert.Empty(Errors);
         }
 

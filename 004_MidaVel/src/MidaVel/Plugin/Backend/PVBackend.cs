@@ -45,15 +45,16 @@ namespace MidaVel.Plugin.Backend
             var identity = IdentityBackend.Instance != null ? IdentityBackend.Instance : gameObject.AddComponent<IdentityBackend>();
             yield return identity.Initialize();
 
-            foreach (var resource in versionData.Resources.Concat(new[] { versionData.Player }))
+            yield return LoadResourcesCo(ResourceHelper.LoadType.Normal);
+
+            // The player's own progress is saved on the device, so the server is asked for the
+            // player only when the device has none.
+            object savedPlayer = ResourceHelper.LoadLocalResource(versionData.Player);
+            if (savedPlayer == null && HasGoodToken())
             {
-                object loaded = ResourceHelper.LoadLocalResource(resource);
-                if (loaded == null && (!resource.OnlyLoadIfGoodToken || (identity.UserToken != null && identity.UserToken.IsValid())))
-                {
-                    yield return ResourceHelper.LoadResourceFromServerCo(resource, o => loaded = o);
-                }
-                objects[resource.Name] = loaded;
+                yield return ResourceHelper.LoadResourceFromServerCo(versionData.Player, o => savedPlayer = o);
             }
+            objects[versionData.Player.Name] = savedPlayer;
 
             logicClasses = new LogicClassDirectory(versionData.Assemblies);
             player = new DataStore(objects[versionData.Player.Name]);
@@ -66,7 +67,32 @@ namespace MidaVel.Plugin.Backend
 
             IsInitialized = true;
             nextTimerTick = Time.unscaledTime + TimerTickInterval;
+            // The saved settings (music, sound) reach their listeners before anything plays.
+            Notifications.Instance.Dispatch(Notifications.PlayerDataUpdated, player.Data);
             Notifications.Instance.Dispatch("BackendInitialized");
+        }
+
+        /// <summary>
+        /// The resources other than the player, by ResourceHelper's cache-age rule; one that loads
+        /// only with a good token comes from the device while there is none.
+        /// </summary>
+        private IEnumerator LoadResourcesCo(ResourceHelper.LoadType loadType)
+        {
+            foreach (var resource in versionData.Resources)
+            {
+                if (resource.OnlyLoadIfGoodToken && !HasGoodToken())
+                {
+                    objects[resource.Name] = ResourceHelper.LoadLocalResource(resource);
+                    continue;
+                }
+                yield return ResourceHelper.LoadResourceCo(resource, loadType, (data, loadedFromCache) => objects[resource.Name] = data);
+            }
+        }
+
+        private static bool HasGoodToken()
+        {
+            var token = IdentityBackend.Instance.UserToken;
+            return token != null && token.IsValid();
         }
 
         private void OnDestroy()
@@ -162,15 +188,26 @@ namespace MidaVel.Plugin.Backend
 
         private void OnForceSync(object payload)
         {
+            StartCoroutine(ForceSyncCo());
+        }
+
+        /// <summary>
+        /// Fetches the resources from the server again whatever their cache age; the player's own
+        /// progress stays as saved on the device.
+        /// </summary>
+        private IEnumerator ForceSyncCo()
+        {
             responseLog.Append(ResponseLog.SyncAction.SYNC_CALLED, true, "ForceSync");
             SavePlayer();
-            responseLog.Append(ResponseLog.SyncAction.SYNC_END, true, "saved on device");
+            yield return LoadResourcesCo(ResourceHelper.LoadType.DisregardCacheAge);
+            responseLog.Append(ResponseLog.SyncAction.SYNC_END, true, "resources reloaded");
             Notifications.Instance.Dispatch(Notifications.PlayerDataUpdated, player.Data);
         }
 
         private void OnLoginStatusChanged(object payload)
         {
             Notifications.Instance.Dispatch(Notifications.LoginStatusChanged, IdentityBackend.Instance.HasPVUser);
+            Notifications.Instance.Dispatch(Notifications.PlayerDataUpdated, player.Data);
         }
 
         private static long BaseEventTime()

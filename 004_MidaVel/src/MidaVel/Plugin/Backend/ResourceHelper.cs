@@ -20,6 +20,21 @@ namespace MidaVel.Plugin.Backend
 
         public delegate void ResourceLoadCallback(object data, bool loadedFromCache);
 
+        /// <summary>
+        /// A cached copy younger than PVSettings.CacheUpdateInterval is used; an older one, or any
+        /// with DisregardCacheAge, is refreshed from the server, falling back to the cached and then
+        /// the bundled copy. loadedFromCache is false only for the server's copy.
+        /// </summary>
+        public static IEnumerator LoadResourceCo(PVResourceData data, LoadType loadType, ResourceLoadCallback callback)
+        {
+            object fromServer = null;
+            if (loadType == LoadType.DisregardCacheAge || PVSettings.getTime() - ResourceTimestamp(data) >= PVSettings.CacheUpdateInterval)
+            {
+                yield return LoadResourceFromServerCo(data, o => fromServer = o);
+            }
+            if (fromServer != null) callback(fromServer, false);
+            else callback(LoadLocalResource(data), true);
+        }
 
         private static string ReadResourceFromPVStorage(PVResourceData resource)
         {
