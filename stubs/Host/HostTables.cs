@@ -16,63 +16,63 @@ public static class HostTables
         {
             "MainApplication", "BackendAdapter", "PreloaderDradeto", "SoundManager SoundPool", "FacebookInit", "EventSystem",
         };
-        EngineSettings.Scenes["Preload"].Add("MiniGameController"); // issue 10
-        EngineSettings.Scenes["Preload"].Add("BunGenerator"); // issue 10
-        EngineSettings.Scenes["Preload"].Add("KeyGenerator"); // issue 10
-        EngineSettings.Scenes["Preload"].Add("ComicPreloader"); // issue 10: caches the comic sheet for the bookcase
+        EngineSettings.Scenes["Preload"].Add("MiniGameController");
+        EngineSettings.Scenes["Preload"].Add("BunGenerator");
+        EngineSettings.Scenes["Preload"].Add("KeyGenerator");
+        EngineSettings.Scenes["Preload"].Add("ComicPreloader"); // caches the comic sheet for the bookcase
         EngineSettings.Scenes["LoadScreen"] = new List<string> { "Camera", "LoadingBar" };
         EngineSettings.Scenes["LoginScene"] = new List<string> { "Camera" };
         EngineSettings.Scenes["WorldMap"] = new List<string> { "Camera" };
-        EngineSettings.Scenes["MemoryGame"] = new List<string> { "Camera", "InputManager", "MemoryGameController", "BackButton" }; // issue 10
-        EngineSettings.Scenes["CakeGame"] = new List<string> { "Camera", "InputManager", "CakeGameController", "BackButton" }; // issue 10
-        EngineSettings.Scenes["DinnerMusicGame"] = new List<string> { "Camera", "InputManager", "DinnerGameController", "DinnerMusicRecorder", "BackButton" }; // issue 10
-        EngineSettings.Scenes["ComicGame"] = new List<string> { "Camera", "InputManager", "ComicGameController", "BackButton" }; // issue 10
-        EngineSettings.Scenes["TurtleGame"] = new List<string> { "Camera", "TurtleGameController", "TurtleController", "BackButton" }; // issue 10
+        EngineSettings.Scenes["MemoryGame"] = new List<string> { "Camera", "InputManager", "MemoryGameController", "BackButton" };
+        EngineSettings.Scenes["CakeGame"] = new List<string> { "Camera", "InputManager", "CakeGameController", "BackButton" };
+        EngineSettings.Scenes["DinnerMusicGame"] = new List<string> { "Camera", "InputManager", "DinnerGameController", "DinnerMusicRecorder", "BackButton" };
+        EngineSettings.Scenes["ComicGame"] = new List<string> { "Camera", "InputManager", "ComicGameController", "BackButton" };
+        EngineSettings.Scenes["TurtleGame"] = new List<string> { "Camera", "TurtleGameController", "TurtleController", "BackButton" };
         EngineSettings.Scenes["TurtleGame"].Add("TurtleGroundSpawner"); // the ground tiles under the turtle (its camera: Scenes/TurtleGame/Camera.json)
-        EngineSettings.Scenes["SafeGame"] = new List<string> { "Camera", "SafeGameController" }; // issue 10
+        EngineSettings.Scenes["SafeGame"] = new List<string> { "Camera", "SafeGameController" };
 
-        EngineSettings.Prefabs["IAPPurchaseSuccessPopup"] = new[] { "IAPPurchaseSuccessPopup", "IAPSprites" }; // issue 13: the pack's large image
-        EngineSettings.Scenes["WorldMap"].Add("SettingsWidget"); // issue 8: the settings widget opens SettingsPopup
+        EngineSettings.Prefabs["IAPPurchaseSuccessPopup"] = new[] { "IAPPurchaseSuccessPopup", "IAPSprites" }; // the pack's large image
+        EngineSettings.Scenes["WorldMap"].Add("SettingsWidget"); // the settings widget opens SettingsPopup
 
-        // issue 8: popup prefabs named apart from the class that their callers' view objects fit
+        // Popup prefabs named apart from the class that their callers' view objects fit
         EngineSettings.Prefabs["DradetoZendeskPopup"] = new[] { "ZendeskPopup" }; // ZenDeskVO
         EngineSettings.Prefabs["DradetoCreditsPopup"] = new[] { "CreditsPopup" };
         EngineSettings.Prefabs["ComicNoInternetPopup"] = new[] { "NoInternetPopup" };
-        // issue 8: the captcha's answer label is the text its input field shows
+        // The captcha's answer label is the text its input field shows
         EngineSettings.PrefabLinks["ParentCaptchaPopup"] = new[] { "inputField/field.m_TextComponent = inputAnswerLabel" };
 
-        // issue 14: popups that take no view object and show only art and a close button
+        // Popups that take no view object and show only art and a close button
         EngineSettings.Prefabs["BarcodePopup"] = new[] { "Popup" };
         EngineSettings.Prefabs["BilkajagtenAlreadyGuessedPopup"] = new[] { "Popup" };
-        EngineSettings.Scenes["WorldMap"].Add("VoucherPointsWidget"); // issue 14: the voucher points, or the sign-up when logged out
-        EngineSettings.Scenes["WorldMap"].Add("BilkajagtenWidget"); // issue 14: the weekly code contest
-        EngineSettings.Scenes["WorldMap"].Add("InputManager"); // issue 12
-        EngineSettings.Scenes["WorldMap"].Add("ParallaxController WorldMapButtons"); // issue 12: the map's layers and game buttons
-        EngineSettings.Scenes["WorldMap"].Add("WorldMapController"); // issue 12
-        EngineSettings.Scenes["WorldMap"].Add("Widget"); // issue 12: the buns widget
-        EngineSettings.Scenes["WorldMap"].Add("DradetoWidgetBehaviour DradetoHintDispatcher"); // issue 12
-        EngineSettings.Scenes["WorldMap"].Add("WorldmapIntroVideoButton"); // issue 12
+        EngineSettings.Scenes["WorldMap"].Add("VoucherPointsWidget"); // the voucher points, or the sign-up when logged out
+        EngineSettings.Scenes["WorldMap"].Add("BilkajagtenWidget"); // the weekly code contest
+        EngineSettings.Scenes["WorldMap"].Add("InputManager");
+        EngineSettings.Scenes["WorldMap"].Add("ParallaxController WorldMapButtons"); // the map's layers and game buttons
+        EngineSettings.Scenes["WorldMap"].Add("WorldMapController");
+        EngineSettings.Scenes["WorldMap"].Add("Widget"); // the buns widget
+        EngineSettings.Scenes["WorldMap"].Add("DradetoWidgetBehaviour DradetoHintDispatcher");
+        EngineSettings.Scenes["WorldMap"].Add("WorldmapIntroVideoButton");
 
         EngineSettings.Scenes["CakeGame"].Add("CakeCameraButton"); // photographs the cake into the gallery
 
-        // issue 11: the tower game (its objects' values: Scenes/TowerBuildingGame/*.json) and its prefabs
+        // The tower game (its objects' values: Scenes/TowerBuildingGame/*.json) and its prefabs
         EngineSettings.Scenes["TowerBuildingGame"] = new List<string> { "Camera TowerMoveCamera", "InputManager", "DecorationController", "TowerBase",
             "TowerBuildingGameController", "MiniGameScoreWidget", "TowerBuildingHighscorePlacer", "PostGameTowerAdmiration", "BlockTransporterGraphics",
             "LilliesLift", "BackButton" };
-        EngineSettings.Prefabs["FallingBlock"] = new[] { "SpriteRenderer", "Rigidbody2D" }; // issue 11
-        EngineSettings.Prefabs["PlacementParticles"] = new[] { "ParticleSystem" }; // issue 11
-        EngineSettings.Prefabs["PerfectHitParticles"] = new[] { "ParticleSystem" }; // issue 11
+        EngineSettings.Prefabs["FallingBlock"] = new[] { "SpriteRenderer", "Rigidbody2D" };
+        EngineSettings.Prefabs["PlacementParticles"] = new[] { "ParticleSystem" };
+        EngineSettings.Prefabs["PerfectHitParticles"] = new[] { "ParticleSystem" };
         foreach (var element in new[] { "DefaultWindow", "WoodWindow", "CastleWindow", "PinkWindow", "Flag", "Plant" })
-            EngineSettings.Prefabs[element] = new[] { "Element" }; // issue 11: tower decorations
+            EngineSettings.Prefabs[element] = new[] { "Element" }; // tower decorations
 
-        // issue 11: the trash game (its objects' values: Scenes/TrashGame/*.json), its items and bins
+        // The trash game (its objects' values: Scenes/TrashGame/*.json), its items and bins
         EngineSettings.Scenes["TrashGame"] = new List<string> { "Camera", "InputManager", "TrashGameController", "TrashItemKillCollider",
             "MiniGameScoreWidget", "TrashBatteryWidget", "BackButton" };
         foreach (var item in new[] { "Banana", "Phone", "Can", "Bottle", "Battery" })
-            EngineSettings.Prefabs[item] = new[] { "TrashItem" }; // issue 11: trash items
+            EngineSettings.Prefabs[item] = new[] { "TrashItem" }; // trash items
         foreach (var bin in new[] { "BioBin", "ElectronicBin", "MetalBin", "PlasticBin" })
-            EngineSettings.Prefabs[bin] = new[] { "TrashItemReceiver" }; // issue 11: bins
-        EngineSettings.Prefabs["ToxicBin"] = new[] { "ChemistryTrashReceiver" }; // issue 11
+            EngineSettings.Prefabs[bin] = new[] { "TrashItemReceiver" }; // bins
+        EngineSettings.Prefabs["ToxicBin"] = new[] { "ChemistryTrashReceiver" };
 
         // The buns counter in every mini game (its controller, shop and rewards send it the balance), the shop button in
         // the games whose shop is the common IngameShopPopup, and the safe's way out.

@@ -61,11 +61,11 @@ public static class Program
                 if (parts.Length > 1) ShowObject(Find(string.Join(" ", parts.Skip(1))));
                 else Show();
                 break;
-            case "page": // issue 14: the open web page sends a uniwebview:// message
+            case "page": // the open web page sends a uniwebview:// message
                 UniWebView.ReceiveMessage(parts[1]);
                 EngineLoop.RunSeconds(0.5f);
                 break;
-            case "click": // issue 10: a name may hold spaces (a memory card's "row: 0, column:1")
+            case "click": // a name may hold spaces (a memory card's "row: 0, column:1")
                 EngineInput.Tap(Find(string.Join(" ", parts.Skip(1))));
                 EngineLoop.RunSeconds(1f);
                 break;
@@ -78,14 +78,14 @@ public static class Program
                 EngineInput.Drag(Find(parts[1]), Find(to), 30);
                 EngineLoop.RunSeconds(1f);
                 break;
-            case "pick": // issue 9: the open date or option picker answers
+            case "pick": // the open date or option picker answers
                 var choice = string.Join(" ", parts.Skip(1));
                 var picked = DateTime.TryParseExact(choice, "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out var date)
                     ? NativePicker.Instance.PickDate(date) : NativePicker.Instance.PickOption(choice);
                 if (!picked) Console.WriteLine("[host] no picker open with that choice");
                 EngineLoop.RunSeconds(0.5f);
                 break;
-            case "choose": // issue 14: the dropdown's option of that index
+            case "choose": // the dropdown's option of that index
                 if (!EngineInput.Choose(Find(parts[1]), int.Parse(parts[2]))) Console.WriteLine("[host] no dropdown there");
                 EngineLoop.RunSeconds(0.5f);
                 break;
