@@ -26,12 +26,12 @@ public class Inventory
     }
 
     /// <summary>
-    /// Adds the amount to the item's count, or takes it away when add is false. Counts may go
-    /// below 0.
+    /// Adds the amount to the item's count (a negative amount takes away), or sets the count to it
+    /// when replace is true.
     /// </summary>
-    public void UpdateInventoryItem(string itemId, int amount, bool add = true)
+    public void UpdateInventoryItem(string itemId, int amount, bool replace = false)
     {
-        contents[itemId] = GetCount(itemId) + (add ? amount : -amount);
+        contents[itemId] = replace ? amount : GetCount(itemId) + amount;
     }
 
     /// <summary>

@@ -11,8 +11,7 @@ namespace MidaVel.GameTemplate.Gamelogic
     {
         private Inventory inventory;
         /// <summary>
-        /// Holds amounts taken away, as negative counts; balances are the inventory count plus this
-        /// count.
+        /// Holds amounts taken away; balances are the inventory count minus this count.
         /// </summary>
         private Inventory inventoryChanges;
         private IngamePrices prices;
@@ -36,7 +35,7 @@ namespace MidaVel.GameTemplate.Gamelogic
         /// </summary>
         public float GetCurrency(string currencyID)
         {
-            return inventory.GetCount(currencyID) + inventoryChanges.GetCount(currencyID);
+            return inventory.GetCount(currencyID) - inventoryChanges.GetCount(currencyID);
         }
 
         public void ConsumeItem(string currencyID)
