@@ -6,6 +6,9 @@ namespace RalneLia.ChildrenAccountFlow
 {
     public class AddChildFlowState : StateView
     {
+        [StateIdQualifier(typeof(AddChildFlowStateIds))]
+        public AddChildFlowStateIds stateId;
+
         /// <summary>
         /// This casts the base manager, so the state must sit under an AddChildFlowStateMachine.
         /// </summary>
