@@ -158,14 +158,11 @@ namespace RalneLia.MemoryGame {
       }
 
       /// <summary>
-      /// Selected modes 0, 1 and 2 map to easy, medium and hard; any other mode builds nothing.
-      /// Without a selected package the default one is dealt. The mode's bun data is sent before
-      /// the game starts, so the bun generator counts with it.
+      /// Selected modes 0, 1 and 2 map to easy, medium and hard; any other mode builds nothing. A
+      /// package must have been selected first.
       /// </summary>
       public override void BeginGame() {
-         if(currentPackage == null) {
-            currentPackage = defaultPackage;
-         }
+         base.BeginGame();
 
          if(gameModel.GameData.GameIdentity.SelectedGameMode == 0) {
             CreateGame(currentPackage.package, MemoryGameDificulty.easy);
@@ -180,8 +177,6 @@ namespace RalneLia.MemoryGame {
             Notifications.Instance.Dispatch("Bun data changed",
               gameModel.GameData.GetQualifiedGameIdentity<MemoryGameIdentity>().hardBunData);
          }
-
-         base.BeginGame();
       }
 
       private void CreateGame(MemoryGamePackage package, MemoryGameDificulty difficulty) {
