@@ -122,7 +122,7 @@ namespace RalneLia.TrashGame
             float length = handToArmDir.magnitude / (rootTransform != null ? rootTransform.localScale.x : transform.root.localScale.x) * quickFixLengthMultiplier;
 
             if(fakeConstantMass)
-                arm.transform.localScale = arm.transform.localScale.With(y: Mathf.Lerp(minWidth, maxWidth, Mathf.Clamp01(1-(handToArmDir.magnitude/maxWidthDistance))));
+                arm.transform.localScale = arm.transform.localScale.With(y: Mathf.Lerp(minWidth, maxWidth, Mathf.Clamp(1-(handToArmDir.magnitude/maxWidthDistance), minWidth, maxWidth)));
 
             arm.size = new Vector2(length, arm.size.y);
         }
