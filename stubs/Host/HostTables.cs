@@ -28,6 +28,7 @@ public static class HostTables
         EngineSettings.Scenes["DinnerMusicGame"] = new List<string> { "Camera", "InputManager", "DinnerGameController", "DinnerMusicRecorder", "BackButton" }; // issue 10
         EngineSettings.Scenes["ComicGame"] = new List<string> { "Camera", "InputManager", "ComicGameController", "BackButton" }; // issue 10
         EngineSettings.Scenes["TurtleGame"] = new List<string> { "Camera", "TurtleGameController", "TurtleController", "BackButton" }; // issue 10
+        EngineSettings.Scenes["TurtleGame"].Add("TurtleGroundSpawner"); // the ground tiles under the turtle (its camera: Scenes/TurtleGame/Camera.json)
         EngineSettings.Scenes["SafeGame"] = new List<string> { "Camera", "SafeGameController" }; // issue 10
 
         EngineSettings.Prefabs["IAPPurchaseSuccessPopup"] = new[] { "IAPPurchaseSuccessPopup", "IAPSprites" }; // issue 13: the pack's large image
@@ -51,6 +52,8 @@ public static class HostTables
         EngineSettings.Scenes["WorldMap"].Add("Widget"); // issue 12: the buns widget
         EngineSettings.Scenes["WorldMap"].Add("DradetoWidgetBehaviour DradetoHintDispatcher"); // issue 12
         EngineSettings.Scenes["WorldMap"].Add("WorldmapIntroVideoButton"); // issue 12
+
+        EngineSettings.Scenes["CakeGame"].Add("CakeCameraButton"); // photographs the cake into the gallery
 
         // issue 11: the tower game (its objects' values: Scenes/TowerBuildingGame/*.json) and its prefabs
         EngineSettings.Scenes["TowerBuildingGame"] = new List<string> { "Camera TowerMoveCamera", "InputManager", "DecorationController", "TowerBase",

@@ -10,7 +10,7 @@ using Object = UnityEngine.Object;
 
 public static class Program
 {
-    const string Help = "commands: click <object> | type <object> <text> | drag <object> <object> | hold <object> <seconds> | wait <seconds> | page <message> | pick <date or option> | choose <dropdown> <option index> | show | quit";
+    const string Help = "commands: click <object> | type <object> <text> | drag <object> <object> | hold <object> <seconds> | wait <seconds> | page <message> | pick <date or option> | choose <dropdown> <option index> | show [object] | quit";
 
     public static int Main(string[] args)
     {
@@ -20,6 +20,7 @@ public static class Program
             server = GameServer.Start();
             EngineSettings.ServerUrl = server.Url;
             server.RecoveryCodeSent += (email, code) => Console.WriteLine($"[server] password recovery code for {email}: {code}");
+            if (Facebook.Unity.FB.StandIn.Token != null) server.AddFacebookToken(Facebook.Unity.FB.StandIn.Token); // GAME_FB_TOKEN logs in
         }
         Console.WriteLine($"[host] server {EngineSettings.ServerUrl}, data {EngineSettings.PersistentDataPath}");
 
@@ -57,7 +58,8 @@ public static class Program
                 EngineLoop.RunSeconds(float.Parse(parts[1], CultureInfo.InvariantCulture));
                 break;
             case "show":
-                Show();
+                if (parts.Length > 1) ShowObject(Find(string.Join(" ", parts.Skip(1))));
+                else Show();
                 break;
             case "page": // issue 14: the open web page sends a uniwebview:// message
                 UniWebView.ReceiveMessage(parts[1]);
@@ -99,16 +101,27 @@ public static class Program
         return true;
     }
 
-    /// <summary>An active object by its name or by the end of its path (e.g. SettingsPopup/closeButton).</summary>
+    /// <summary>An active object by its name or by the end of its path (e.g. SettingsPopup/closeButton), one the player
+    /// can reach: not under an open popup, which would take the tap.</summary>
     static GameObject Find(string name)
     {
         var found = Object.FindObjectsOfType<Transform>().Select(t => t.gameObject)
             .Where(g => g.name == name || ("/" + Path(g)).EndsWith("/" + name)).ToList();
         if (found.Count == 0) throw new ArgumentException("no active object called " + name);
-        return found.Last();
+        var reachable = found.Where(g => EngineInput.PopupOver(g) == null).ToList();
+        if (reachable.Count == 0)
+            throw new ArgumentException($"tap blocked: {name} is under the open popup {EngineInput.PopupOver(found.Last()).name}");
+        return reachable.Last();
     }
 
     static string Path(GameObject g) => g.transform.parent == null ? g.name : Path(g.transform.parent.gameObject) + "/" + g.name;
+
+    /// <summary>An object and the active objects under it, each with its place in the world.</summary>
+    static void ShowObject(GameObject root)
+    {
+        foreach (var t in root.GetComponentsInChildren<Transform>())
+            Console.WriteLine(FormattableString.Invariant($"{Path(t.gameObject)} at ({t.position.x:0.##}, {t.position.y:0.##})"));
+    }
 
     static void Show()
     {

@@ -150,6 +150,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void Cake_the_camera_button_saves_a_photo_of_the_decorated_cake_to_the_gallery_and_the_frame_s_close_brings_the_buttons_back()
+        {
+            StartGame("CakeGame");
+            Tap("playbutton");
+            EngineInput.Drag(Find<Transform>("Candle(Clone)").gameObject, Find<Transform>("layer0").gameObject);
+            var backButton = Find<Transform>("BackButton").gameObject;
+            Tap("cameraButton");
+            Assert.StartsWith("Dradeto/Cake_", Assert.Single(NativeGallery.StandIn.Saved));
+            Assert.False(backButton.activeSelf);
+
+            Tap("CakeGameFrame(Clone)/closeButton");
+            Assert.Null(GameObject.Find("CakeGameFrame(Clone)"));
+            Assert.True(backButton.activeSelf);
+            Assert.Empty(Errors);
+        }
+
+        [Fact]
         public void Dinner_feeding_sets_a_voice_a_key_plays_its_note_and_the_recorder_plays_back_what_it_recorded()
         {
             StartGame("DinnerMusicGame");
@@ -189,6 +206,51 @@ namespace Game.Tests
             Assert.Equal(new[] { url }, Child.readComics);
             Assert.True(Get<GameObject>(books[1], "checkMark").activeSelf);
             Assert.False(Get<GameObject>(books[0], "checkMark").activeSelf);
+            Assert.Empty(Errors);
+        }
+
+        [Fact]
+        public void Comics_the_close_button_stops_a_comic_before_its_end_and_a_downloaded_comic_is_deleted_after_confirming()
+        {
+            StartGame("ComicGame");
+            var book = Object.FindObjectsOfType<ComicBook>().First();
+            var url = Get<string>(book, "videoUrl");
+            var reader = Find<GameTemplate.VideoPlayer.VideoPlayer>("comicReader").gameObject;
+            EngineInput.Tap(book.gameObject);
+            EngineLoop.RunSeconds(0.5f);
+            Tap("closeButton");
+            Assert.False(reader.activeSelf);
+            Assert.Empty(Child.readComics);
+
+            Assert.True(PVStorage.HasKey(ComicBook.GetComicKey(url)));
+            Tap("deleteButton");
+            Assert.True(IsOpen("ComicConfirmDeletePopup"));
+            Tap("confirmButton");
+            Assert.False(PVStorage.HasKey(ComicBook.GetComicKey(url)));
+            Assert.False(Get<GameObject>(book, "deleteButton").activeSelf);
+            Assert.Equal(0.4f, Get<SpriteRenderer>(book, "bookCover").color.a, 3);
+            Assert.Empty(Errors);
+        }
+
+        [Fact]
+        public void The_turtle_comes_down_on_the_ground_that_follows_it_the_camera_follows_and_a_tap_launches_it_again()
+        {
+            StartGame("TurtleGame");
+            var turtle = Object.FindObjectOfType<TurtleController>().transform;
+            var ground = Find<BoxCollider2D>("ground");
+            for (int launch = 0; launch < 2; launch++)
+            {
+                // A tap (here the shop's play button, then the camera) launches the turtle 2 s later from where it began.
+                Tap(launch == 0 ? "playbutton" : "Camera", 2.1f);
+                Assert.InRange(turtle.position.x, 0f, 3f);
+                EngineLoop.RunSeconds(8f);
+                // It rests on the ground's top, which the predicted landing has brought under it.
+                Assert.Equal(ground.bounds.max.y + 0.5f, turtle.position.y, 3);
+                Assert.InRange(turtle.position.x, ground.bounds.min.x, ground.bounds.max.x);
+                Assert.True(turtle.position.x > 5f);
+                Assert.Equal(turtle.position.x, Camera.main.transform.position.x, 3);
+                Assert.Contains(new[] { "tile0", "tile1", "tile2" }.Select(Find<SpriteRenderer>), tile => tile.bounds.min.x <= turtle.position.x && turtle.position.x <= tile.bounds.max.x);
+            }
             Assert.Empty(Errors);
         }
 
