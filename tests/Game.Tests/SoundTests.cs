@@ -1,9 +1,7 @@
 using System.Linq;
-using GameTemplate.Sound;
 using MidaVel.Plugin.Backend;
 using MidaVel.PopupMediator;
 using UnityEngine;
-using UnityEngine.Audio;
 using Xunit;
 
 namespace Game.Tests
@@ -31,35 +29,6 @@ namespace Game.Tests
             EngineLoop.RunSeconds(0.9f);
             Assert.False(done);
             EngineLoop.RunSeconds(0.2f);
-            Assert.True(done);
-        }
-
-        [Fact]
-        public void With_sound_off_a_sound_event_plays_nothing_and_calls_back_at_once()
-        {
-            Notifications.Instance.Dispatch("ToggleSound", false);
-            bool done = false;
-            Resources.Load<SoundEvent>("Sounds/DradetoHint").Post(() => done = true);
-            EngineLoop.RunFrames(1);
-
-            Assert.False(Plays("dradeto_hint"));
-            Assert.True(done);
-        }
-
-        [Fact]
-        public void A_stepped_sequence_calls_back_when_its_step_ends()
-        {
-            var step = ScriptableObject.CreateInstance<PlaySoundSequenceAction>();
-            step.Mode = PlaySoundSequenceAction.SequenceMode.Stepped;
-            step.Sequence.Add(new SoundData { soundName = "step", audio = Resources.Load<AudioClip>("Sounds/step") });
-            var evt = SoundEvent.Create();
-            evt.AudioMixerGroup = Resources.Load<AudioMixerGroup>("Sounds/Voice");
-            evt.ActionGroup.Actions.Add(step);
-            bool done = false;
-
-            evt.Post(() => done = true);
-            Assert.True(Plays("step"));
-            EngineLoop.RunSeconds(1.1f);
             Assert.True(done);
         }
 

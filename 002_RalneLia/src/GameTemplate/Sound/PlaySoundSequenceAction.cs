@@ -21,7 +21,7 @@ namespace GameTemplate.Sound
 
         public float Delay;
 
-        public override event SoundActionEvent OnDone;
+        public event SoundActionEvent OnDone;
 
         private int playCount;
 
@@ -40,8 +40,7 @@ namespace GameTemplate.Sound
                     // Stepped mode picks by call count: with three sounds, the fourth call plays
                     // index 0. Sequence must not be empty here, or the modulo throws.
                     int index = playCount % Sequence.Count;
-                    currentActiveSource = SoundManager.Instance.PlaySound(Sequence[index], 1f, null, data);
-                    sequenceRoutine = CoroutineRunner.Run(StepRoutine(currentActiveSource));
+                    SoundManager.Instance.PlaySound(Sequence[index], 1f, null, data);
                     break;
             }
 
@@ -79,20 +78,7 @@ namespace GameTemplate.Sound
                 yield return new WaitForSeconds(Delay);
             }
 
-            // A stopped sequence never gets here, so it doesn't raise OnDone.
-            if (OnDone != null)
-            {
-                OnDone.Invoke();
-            }
-        }
-
-        private IEnumerator StepRoutine(AudioSource source)
-        {
-            while (source != null && source.isPlaying)
-            {
-                yield return null;
-            }
-
+            // OnDone is raised only here, so Stepped mode and a stopped sequence never raise it.
             if (OnDone != null)
             {
                 OnDone.Invoke();
