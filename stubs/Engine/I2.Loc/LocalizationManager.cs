@@ -99,9 +99,9 @@ namespace I2.Loc
             if (source != null && !Sources.Contains(source)) Sources.Add(source);
         }
 
-        public static void UnRegisterSource(LanguageSourceData source)
+        public static void UnRegisterSource(LanguageSource source)
         {
-            Sources.Remove(source);
+            Sources.Remove(source.SourceData);
         }
 
         /// <summary>Nothing to refresh: the sources are read when asked.</summary>

@@ -387,7 +387,7 @@ namespace MidaVel.Plugin.SignupWizard_2_0
             if (signupData.languageSource != null)
             {
                 
-                LocalizationManager.UnRegisterSource(standardLanguageSource.SourceData);
+                LocalizationManager.UnRegisterSource(standardLanguageSource);
                 LocalizationManager.RegisterSource(signupData.languageSource.SourceData);
                 
             }
