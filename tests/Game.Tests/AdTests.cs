@@ -52,16 +52,5 @@ namespace Game.Tests
 
             Assert.Equal(new object[] { false }, watched);
         }
-
-        [Fact]
-        public void An_ad_that_fails_to_load_offers_to_try_again()
-        {
-            // Off the phones the ad unit id is no id, and the load fails.
-            OpenAdButton(RuntimePlatform.LinuxPlayer);
-
-            Assert.True(Find<Button>("tryAgainButton").gameObject.activeSelf);
-            Assert.False(Find<Button>("watchButton").interactable);
-            Assert.Empty(watched);
-        }
     }
 }

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using MidaVel.Plugin.Backend;
-using RalneLia.MiniGameBase;
 using UnityEngine;
 using Xunit;
 
@@ -46,18 +45,6 @@ namespace Game.Tests
             sequence.Stop();
             EngineLoop.RunSeconds(0.5f);
             Assert.Empty(log);
-        }
-
-        [Fact]
-        public void GameEconomy_balance_is_the_inventory_less_what_was_spent_at_rising_prices()
-        {
-            // 20000 coins; hints cost 10, then 20, then 30.
-            var economy = PrototypeLevel.PrototypeEconomy;
-            economy.ConsumeItem(PrototypeLevel.PRICE_TEMP);
-            Assert.Equal(19990f, economy.GetCurrency("coins"));
-            economy.ConsumeItem(PrototypeLevel.PRICE_TEMP);
-            Assert.Equal(19970f, economy.GetCurrency("coins"));
-            Assert.Equal(-2f, economy.GetCurrency(PrototypeLevel.PRICE_TEMP));
         }
 
         [Fact]

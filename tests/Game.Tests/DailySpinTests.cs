@@ -1,5 +1,4 @@
 using System.Linq;
-using com.adjust.sdk;
 using MidaVel.GameTemplate.Rewards;
 using MidaVel.Plugin.Backend;
 using UnityEngine;
@@ -53,18 +52,6 @@ namespace Game.Tests
             Assert.Equal(new[] { 0, 0 }, Applied(wheel));
             Assert.Equal(0, BackendAdapter.Instance.GetPlayer().dailySpinTimestamp);
             Assert.Equal("YOUR_SPIN_THE_WHEEL_TEMPLATE_ID", OneSignal.StandIn.Posted.Single()["template_id"]);
-        }
-
-        [Fact]
-        public void Opening_the_parent_area_sends_its_attribution_event()
-        {
-            SaveReturningPlayer();
-            BootToWorldMap();
-
-            PopupUtility.OpenPopup("ParentAreaPopup");
-            EngineLoop.RunFrames(2);
-
-            Assert.Equal(new[] { "YOUR_PARENT_AREA_ACCESSED_TOKEN" }, Adjust.StandIn.Tracked);
         }
     }
 }

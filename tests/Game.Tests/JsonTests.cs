@@ -83,15 +83,5 @@ namespace Game.Tests
             Assert.Equal(5, store.GetData("lives.max", 0));
             Assert.Equal(2, store.GetData("lives.left.today", 0));
         }
-
-        [Fact]
-        public void UserToken_reads_the_claims_of_a_token_reply()
-        {
-            string claims = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("{\"id\":\"u7\",\"role\":\"user\",\"iat\":1000,\"exp\":5000}"));
-            string reply = "{\"JWT\":\"h." + claims.TrimEnd('=').Replace('+', '-').Replace('/', '_') + ".s\"}";
-            var token = MidaVel.Plugin.Backend.UserToken.Create(reply);
-            Assert.Equal(("u7", "user", true), (token.Id, token.Role, token.HasPVUser));
-            Assert.Null(MidaVel.Plugin.Backend.UserToken.Create("{\"JWT\":\"nodot\"}"));
-        }
     }
 }

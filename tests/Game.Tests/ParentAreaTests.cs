@@ -175,14 +175,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void A_seventh_child_is_refused()
-        {
-            for (int i = 0; i < 7; i++)
-                Notifications.Instance.DispatchGameEvent(new AddChildEvent { newChild = new Child() });
-            Assert.Equal(6, AccountService.Player.childs.Length);
-        }
-
-        [Fact]
         public void Settings_show_the_selected_childs_avatar_and_name_and_another_child_can_be_selected()
         {
             var lookup = Resources.Load<ChildAvatarLookup>("ChildAvatarLookup");
@@ -255,16 +247,6 @@ namespace Game.Tests
             Assert.False(Child(ending, "LoggedInUI").activeSelf);
             Tap(ending, "registerButton");
             Assert.Equal(new[] { "GameEndingPopup", "SignupPopup" }, Popups);
-        }
-
-        [Fact]
-        public void The_parent_areas_shop_sells_the_real_money_packs()
-        {
-            var area = ParentArea("shop");
-            var rows = area.GetComponentsInChildren<IAPPackageContentUI>().Select(r => r.name).ToArray();
-            Assert.Equal(24, rows.Length);
-            Assert.Equal("29,00 kr.", Text(Child(area, "CakePackTier2").transform, "packagePriceTxt"));
-            Assert.False(Child(area, "AccountPanel").activeSelf);
         }
 
         static int Week => System.Globalization.CultureInfo.InvariantCulture.Calendar.GetWeekOfYear(

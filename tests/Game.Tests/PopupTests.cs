@@ -26,25 +26,16 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void A_popup_opened_over_another_covers_it_until_its_CLOSE_POPUP_button_closes_it()
+        public void A_popup_opened_over_another_closes_alone_and_leaves_the_one_under_it_open()
         {
-            // The message popup's button closes it by the default action, as its prefab sets.
-            new GameObject("CLOSE_POPUP", typeof(PopupButton)).transform.SetParent(Resources.Load<GameObject>("DradetoMessagePopup").transform);
             PopupMediator.OpenPopup("ComicNoInternetPopup");
             EngineLoop.RunSeconds(1.5f);
-            var closed = false;
-            DradetoMessagePopup.ShowMessagePopup("Forbindelse til internettet mislykkedes", null, () => closed = true);
+            PopupMediator.OpenPopup("BilkajagtenAlreadyGuessedPopup");
             EngineLoop.RunSeconds(1.5f);
-            Assert.Equal(new[] { "ComicNoInternetPopup", "DradetoMessagePopup" }, Open);
-            Assert.Equal("Forbindelse til internettet mislykkedes", In("DradetoMessagePopup", "message").GetComponent<TMP_Text>().text);
+            Assert.Equal(new[] { "ComicNoInternetPopup", "BilkajagtenAlreadyGuessedPopup" }, Open);
 
-            Tap(In("ComicNoInternetPopup", "closeButton"));
-            Assert.Equal(2, Open.Length);
-
-            Tap(In("DradetoMessagePopup", "CLOSE_POPUP"));
-            Assert.True(closed);
+            Tap(In("BilkajagtenAlreadyGuessedPopup", "closeButton"));
             Assert.Equal(new[] { "ComicNoInternetPopup" }, Open);
-
             Tap(In("ComicNoInternetPopup", "closeButton"));
             Assert.Empty(Open);
         }

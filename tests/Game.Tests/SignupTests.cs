@@ -231,15 +231,17 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void A_user_token_is_valid_until_half_its_life_has_passed()
+        public void A_user_token_reads_its_claims_and_is_valid_until_half_its_life_has_passed()
         {
             long now = PVSettings.getTime();
-            Func<long, long, bool> valid = (iat, exp) => UserToken.Create("h." + Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(
-                "{\"id\":\"7\",\"role\":\"user\",\"iat\":" + iat + ",\"exp\":" + exp + "}")).TrimEnd('=') + ".s").IsValid();
+            Func<long, long, UserToken> token = (iat, exp) => UserToken.Create("{\"JWT\":\"h." + Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(
+                "{\"id\":\"u7\",\"role\":\"user\",\"iat\":" + iat + ",\"exp\":" + exp + "}")).TrimEnd('=').Replace('+', '-').Replace('/', '_') + ".s\"}");
 
-            Assert.True(valid(now - 1000, now + 3000));
-            Assert.False(valid(now - 3000, now + 1000));
-            Assert.False(valid(now + 10, now));
+            var fresh = token(now - 1000, now + 3000);
+            Assert.Equal(("u7", "user", true, true), (fresh.Id, fresh.Role, fresh.HasPVUser, fresh.IsValid()));
+            Assert.False(token(now - 3000, now + 1000).IsValid());
+            Assert.False(token(now + 10, now).IsValid());
+            Assert.Null(UserToken.Create("{\"JWT\":\"nodot\"}"));
         }
     }
 }

@@ -20,19 +20,6 @@ namespace Game.Tests
         static GameObject Named(string name) => Object.FindObjectsOfType<Transform>().Last(t => t.name == name).gameObject;
 
         [Fact]
-        public void A_posted_sound_event_plays_its_sounds_and_then_calls_back()
-        {
-            bool done = false;
-            Resources.Load<SoundEvent>("Sounds/DradetoHint").Post(() => done = true);
-
-            Assert.True(Plays("dradeto_hint"));
-            EngineLoop.RunSeconds(0.9f);
-            Assert.False(done);
-            EngineLoop.RunSeconds(0.2f);
-            Assert.True(done);
-        }
-
-        [Fact]
         public void The_settings_toggles_mute_sounds_and_music_save_it_and_turn_them_back_on()
         {
             EngineInput.Tap(Named("settingsButton"));

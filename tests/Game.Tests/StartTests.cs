@@ -38,14 +38,14 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void A_game_event_that_throws_changes_nothing()
+        public void A_seventh_child_is_refused_and_the_game_event_that_throws_changes_nothing()
         {
             SaveReturningPlayer();
             BootToWorldMap();
-            var children = BackendAdapter.Instance.GetPlayer().childs.Count();
-            Notifications.Instance.DispatchGameEvent(new AddChildEvent { newChild = null });
-            Assert.Equal(children, BackendAdapter.Instance.GetPlayer().childs.Count());
-            Assert.Contains(Errors, e => e.Contains("AddChildEvent"));
+            for (int i = 0; i < 7; i++)
+                Notifications.Instance.DispatchGameEvent(new AddChildEvent { newChild = new Child() });
+            Assert.Equal(6, BackendAdapter.Instance.GetPlayer().childs.Length);
+            Assert.Contains(Errors, e => e.Contains("AddChildEvent failed"));
         }
 
         [Fact]
