@@ -125,8 +125,9 @@ namespace MidaVel.Plugin.Backend
         }
 
         /// <summary>
-        /// Runs the game event, then each player event it returns, in order; an event that throws
-        /// changes nothing. The player is saved and PlayerDataUpdated dispatched after a change.
+        /// Runs the game event, then each player event it returns, in order; a game event that throws
+        /// changes nothing, while a player event that throws leaves the ones before it applied, unsaved,
+        /// and goes on to the caller. The player is saved and PlayerDataUpdated dispatched after a change.
         /// </summary>
         private void ExecuteGameEvent(IGameEvent evt)
         {
