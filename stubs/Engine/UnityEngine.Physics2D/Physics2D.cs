@@ -116,11 +116,10 @@ namespace UnityEngine
                     bool trigger = a.isTrigger || b.isTrigger;
                     // Unity reports a collision only where a dynamic body takes part; a trigger needs any body.
                     if (!trigger && !(ra != null && !ra.isKinematic) && !(rb != null && !rb.isKinematic)) continue;
-                    var key = a.GetInstanceID() < b.GetInstanceID() ? (a, b) : (b, a);
-                    // A body held at a collider stays in touch with it: one contact while it rests or slides there.
-                    if (!trigger && (PushOut(a, ra, b, rb) || PushOut(b, rb, a, ra))) { now[key] = false; continue; }
                     if (!Overlaps(a, b)) continue;
-                    now[key] = trigger;
+                    // A body held at a collider stays in touch with it: one contact while it rests or slides there.
+                    if (!trigger && !PushOut(a, ra, b, rb)) PushOut(b, rb, a, ra);
+                    now[a.GetInstanceID() < b.GetInstanceID() ? (a, b) : (b, a)] = trigger;
                 }
             }
             var began = now.Where(p => !s_Contacts.ContainsKey(p.Key)).ToList();
@@ -156,7 +155,7 @@ namespace UnityEngine
         static bool PushOut(Collider2D self, Rigidbody2D body, Collider2D other, Rigidbody2D otherBody)
         {
             if (body == null || body.isKinematic || otherBody != null && !otherBody.isKinematic) return false;
-            if (!Penetration(self, other, out var normal, out var depth)) return false;
+            Penetration(self, other, out var normal, out var depth);
             var p = body.transform.position;
             body.transform.position = new Vector3(p.x + normal.x * depth, p.y + normal.y * depth, p.z);
             var into = Vector2.Dot(body.velocity, normal);
@@ -164,18 +163,15 @@ namespace UnityEngine
             return true;
         }
 
-        /// <summary>How far and which way a has to move to stop overlapping b (each a circle or a box).</summary>
-        static bool Penetration(Collider2D a, Collider2D b, out Vector2 normal, out float depth)
+        /// <summary>How far and which way a has to move to stop overlapping b (each a circle or a box; they overlap).</summary>
+        static void Penetration(Collider2D a, Collider2D b, out Vector2 normal, out float depth)
         {
-            normal = Vector2.zero;
-            depth = 0;
-            if (!Overlaps(a, b)) return false;
             if (a is CircleCollider2D ca && b is CircleCollider2D cb)
             {
                 var d = ca.Center - cb.Center;
                 normal = d.sqrMagnitude > 0 ? d.normalized : Vector2.up;
                 depth = ca.WorldRadius + cb.WorldRadius - d.magnitude;
-                return true;
+                return;
             }
             Bounds box = b.bounds, self = a.bounds;
             if (a is CircleCollider2D circle && !box.Contains(new Vector3(circle.Center.x, circle.Center.y, box.center.z)))
@@ -184,19 +180,18 @@ namespace UnityEngine
                 var d = circle.Center - closest;
                 normal = d.normalized;
                 depth = circle.WorldRadius - d.magnitude;
-                return true;
+                return;
             }
             if (b is CircleCollider2D)
             {
                 Penetration(b, a, out normal, out depth);
                 normal = -normal;
-                return true;
+                return;
             }
             // Boxes (or a circle whose centre is inside the box): out through the nearest side.
             float left = self.max.x - box.min.x, right = box.max.x - self.min.x, down = self.max.y - box.min.y, up = box.max.y - self.min.y;
             depth = Math.Min(Math.Min(left, right), Math.Min(down, up));
             normal = depth == up ? Vector2.up : depth == down ? Vector2.down : depth == left ? Vector2.left : Vector2.right;
-            return true;
         }
 
         // ---- shapes ----
