@@ -8,7 +8,6 @@ public class Player : CommonPlayer
 	public IAPPurchasses iapPurchasses = new IAPPurchasses();
 	public Child[] childs = new Child[0];
 	public string[] itemsBoughtThroughIAP = new string[0];
-	public long dailySpinTimestamp;
 }
 
 [System.Serializable]

@@ -149,7 +149,7 @@ public class TextAnimation : MonoBehaviour
         {
             if (currCount > lastCount + soundInterval && sound != null)
             {
-                SoundManager.Instance.PlaySound(sound, pitch: pitch);
+                SoundManager.Instance.PlaySound(sound, pitch);
                 pitch += pitchIncrease;
                 lastCount = currCount;
             }

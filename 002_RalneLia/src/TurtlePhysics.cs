@@ -24,8 +24,6 @@ public class TurtlePhysics : MonoBehaviour
 		{
 			rBody.velocity = value;
 			predictPath = true;
-			// The last launch's hit is forgotten, or it would stop the fresh prediction at once.
-			predictedHit = new RaycastHit2D();
 		}
 	}
 

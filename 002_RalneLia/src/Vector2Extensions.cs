@@ -3,11 +3,11 @@ using UnityEngine;
 public static class Vector2Extensions
 {
     /// <summary>
-    /// A copy with the given components replaced.
+    /// A copy with the given components replaced; width is x, as in a size.
     /// </summary>
-    public static Vector2 With(this Vector2 vector, float? x = null, float? y = null)
+    public static Vector2 With(this Vector2 vector, float? x = null, float? y = null, float? width = null)
     {
-        return new Vector2(x ?? vector.x, y ?? vector.y);
+        return new Vector2(width ?? x ?? vector.x, y ?? vector.y);
     }
 
     public static Vector2 Clamp01(this Vector2 vector)

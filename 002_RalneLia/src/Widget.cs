@@ -102,7 +102,7 @@ public class Widget : MonoBehaviour
                         countLabel.text = updateWidget.textOverride;
                         // The sound plays only on the text-override path. The numeric path plays
                         // nothing.
-                        if(updateWidget.PlaySound) SoundManager.Instance.PlaySound("CoinPling", pitch: 1 + updateWidget.PitchIncrease);
+                        if(updateWidget.PlaySound) SoundManager.Instance.PlaySound("CoinPling", 1 + updateWidget.PitchIncrease);
                         onCountDone.Invoke();
                         Destroy(animatableInstance);
                     }
@@ -199,7 +199,7 @@ public class Widget : MonoBehaviour
                     coinCount = count / tickSoundInterval;
                     if(previous != coinCount && (Time.time - lastTickPlayed) >= minDelayBetweenTicks)
                     {
-                        SoundManager.Instance.PlaySound("CoinPling", pitch: pitch);
+                        SoundManager.Instance.PlaySound("CoinPling", pitch);
                         lastTickPlayed = Time.time;
                         pitch += pitchIncreasePerTick;
                     }
@@ -215,7 +215,7 @@ public class Widget : MonoBehaviour
             // of countTo.
             countLabel.text = countTo.ToString("N0",culture);  
 
-            SoundManager.Instance.PlaySound("CoinPling", pitch: pitch);
+            SoundManager.Instance.PlaySound("CoinPling", pitch);
             onCountDone.Invoke();
 
         }  

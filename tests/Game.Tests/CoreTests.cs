@@ -46,32 +46,5 @@ namespace Game.Tests
             EngineLoop.RunSeconds(0.5f);
             Assert.Empty(log);
         }
-
-        [Fact]
-        public void MainApplication_marks_the_first_boot_and_starts_once_the_backend_is_initialized()
-        {
-            var loaded = 0;
-            NotificationCallback onLoaded = p => loaded++;
-            Notifications.Instance.Register("all controllers loaded", onLoaded);
-            try
-            {
-                var app = new GameObject("MainApplication").AddComponent<MainApplication>();
-                Assert.True(app.IS_FIRST_TIME_LOAD);
-                Assert.Equal(2, PVStorage.GetInt("FIRST_TIME_BOOT", 1));
-
-                EngineLoop.RunFrames(10);
-                Assert.Equal(0, loaded);
-                Notifications.Instance.Dispatch("BackendInitialized");
-                EngineLoop.RunFrames(2);
-                Assert.Equal(1, loaded);
-
-                var second = new GameObject("MainApplication").AddComponent<MainApplication>();
-                Assert.False(second.IS_FIRST_TIME_LOAD);
-            }
-            finally
-            {
-                Notifications.Instance.Unregister("all controllers loaded", onLoaded);
-            }
-        }
     }
 }

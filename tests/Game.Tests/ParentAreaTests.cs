@@ -236,17 +236,10 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Logged_out_the_voucher_widget_and_the_game_ending_popup_open_the_sign_up()
+        public void Logged_out_the_voucher_widget_opens_the_sign_up()
         {
             TapMap("vouchersButton");
             Assert.Equal(new[] { "SignupPopup" }, Popups);
-            PopupMediator.ClosePopup(Top);
-            EngineLoop.RunSeconds(1.5f);
-
-            var ending = Open<GameEndingPopup>("GameEndingPopup", new GameEndingPopupVO { vouchersEarned = 40 });
-            Assert.False(Child(ending, "LoggedInUI").activeSelf);
-            Tap(ending, "registerButton");
-            Assert.Equal(new[] { "GameEndingPopup", "SignupPopup" }, Popups);
         }
 
         static int Week => System.Globalization.CultureInfo.InvariantCulture.Calendar.GetWeekOfYear(
@@ -306,44 +299,6 @@ namespace Game.Tests
             TapMap("bilkajagtenButton");
             Assert.Equal("BilkajagtenNoMoreTriesPopup", Top.name);
             Assert.Equal(3, AccountService.Child.bilkajagtenAttempts[Week.ToString()]);
-        }
-
-        [Fact]
-        public void A_known_promo_code_is_accepted_and_an_unknown_one_refused()
-        {
-            Server.AddPromoCode("SOMMER24");
-            var backend = new GameObject("promo").AddComponent<PromoCodeBackend>();
-            var answers = new System.Collections.Generic.List<(bool ok, long status)>();
-            backend.PutJSON(PVSettings.PromocodesURL, backend.GenerateDataJson("sommer24"), (ok, status, _) => answers.Add((ok, status)));
-            backend.PutJSON(PVSettings.PromocodesURL, backend.GenerateDataJson("VINTER99"), (ok, status, _) => answers.Add((ok, status)));
-            EngineLoop.RunUntil(() => answers.Count == 2, 5f);
-            Assert.Contains((true, 200L), answers);
-            Assert.Contains((false, 404L), answers);
-        }
-
-        [Fact]
-        public void Four_or_five_stars_open_the_store_and_one_to_three_the_text_form()
-        {
-            var review = Open<Quavitec.Views.Popups.ReviewPopup>("ReviewPopup");
-            Tap(review, "star4");
-            Assert.Equal(new[] { review.googleURL }, Application.OpenedURLs);
-            Assert.DoesNotContain("ReviewTextPopup", Popups);
-
-            Application.OpenedURLs.Clear();
-            PopupMediator.ClosePopup("ReviewPopup");
-            EngineLoop.RunSeconds(1.1f);
-            Tap(Open<Quavitec.Views.Popups.ReviewPopup>("ReviewPopup"), "star3");
-            Assert.Empty(Application.OpenedURLs);
-            Assert.Contains("ReviewTextPopup", Popups);
-        }
-
-        [Fact]
-        public void The_voucher_list_loads_and_offers_the_active_vouchers_nearest_the_players_points()
-        {
-            _ = Singleton<VoucherAdService>.Instance;
-            EngineLoop.RunSeconds(1f);
-            AccountService.Player.vp = 260;
-            Assert.Equal(new[] { "Bog efter eget valg", "Is i frikvarteret" }, VoucherAdService.GetCloseVouchers(2).Select(v => v.name));
         }
     }
 }

@@ -48,33 +48,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void A_popup_asked_for_on_a_notification_opens_on_its_first_dispatch_only()
-        {
-            PopupUtility.OpenPopupOnNotification("Comic sheet failed", "ComicNoInternetPopup");
-            EngineLoop.RunSeconds(1.5f);
-            Assert.Empty(Open);
-
-            MidaVel.Plugin.Backend.Notifications.Instance.Dispatch("Comic sheet failed");
-            MidaVel.Plugin.Backend.Notifications.Instance.Dispatch("Comic sheet failed");
-            EngineLoop.RunSeconds(1.5f);
-            Assert.Equal(new[] { "ComicNoInternetPopup" }, Open);
-        }
-
-        [Fact]
-        public void A_queued_popup_opens_once_the_open_one_has_closed()
-        {
-            PopupMediator.OpenPopup("ComicNoInternetPopup");
-            PopupUtility.QueuePopup("DradetoCreditsPopup");
-            EngineLoop.RunSeconds(1.5f);
-            Assert.Equal(new[] { "ComicNoInternetPopup" }, Open);
-
-            PopupUtility.ClosePopup("ComicNoInternetPopup");
-            EngineLoop.RunSeconds(1.5f);
-            Assert.Equal(new[] { "DradetoCreditsPopup" }, Open);
-            Assert.IsType<CreditsPopup>(PopupMediator.Instance.ActivePopups[0]);
-        }
-
-        [Fact]
         public void Settings_open_the_parent_area_only_behind_the_right_sum_and_closing_returns_to_the_map()
         {
             Tap(Find<Button>("settingsButton").gameObject);

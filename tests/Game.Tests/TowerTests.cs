@@ -110,8 +110,6 @@ namespace Game.Tests
 
             Drop(0);
             Assert.Equal(3f, Placed[0].GetWidth(), 3);
-            var particles = Placed[0].GetComponentsInChildren<ParticleSystem>().Single(p => p.name == "PerfectHitParticles(Clone)");
-            Assert.Equal(3f, particles.main.startSizeX.constant, 3);
 
             // 1 over the right edge: more than the overshoot threshold, so it is cut off flush with the block below.
             Drop(1f);

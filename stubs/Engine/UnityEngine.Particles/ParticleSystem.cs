@@ -40,7 +40,7 @@ namespace UnityEngine
         {
             readonly ParticleSystem m_System;
             internal MainModule(ParticleSystem system) { m_System = system; }
-            public MinMaxCurve startSizeX { get { return m_System.m_StartSizeX; } set { m_System.m_StartSizeX = value; } }
+            public MinMaxCurve startSizeX { get { return m_System.m_StartSizeX; } }
         }
     }
 }

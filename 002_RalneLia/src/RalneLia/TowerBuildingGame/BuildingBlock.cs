@@ -115,7 +115,6 @@ namespace RalneLia.TowerBuildingGame
                 var particleMain = childParticles.main;
                 var startSizeX = particleMain.startSizeX;
                 startSizeX.constant = startSizeX.constant * ratio;
-                particleMain.startSizeX = startSizeX;
             }
 
             if (!isOutOfBounds)

@@ -54,7 +54,7 @@ namespace RalneLia.TowerBuildingGame.Decoration {
 
             var facilitator = DecorationController.Instance
                 .Instantiate<DecorationCollider>(fenceFacilitatorCollider, parent);
-            facilitator.collider.size = bounds.With( x: space.size.x);
+            facilitator.collider.size = bounds.With( width: space.size.x);
 
             Notifications.Instance.Dispatch("new decoration collider placed", facilitator);
         }
