@@ -24,9 +24,6 @@ namespace UnityEngine
         public static event LogCallback logMessageReceived;
         internal static void RaiseLog(string c, string s, LogType t) { logMessageReceived?.Invoke(c, s, t); }
 
-        /// <summary>URLs the game asked to open (stand-in only: the host prints them, tests read them).</summary>
-        public static readonly List<string> OpenedURLs = new List<string>();
-
         public static RuntimePlatform platform => EngineSettings.Platform;
         public static bool isEditor => platform == RuntimePlatform.OSXEditor || platform == RuntimePlatform.WindowsEditor || platform == RuntimePlatform.LinuxEditor;
         public static bool isMobilePlatform => platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer;
@@ -52,7 +49,6 @@ namespace UnityEngine
 
         public static void OpenURL(string url)
         {
-            OpenedURLs.Add(url);
             Debug.Log("Application.OpenURL: " + url);
         }
         public static void Quit() { EngineLoop.QuitRequested = true; }
