@@ -62,7 +62,9 @@ public class BilkajagtenCodeController : MonoBehaviour
         // wrong one shows the no-more-tries popup.
         if(tryCount < tries)
         {
-            var correctCode = GetCurrentCode(DateTime.UtcNow.Year, week);
+            var now = DateTime.UtcNow;
+            int weekYear = now.AddDays(3 - ((int)now.DayOfWeek + 6) % 7).Year;
+            var correctCode = GetCurrentCode(weekYear, week);
             tryCount++;
 
             Notifications.Instance.DispatchGameEvent(new BilkajagtenAttemptUsedEvent { childId = AccountService.Child.guid });
