@@ -204,13 +204,20 @@ public class ComicBook : MonoBehaviour
         {
             // Polls progress every frame for the bar, then yields the request itself so the load
             // below runs only after completion.
-            while (www.progress < 1f)
+            while (www.progress < 1f && !www.isDone)
             {
                 progressBar.UpdateProgress(www.progress);
                 yield return null;
             }
 
             yield return www;
+
+            if (!string.IsNullOrEmpty(www.error))
+            {
+                Debug.LogError("Error downloading cover image: " + www.error);
+                progressBar.gameObject.SetActive(false);
+                yield break;
+            }
 
             www.LoadImageIntoTexture(texture);
             callback(texture, imageUrl);
