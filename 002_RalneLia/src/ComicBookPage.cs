@@ -70,6 +70,12 @@ public class ComicBookPage : MonoBehaviour
             yield return null;
         }
 
+        if(!string.IsNullOrEmpty(www.error))
+        {
+            Debug.LogError("Couldn't load image! Error: " + www.error);
+            yield break;
+        }
+
         loadBar.SetActive(false);
 
         UpdateImage(www.texture);
