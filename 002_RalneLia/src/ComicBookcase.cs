@@ -146,9 +146,9 @@ public class ComicBookcase : MonoBehaviour
     }
 
     /// <summary>
-    /// Rows 0 and 1 and column 0 are skipped; each remaining column becomes one comic. Row 2 sets
-    /// the column count, so a longer later row would index past the list. Up to three matching URLs
-    /// are kept per comic.
+    /// Rows 0 and 1 and column 0 are skipped; each remaining column with at least two matching URLs
+    /// becomes one comic. Row 2 sets the starting column count, and a longer later row adds columns.
+    /// Up to three matching URLs are kept per comic.
     /// </summary>
     private bool GetComicsFromSheet(string[][] sheet, out List<List<string>> outComics)
     {
@@ -169,6 +169,11 @@ public class ComicBookcase : MonoBehaviour
             {
                 for (int x = 1; x < sheet[y].Length; x++)
                 {
+                    if (comics.Count < x)
+                    {
+                        comics.Add(new List<string>());
+                    }
+
                     if (comics[x - 1].Count <= 2)
                     {
                         //Only use URLs that end with in .jpg/.mp4. This is for formulas that will eventually be added in for future comics.
@@ -181,6 +186,8 @@ public class ComicBookcase : MonoBehaviour
                 }
             }
         }
+
+        comics.RemoveAll(c => c.Count < 2);
 
         if (comics.Count > 0)
         {
