@@ -49,10 +49,11 @@ public class DailySpinController : MonoBehaviour
 
     private void ActivateReward(float degrees)
     {
-        // C# % keeps the sign, so an angle below rewardsOffset stays negative and lands in the
-        // first slice. Example: 10° with offset 30 gives -20.
+        // C# % keeps the sign, so an angle below rewardsOffset comes out negative and is wrapped
+        // back into 0–360. Example: 10° with offset 30 gives 340.
         degrees -= rewardsOffset;
         degrees %= 360f;
+        if (degrees < 0f) degrees += 360f;
         float counter = 0f;
 
         for (var i = 0; i < this.rewards.Count; i++)
