@@ -72,15 +72,16 @@ public class DragManager
 		OnTouchDownHit(draggable, touchData);
 	}
 	/// <summary>
-	/// Removes only the first pairing and sends no OnDragStop.
+	/// Removes every pairing of the draggable and sends no OnDragStop.
 	/// </summary>
 	public void ForceRemoveDraggable(IDraggable draggable)
 	{
 		int index = activeDraggables.Exists(d => d.Draggable == draggable) ? activeDraggables.IndexOf(activeDraggables.First(d => d.Draggable == draggable)) : -1;
 
-		if (index != -1)
+		while (index != -1)
 		{
 			activeDraggables.RemoveAt(index);
+			index = activeDraggables.FindIndex(d => d.Draggable == draggable);
 		}
 	}
 
