@@ -150,11 +150,12 @@ public class FBHelper
                     {
                         Pictures.Add(fbId, sprite);
                     }
-                    if (onLoadedFBUserDict.ContainsKey(id))
-                    {
-                        onLoadedFBUserDict[id].Invoke();
-                        onLoadedFBUserDict.Remove(fbId);
-                    }
+                }
+                if (onLoadedFBUserDict.ContainsKey(id))
+                {
+                    Action pending = onLoadedFBUserDict[id];
+                    onLoadedFBUserDict.Remove(id);
+                    pending.Invoke();
                 }
             });
 
