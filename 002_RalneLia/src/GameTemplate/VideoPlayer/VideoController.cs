@@ -136,7 +136,7 @@ namespace GameTemplate.VideoPlayer {
             }
             // The auto fade-out is only scheduled when the controls are fully shown; a partial
             // alpha during a fade leaves them as they are.
-            if (canvasGroup.alpha == 1) {
+            if (canvasGroup != null && canvasGroup.alpha == 1) {
                 StartFadeRoutine (FadeOutAfterDelay ());
             }
         }
