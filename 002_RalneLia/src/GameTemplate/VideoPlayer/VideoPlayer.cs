@@ -207,10 +207,10 @@ namespace GameTemplate.VideoPlayer {
 
             using (WWW www = new WWW (url)) {
                 // Wait for download to be started
-                while (www.progress == 0) yield return null;
+                while (www.progress == 0 && !www.isDone) yield return null;
                 progressDescription.text = downloadingText;
 
-                while (www.progress < 1) {
+                while (www.progress < 1 && !www.isDone) {
                     progressBar.UpdateProgress (www.progress);
                     yield return null;
                 }
