@@ -66,11 +66,10 @@ public class IntroVideoPlayer : MonoBehaviour
 		canvas.enabled = true;
 		SetButtonAlpha(0f);
 		this.onVideoFinished = onVideoFinished;
-		// Captures the parameter rather than the field, so this still fires at the end of the
-		// video even after a skip cleared the field.
+		// Ends the video the same way as a skip, so the callback runs once and the canvas hides.
 		introVideo.loopPointReached += (VideoPlayer o) =>
 		{
-			onVideoFinished?.Invoke();
+			OnSkipClicked();
 		};
 		introVideo.Play();
 		// The video texture exists only after playback starts, so binding it waits until then.
