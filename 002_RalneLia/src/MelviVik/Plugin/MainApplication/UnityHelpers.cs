@@ -59,7 +59,7 @@ namespace MelviVik.Plugin.MainApplication
             {
                 Debug.LogError("i think this does not work when using easing curve. You should check your curves that they look correct");
                 curve.keys =
-                    Enumerable.Range(1, leadingZero + 1).Select(i => new Keyframe(i, 0, 0, 0, 0, 0))
+                    Enumerable.Range(0, leadingZero).Select(i => new Keyframe(timeStart + i, 0, 0, 0, 0, 0))
                               .Concat(curve.keys.Select(k => new Keyframe(k.time + leadingZero, k.value, k.inTangent, k.outTangent, k.inWeight, k.outWeight))).ToArray();
             }
 
