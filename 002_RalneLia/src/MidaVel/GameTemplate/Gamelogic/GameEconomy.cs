@@ -66,12 +66,12 @@ namespace MidaVel.GameTemplate.Gamelogic
         }
 
         /// <summary>
-        /// Compares against the raw inventory coins, not the balance after pending spending, so
-        /// earlier spending in this session is not subtracted.
+        /// Compares against the coin balance after pending spending, so earlier spending in this
+        /// session is subtracted.
         /// </summary>
         public bool CanAffordItem(string currencyID)
         {
-            return GetPrice(currencyID) <= inventory.GetCount("coins");
+            return GetPrice(currencyID) <= GetCurrency("coins");
         }
 
         /// <summary>
