@@ -200,7 +200,7 @@ public class ParallaxItemPlacer : MonoBehaviour
 
    /// <summary>
    /// Finds the leftmost item of each row by collider left edge. Both lists need at least one item
-   /// whose collider is on the DinnerItem's own object, or the null item below throws.
+   /// whose collider is on the DinnerItem's object or its children, or the null item below throws.
    /// </summary>
    private void GetExistingItemBounds(out WorldBounds bottomBounds, out WorldBounds topBounds)
    {
@@ -214,7 +214,7 @@ public class ParallaxItemPlacer : MonoBehaviour
 
       foreach(DinnerItem item in bottomItems)
       {
-         Collider c = item.GetComponent<Collider>();
+         Collider c = item.GetComponentInChildren<Collider>();
          float x = item.transform.position.x - c.bounds.extents.x;
          if(x < leftMost)
          {
@@ -225,7 +225,7 @@ public class ParallaxItemPlacer : MonoBehaviour
 
       foreach(DinnerItem item in topItems)
       {
-         Collider c = item.GetComponent<Collider>();
+         Collider c = item.GetComponentInChildren<Collider>();
          float x = item.transform.position.x - c.bounds.extents.x;
          if(x < rightMost)
          {
@@ -234,7 +234,7 @@ public class ParallaxItemPlacer : MonoBehaviour
          }
       }
 
-      Collider leftOneCollider = leftMostItem.GetComponent<Collider>();
+      Collider leftOneCollider = leftMostItem.GetComponentInChildren<Collider>();
       bottomBounds = new WorldBounds()
                      {
                         bottom = leftOneCollider.bounds.min.y,
@@ -243,7 +243,7 @@ public class ParallaxItemPlacer : MonoBehaviour
                         right = leftOneCollider.bounds.max.x,
                      };
 
-      Collider rightOneCollider = rightMostItem.GetComponent<Collider>();
+      Collider rightOneCollider = rightMostItem.GetComponentInChildren<Collider>();
       topBounds = new WorldBounds()
                   {
                      bottom = rightOneCollider.bounds.min.y,
