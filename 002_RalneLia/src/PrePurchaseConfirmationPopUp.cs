@@ -48,7 +48,7 @@ public class PrePurchaseConfirmationPopup : Popup<PrePurchaseConfirmationVO>
         itemData = viewObject.data;
         costLabel.text = itemData.price.ToString();
 		availableActions [confirmButton.uiAction] = (o) => {
-            BuyClicked();
+            BuyPressed();
 		};
         int buns = AccountService.Child.buns;
         // Balance equal to the price counts as enough.
