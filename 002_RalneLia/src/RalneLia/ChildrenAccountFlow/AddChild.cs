@@ -199,6 +199,7 @@ namespace RalneLia.ChildrenAccountFlow
                     // The date is written in the same yyyy-MM-dd format that GetBirthDateValue
                     // parses.
                     birthdayInput.text.text = NativePicker.ConvertToDateTime(val).ToString("yyyy-MM-dd");
+                    OnFormChanged();
                 });
             }
             else
