@@ -80,7 +80,7 @@ namespace RalneLia.TowerBuildingGame
             {
                 // On a full miss the falling piece is the whole block width rather than the
                 // offset.
-                difference = bounds.size.x;
+                difference = bounds.size.x * Mathf.Sign(difference);
             }
 
             // Only overhangs above the threshold are trimmed; smaller ones, down to the
@@ -88,7 +88,6 @@ namespace RalneLia.TowerBuildingGame
             if (sizeToShrink > settings.OvershootThreshold)
             {
                 wallRenderer.size = newBlockSize;
-                SpawnFallingBlock(difference);
                 // Snaps the trimmed block flush with the previous block's edge on the side where
                 // it overlapped.
                 if (previousBounds.min.x > bounds.min.x)
@@ -99,6 +98,7 @@ namespace RalneLia.TowerBuildingGame
                 {
                     transform.position = transform.position.With(x: previousBounds.max.x - wallRenderer.bounds.extents.x);
                 }
+                SpawnFallingBlock(difference);
             }
             else if (sizeToShrink < settings.PerfectFitThreshold)
             {
