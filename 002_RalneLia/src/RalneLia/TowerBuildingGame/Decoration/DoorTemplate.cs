@@ -163,8 +163,9 @@ namespace RalneLia.TowerBuildingGame.Decoration {
                 Vector3 colliderCenter = (center + rightSpawnBoundry) * 0.5f;
                 colliderCenter.y += windowRandomPositionY.Evaluate(rand);
 
-                // Unlike the left side, no size limit is passed here.
-                Element window = this.windowProvider.GetNextItem();
+                // As on the left side, the window must fit the gap minus spacing on both sides.
+                float maxWindowSize = Mathf.Abs(rightSpawnBoundry.x - center.x) - minimumWindowSpacing * 2;
+                Element window = this.windowProvider.GetNextItem( maxWindowSize);
                 if (window) {
                     Vector3 extraBounds = (Vector3)Vector2.one * minimumWindowSpacing;
                     Bounds windowBounds = new Bounds(
