@@ -51,8 +51,8 @@ namespace RalneLia.TowerBuildingGame.Decoration {
             thistransform.position = new Vector3(center.x, center.y, thistransform.position.z);
 
             float angledegrees = Vector2.Angle(Vector2.right, dir);
-            // Gives -1 or 1, so the plank tilts up or down at random.
-            int mult = Random.Range(0, 2) * 2 - 1;
+            // Gives -1 or 1, so the plank tilts up or down toward the higher nail.
+            int mult = dir.y >= 0 ? 1 : -1;
             thistransform.localRotation = Quaternion.Euler(0, 0, angledegrees * mult);
             return true;
         }
