@@ -55,6 +55,7 @@ namespace RalneLia.TowerBuildingGame.Decoration {
             var facilitator = DecorationController.Instance
                 .Instantiate<DecorationCollider>(fenceFacilitatorCollider, parent);
             facilitator.collider.size = bounds.With( width: space.size.x);
+            facilitator.transform.position = merlon.transform.position;
 
             Notifications.Instance.Dispatch("new decoration collider placed", facilitator);
         }

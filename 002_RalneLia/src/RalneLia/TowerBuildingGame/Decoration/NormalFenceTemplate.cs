@@ -48,6 +48,7 @@ namespace RalneLia.TowerBuildingGame.Decoration {
             DecorationCollider block = DecorationController.Instance
                 .Instantiate<DecorationCollider>( fenceFacilitatorCollider, parent);
             block.collider.size = new Vector2( space.size.x, block.collider.size.y);
+            block.transform.position = this.selectedFence.transform.position;
 
             Notifications.Instance.Dispatch( "new decoration collider placed", block);
 
