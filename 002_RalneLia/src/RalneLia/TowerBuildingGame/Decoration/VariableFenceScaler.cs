@@ -31,6 +31,7 @@ namespace RalneLia.TowerBuildingGame.Decoration {
             if ((sticks == null) || sticks.Length == 0) return false;
 
             // set sticks
+            foreach (var s in sticks) s.gameObject.SetActive(true);
             if (direction == Direction.left) {
                 // Sticks are sorted from the start side. The array is reordered in place, so First
                 // below is the starting stick.
