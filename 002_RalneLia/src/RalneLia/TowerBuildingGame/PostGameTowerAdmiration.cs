@@ -86,6 +86,10 @@ namespace RalneLia.TowerBuildingGame
         private void FastScrollClicked()
         {
             LockScroll();
+            if (momentumRoutine != null)
+            {
+                StopCoroutine(momentumRoutine);
+            }
 
             // Set before the coroutine starts so LateUpdate does not dispatch its own bottom
             // reached event during the fast move.
