@@ -217,6 +217,10 @@ namespace RalneLia.TrashGame
                 // from and to are fractions along the curve, not world positions.
                 item.transform.position = GetPointFromPercentage(Mathf.Lerp(from, to, delta));
                 yield return null;
+
+                // An item that has left the pipe is no longer moved along it.
+                if (Array.IndexOf(cells, item) < 0)
+                    yield break;
             }
 
             item.transform.position = GetPointFromPercentage(to);
