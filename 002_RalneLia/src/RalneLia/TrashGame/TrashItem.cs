@@ -155,6 +155,7 @@ namespace RalneLia.TrashGame
             {
                 Drop();
             }
+            Consume();
         }
 
         /// <summary>
