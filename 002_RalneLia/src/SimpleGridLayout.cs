@@ -48,10 +48,11 @@ public class SimpleGridLayout : LayoutGroup
         float widthToUse = (width - (columnsCount - 1) * horizontalSpacing) / columnsCount;
         float yOffset = 0;
         float highestElementInRow = 0;
+        int placed = 0;
         for (int i = 0; i < rectTransform.childCount; i++)
         {
             RectTransform child = rectTransform.GetChild(i).GetComponent<RectTransform> ();
-            if (!IsActive())
+            if (!child.gameObject.activeInHierarchy)
                 continue;
             
             m_Tracker.Add(this, child, DrivenTransformProperties.AnchoredPositionX);
@@ -60,10 +61,10 @@ public class SimpleGridLayout : LayoutGroup
             m_Tracker.Add(this, child, DrivenTransformProperties.AnchorMin);
             m_Tracker.Add(this, child, DrivenTransformProperties.AnchorMax);
             m_Tracker.Add(this, child, DrivenTransformProperties.Pivot);
-            int index = i % columnsCount;
+            int index = placed % columnsCount;
             // A new row starts whenever the column index wraps to 0, moving down by the previous
             // row's tallest child plus the vertical spacing.
-            if (index == 0 && i > 0)
+            if (index == 0 && placed > 0)
             {
                 yOffset -= highestElementInRow + verticalSpacing;
                 highestElementInRow = 0;
@@ -75,14 +76,15 @@ public class SimpleGridLayout : LayoutGroup
             child.anchorMin = new Vector2(0, 1);
             child.anchorMax = new Vector2(0, 1);
             child.pivot = new Vector2(0, 1);
+            placed++;
         } 
         // The last row is closed the same way, so the height also includes one trailing vertical
         // spacing.
         yOffset -= highestElementInRow + verticalSpacing;
         rectTransform.sizeDelta = new Vector2(rectTransform.sizeDelta.x, yOffset * -1);
-        // yOffset is zero or negative here, so preferredHeight reports a value no greater than
-        // zero, while sizeDelta gets its positive counterpart.
-        m_preferedHeight = yOffset;
+        // yOffset is zero or negative here, so preferredHeight reports its positive counterpart,
+        // the same value sizeDelta gets.
+        m_preferedHeight = yOffset * -1;
     }
 
     private float m_preferedHeight;
