@@ -89,7 +89,7 @@ public class SimpleLayoutGroup : UIBehaviour, ILayoutGroup
         {
 
             RectTransform child = t.GetChild(i).GetComponent<RectTransform>();
-            if (!IsActive())
+            if (!child.gameObject.activeInHierarchy)
                 continue;
             if(IsVertical())
             {
