@@ -61,7 +61,7 @@ namespace SolleTo
             {
                 AdFormat request = pendingRequests.First();
                 // The ad may have been loaded since it was queued; then no new request is sent,
-                // but it stays in the set.
+                // and it is dropped from the set.
                 if (!AdService.Service.HasAd(request))
                 {
                     SendRequestAd(request);
@@ -85,6 +85,10 @@ namespace SolleTo
 
                         yield return null;
                     }
+                }
+                else
+                {
+                    pendingRequests.Remove(request);
                 }
 
                 // Short gap between requests so they are not sent back to back.
