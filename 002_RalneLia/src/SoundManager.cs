@@ -36,6 +36,8 @@ public class SoundManager : MonoBehaviour
 	private bool soundMuted;
 	private bool musicMuted;
 	private bool allMuted;
+	// Latest fade per source; an older fade on the same source ends without touching it.
+	private Dictionary<AudioSource, int> fadeVersions = new Dictionary<AudioSource, int>();
 
 	private void Awake ()
     {
@@ -120,7 +122,7 @@ public class SoundManager : MonoBehaviour
 	{   
     	musicMuted = !(bool) payload;
 
-		if (musicMuted)
+		if (musicMuted || allMuted)
 		{
 			PauseMusic();
 		}
@@ -480,7 +482,7 @@ public class SoundManager : MonoBehaviour
 
         // Music always starts even when muted, then is paused straight away, so it can resume
         // later in place.
-        if (!soundMuted || isMusic)
+        if ((!soundMuted && !allMuted) || isMusic)
         {
             // Add throws if the name is already playing; PlayMusic guards against that.
             if (isMusic) playingMusic.Add(data.soundName, source);
@@ -506,6 +508,10 @@ public class SoundManager : MonoBehaviour
 
 	IEnumerator Fade (AudioSource source, string name, float fadeTo, float duration)
     {
+        int version;
+        fadeVersions.TryGetValue(source, out version);
+        version++;
+        fadeVersions[source] = version;
 	    var startVolume = source.volume;
         // Progress is normalised to 0..1 across duration, e.g. 2 s at 60 fps advances about 0.0083
         // per frame. A zero duration divides to infinity and ends after one frame.
@@ -514,6 +520,7 @@ public class SoundManager : MonoBehaviour
             var sizeLerp = DefaultFadeCurve.Evaluate(t);
             source.volume = Mathf.Lerp(startVolume, fadeTo, sizeLerp);
             yield return null;
+            if (fadeVersions[source] != version) yield break;
         }
 
         source.volume = fadeTo;
