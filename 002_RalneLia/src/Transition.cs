@@ -94,6 +94,10 @@ public class Transition : MonoBehaviour
     private void OnEnable()
     {
         // Screen size reaches the shader only on enable, so a later resize is not picked up.
+        if (shaderMat == null)
+        {
+            shaderMat = new Material(Shader.Find("Transitions/Transition"));
+        }
         shaderMat.SetFloat("_ScreenW", Screen.width);
         shaderMat.SetFloat("_ScreenH", Screen.height);
     }
@@ -127,7 +131,7 @@ public class Transition : MonoBehaviour
             t = Mathf.Clamp01(t - Time.deltaTime / (time));
             shaderMat.SetFloat("_Transition", 1f - t);
         }
-        shaderMat.SetFloat("_Transition", 0f);
+        shaderMat.SetFloat("_Transition", 1f);
 
         if (callbackOnEnd != null)
         {
