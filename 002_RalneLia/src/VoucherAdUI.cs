@@ -25,8 +25,9 @@ public class VoucherAdUI : MonoBehaviour {
     {
         voucher = data;
         HeaderImage.sprite = image;
-        // Uses the English detail entry; if none exists Find returns null and this throws.
-        Title.text = data.details.Find(v => v.language == "en").title;
+        // Uses the English detail entry; if none exists the title is left empty.
+        var detail = data.details.Find(v => v.language == "en");
+        Title.text = detail != null ? detail.title : string.Empty;
         Price.text = data.price.ToString("N0");
 
         // True when the player's points cover the price, and it selects the can-afford splash.
