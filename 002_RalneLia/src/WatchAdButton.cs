@@ -117,7 +117,7 @@ public class WatchAdButton : MonoBehaviour, IPlayCallback, IRequestCallback
         // loading when clicked.
         loadingAdObject.gameObject.SetActive(isLoading);
         // Marks the click so SetAdButtonsReady plays the ad as soon as it loads.
-        isAdRequested = true;
+        isAdRequested = !AdService.Service.HasAd(adFormat);
         for (int i = 0; i < hideWhileLoading.Count; i++)
         {
             hideWhileLoading[i].SetActive(!isLoading);
