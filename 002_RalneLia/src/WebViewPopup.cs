@@ -193,7 +193,7 @@ public class WebViewPopup : MidaVel.PopupMediator.Popup<WebViewPopupVO>
     {
         base.Show(viewObject);
 
-        MonoBehaviour.print( "Opening webview with url: " + viewObject.Url );
+        MonoBehaviour.print( "Opening webview with url: " + ( string.IsNullOrEmpty( viewObject.Url ) ? viewObject.Url : viewObject.Url.Split( '?' )[ 0 ] ) );
 
         //Initialize the inside the popup
         uniWebView = webTransform.gameObject.AddComponent<UniWebView>();
