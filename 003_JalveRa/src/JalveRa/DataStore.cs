@@ -220,7 +220,8 @@ namespace JalveRa
                     }
                     else
                     {
-                        dict.Add(actualDataKey, 0);
+                        dict.Add(actualDataKey, value);
+                        return true;
                     }
                 }
             }
