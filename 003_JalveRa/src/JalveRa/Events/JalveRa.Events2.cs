@@ -58,7 +58,7 @@ namespace JalveRa.Events
             {
                 // If old time is larger than the current time, we want to extend from their current end time
                 if (lastEndTime > GetTime)
-                    nextTime = lastEndTime + secondsUntil;
+                    nextTime = secondsUntil > long.MaxValue - lastEndTime ? long.MaxValue : lastEndTime + secondsUntil;
                 // If not, we reset the timer
                 else
                     nextTime = GetTime + secondsUntil;
