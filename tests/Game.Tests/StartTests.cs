@@ -18,6 +18,12 @@ namespace Game.Tests
             Assert.False(string.IsNullOrEmpty(PVStorage.GetString("PVPlugin.AuthToken")));
             Assert.True(IdentityBackend.Instance.UserToken.IsValid());
             Assert.Empty(Errors);
+
+            // A stored token that no longer parses gives way to a new device token.
+            EngineLoop.Reset();
+            PVStorage.SetString("PVPlugin.AuthToken", "not-a-token");
+            BootToWorldMap();
+            Assert.True(IdentityBackend.Instance.UserToken.IsValid());
         }
 
         [Fact]

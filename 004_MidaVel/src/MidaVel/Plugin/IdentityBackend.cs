@@ -138,7 +138,7 @@ namespace MidaVel.Plugin
                 UserToken = UserToken.Create(AuthToken);
                 // An invalid stored token is replaced by a device token before TokenExpired is
                 // sent, so listeners already see the new token.
-                if (!UserToken.IsValid())
+                if (UserToken == null || !UserToken.IsValid())
                 {
                     yield return CreateDeviceToken();
                     Notifications.Instance.Dispatch(NotificationIds.TokenExpired);
