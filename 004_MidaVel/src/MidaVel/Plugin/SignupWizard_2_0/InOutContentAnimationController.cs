@@ -18,7 +18,7 @@ namespace MidaVel.Plugin.SignupWizard_2_0 {
 
     internal void AnimateStepIn(InOutContentSetup stepAnimator, Action onFinished) {
 
-      // When no groups have animators, onFinished is never called.
+      // When no groups have animators, onFinished is called at once.
       if (PreparePageAnimation(stepAnimator, onFinished))
         AnimatePageIn(stepAnimator.pageGroups, holdersList, onFinished);
     }
@@ -68,6 +68,8 @@ namespace MidaVel.Plugin.SignupWizard_2_0 {
 
       if (groupsWithAnimators.Any()) {
         animationController.Animate(groupsWithAnimators.ToList(), onFinished);
+      } else {
+        onFinished();
       }
     }
 
@@ -134,6 +136,8 @@ namespace MidaVel.Plugin.SignupWizard_2_0 {
 
       if (groupsWithAnimators.Any()) {
         animationController.Animate(groupsWithAnimators.ToList(), onFinished);
+      } else {
+        onFinished();
       }
     }
 
