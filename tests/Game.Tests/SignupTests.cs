@@ -205,7 +205,8 @@ namespace Game.Tests
         [Fact]
         public void A_user_whose_consents_are_missing_gives_them_in_the_wizard_once_the_world_map_is_open()
         {
-            // A user signed up elsewhere, with a full profile, whose token this device keeps from a login.
+            // A user signed up elsewhere, with a full profile and the terms but not the marketing consent given, whose
+            // token this device keeps from a login.
             Server.AddUser("eva@example.dk", "secret1");
             using (var http = new HttpClient())
             {
@@ -214,11 +215,16 @@ namespace Game.Tests
                 http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
                 http.PutAsync(Server.Url + "/users.midavel.example/users/" + UserToken.Create(token).Id,
                     new StringContent("{\"name\":\"Eva\",\"birthday\":\"1980-01-02\",\"gender\":0,\"country\":\"Danmark\",\"zip\":\"8000\"}")).Wait();
+                http.PutAsync(Server.Url + "/permissions.midavel.example/consents/packages?user=" + UserToken.Create(token).Id,
+                    new StringContent("{\"application_id\":7,\"legal_package_id\":8,\"terms_conditions\":1,\"consent_form\":0}")).Wait();
                 PVStorage.SetString("PVPlugin.AuthToken", token);
             }
 
             BootToWorldMap();
             EngineLoop.RunUntil(() => Shown("SignupConsentMidavel"), 10f);
+            // The terms are asked for again: the marketing box alone doesn't make the step valid.
+            Tap("SignupConsentMidavel/marketingToggle/toggle");
+            Assert.True(At("SignupConsentMidavel/buttons/nextDisabledButton").activeInHierarchy);
             foreach (var consent in new[] { "SignupConsentMidavel", "SignupConsentPartners" })
             {
                 Tap(consent + "/acceptAllButton");

@@ -58,6 +58,8 @@ namespace MidaVel.Plugin.SignupWizard_2_0
             // Every time the step is shown, both boxes start unticked, so any earlier acceptance
             // has to be given again.
             OnDeselectAllButtonClicked(null);
+            permission.terms_conditions = termsToggle.toggle.isOn ? 1 : 0;
+            permission.consent_form = marketingToggle.toggle.isOn ? 1 : 0;
             OnFormChanged();
         }
 
