@@ -129,7 +129,7 @@ namespace Game.Tests
             Assert.Equal("WorldMap", ActiveScene);
             Assert.True(IdentityBackend.Instance.HasPVUser);
             var profile = Answer<UserProfile>(done => IdentityBackend.Instance.GetProfileData((ok, p) => done(p)));
-            Assert.Equal(("Ann", "1985-09-08", "Danmark", "8000"), (profile.name, profile.birthday, profile.country, profile.zip));
+            Assert.Equal(("Ann Hansen", "1985-09-08", "Danmark", "8000"), (profile.name, profile.birthday, profile.country, profile.zip));
             Assert.False(Answer<bool>(done => IdentityBackend.Instance.DoesAnyTermsNeedConsent((ok, needed, all) => done(needed))));
         }
 

@@ -236,11 +236,10 @@ namespace MidaVel.Plugin.SignupWizard_2_0
 
         private UserProfile CreateProfileData()
         {
-            // The last name is validated but never copied into the profile. Only the first name is
-            // sent as name.
+            // First and last name are joined with a space and sent together as name.
             return new UserProfile
             {
-                name = firstNameInput.field.text,
+                name = firstNameInput.field.text + " " + lastNameInput.field.text,
                 birthday = birthdayInput.text.text,
                 gender = genderDropdown.value,
                 country = countryInput.text.text,
