@@ -269,6 +269,7 @@ namespace MidaVel.PopupMediator
             Notifications.Instance.Dispatch(NotificationIds.Popups.ClosingPopup);
             // Unregisters before animating out, so no actions run while closing.
             Notifications.Instance.Unregister(NotificationIds.UIActions.ExecuteUIAction, ExecutePopUpAction);
+            animatingIn = false;
             
             if (animateOut)
             {
