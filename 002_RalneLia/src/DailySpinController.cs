@@ -87,9 +87,9 @@ public class DailySpinController : MonoBehaviour
             if (OneSignalController.DataKey.notifications.Any(x => x.name == "SpinTheWheelIsReady"))
             {
                 // Force a notification that'll get you in here again as soon as possible.
-                string blackMagicNotificationString = OneSignalController.DataKey.notifications.Find(x => x.name == "SpinTheWheelIsReady").ID;
-                OneSignalController.PushNotification blackMagicNotification = new OneSignalController.PushNotification(blackMagicNotificationString);
-                Singleton<OneSignalController>.Instance.PostNotification(blackMagicNotification, (float)(60f * 60f * 24f)); // 1 day.
+                string spinReadyNotificationId = OneSignalController.DataKey.notifications.Find(x => x.name == "SpinTheWheelIsReady").ID;
+                OneSignalController.PushNotification spinReadyNotification = new OneSignalController.PushNotification(spinReadyNotificationId);
+                Singleton<OneSignalController>.Instance.PostNotification(spinReadyNotification, 60f * 60f * 24f); // 1 day.
             }
         }
     }

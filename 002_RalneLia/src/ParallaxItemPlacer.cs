@@ -189,8 +189,7 @@ public class ParallaxItemPlacer : MonoBehaviour
       
 		// The layer is rebuilt for the new item while keeping the visible scroll, then the
 		// controller is synced to that scroll.
-		Vector2 parallaxVivalidscroll = layer.UpdateLayerAndKeepVisualScroll(true, false);
-		controller.SetScroll(parallaxVivalidscroll);
+		controller.SetScroll(layer.UpdateLayerAndKeepVisualScroll(true, false));
 
 		if(controller.scroll.x != 1)
 		{

@@ -154,8 +154,7 @@ public class SoundManager : MonoBehaviour
     {
         if (Instance.activeMixerGroups.ContainsKey(group))
         {
-            var stuff = Instance.activeMixerGroups[group];
-            stuff.Stop();
+            Instance.activeMixerGroups[group].Stop();
             Instance.activeMixerGroups.Remove(group);
         }
     }

@@ -147,8 +147,8 @@ namespace RalneLia.MemoryGame
                 // starts flying.
                 card.transform.position = randomBuffer;
                 card.SetSortingOrder(++sort);
-                var thing = new AnimateTo(target, card.flyingAnimateable, "Animations/MemoryGame/FlyingIn") { animationCurve = UnityHelpers.CreateCurve(UnityHelpers.CurveType.ExponentialEaseOut, 0, 0, 1f, 1f) };
-                animations.Add(new KeyValuePair<MemoryCardItem, BaseAnimation>(card, thing));
+                var flyIn = new AnimateTo(target, card.flyingAnimateable, "Animations/MemoryGame/FlyingIn") { animationCurve = UnityHelpers.CreateCurve(UnityHelpers.CurveType.ExponentialEaseOut, 0, 0, 1f, 1f) };
+                animations.Add(new KeyValuePair<MemoryCardItem, BaseAnimation>(card, flyIn));
             }
             foreach (var animation in animations)
             {

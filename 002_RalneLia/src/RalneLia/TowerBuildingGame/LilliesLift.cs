@@ -151,9 +151,9 @@ namespace RalneLia.TowerBuildingGame
         
         private void GameOver(object payload)
         {
-            StartCoroutine(FinalLillieSorryForBadNameThisWasRushed());
+            StartCoroutine(LiftOffAndLeaveLillieOnTower());
         }
-        private IEnumerator FinalLillieSorryForBadNameThisWasRushed()
+        private IEnumerator LiftOffAndLeaveLillieOnTower()
         {
             // Lifts the platform to 15 units above the top of the camera view, matching the tween
             // target below.
