@@ -186,7 +186,7 @@ public class Widget : MonoBehaviour
             float t = Time.deltaTime/countTo;
             while (t < 1){
 
-                var count = (int)Mathf.Lerp((float)countFrom, (float)countTo, countCurve.Evaluate(t));
+                var count = (int)Mathf.Lerp(countFrom, countTo, countCurve.Evaluate(t));
                 countLabel.text = count.ToString("N0",culture);
 
                 if(playTickSound)

@@ -82,7 +82,7 @@ namespace GameTemplate.VideoPlayer {
             seekPoint = Mathf.Clamp01 (seekPoint);
             // Example: frameCount 300 and seekPoint 0.5 gives frame 150; the clamp keeps the
             // result within 0..frameCount.
-            uint frame = (uint) Mathf.FloorToInt ((float) videoPlayer.frameCount * seekPoint);
+            uint frame = (uint) Mathf.FloorToInt (videoPlayer.frameCount * seekPoint);
             videoPlayer.frame = frame;
         }
 
@@ -161,7 +161,7 @@ namespace GameTemplate.VideoPlayer {
                 // Example: 900 frames at 30 fps gives 30 seconds. Only computed when the total
                 // label exists, so without that label totalVideoTime stays 0 and the current-time
                 // label reads zero.
-                totalVideoTime = ((float) videoPlayer.frameCount / videoPlayer.frameRate);
+                totalVideoTime = (videoPlayer.frameCount / videoPlayer.frameRate);
                 totalVideoTimeLabel.text = TimeConverter.ConvertSecondsToMMSS (Mathf.FloorToInt (totalVideoTime));
             }
         }

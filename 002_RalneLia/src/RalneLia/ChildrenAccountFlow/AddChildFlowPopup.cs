@@ -40,7 +40,7 @@ namespace RalneLia.ChildrenAccountFlow
         {
             // This runs after Awake. Every state writes its button handlers into the popup's
             // action map.
-            stateMachineManager.SetupButtons((Dictionary<string, Action<object>>)availableActions);
+            stateMachineManager.SetupButtons(availableActions);
         }
 
         public override void Awake()

@@ -87,7 +87,7 @@ namespace RalneLia.TowerBuildingGame
         private void NewBlock(object payload)
         {
             BuildingBlock buildingBlock = (BuildingBlock) payload;
-            animatingTo = ((Component) buildingBlock).transform.position.y - moveOffset;
+            animatingTo = buildingBlock.transform.position.y - moveOffset;
             // The camera never targets a point below its starting height.
             animatingTo = Mathf.Max(animatingTo, InitialGamePosition.y);
             // Starting from the current position lets a new request take over mid-animation

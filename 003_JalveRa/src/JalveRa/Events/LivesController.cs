@@ -151,7 +151,7 @@ namespace JalveRa.Events
             {
                 data.SetPlayerData("life", 5);
                 data.SetPlayerData("infiniteLivesGrantedAt", BaseEvent.GetTime);
-                int currentDuration = ((IGameEventData)data).GetPlayerData<int>("infiniteLivesDuration", 0);
+                int currentDuration = data.GetPlayerData<int>("infiniteLivesDuration", 0);
                 data.SetPlayerData("infiniteLivesDuration", infiniteLifeDuration + currentDuration);
                 return;
             }
@@ -167,7 +167,7 @@ namespace JalveRa.Events
 
             if (changeValue != 0)
             {
-                int currentLives = ((IGameEventData)data).GetPlayerData<int>("life", 0);
+                int currentLives = data.GetPlayerData<int>("life", 0);
                 int newLives = currentLives + changeValue;
 
                 if (newLives > 0)
@@ -183,7 +183,7 @@ namespace JalveRa.Events
 
         public bool CheckInfiniteLives(IPlayerEventData data)
         {
-            long grantedAt = ((IGameEventData)data).GetPlayerData<long>("infiniteLivesGrantedAt", 0L);
+            long grantedAt = data.GetPlayerData<long>("infiniteLivesGrantedAt", 0L);
             if (grantedAt == 0L)
             {
                 return false;
@@ -192,7 +192,7 @@ namespace JalveRa.Events
             long now = BaseEvent.GetTime;
             long elapsedSeconds = now - grantedAt;
 
-            return TimeSpan.FromSeconds(elapsedSeconds).TotalHours < ((IGameEventData)data).GetPlayerData<int>("infiniteLivesDuration", 0);
+            return TimeSpan.FromSeconds(elapsedSeconds).TotalHours < data.GetPlayerData<int>("infiniteLivesDuration", 0);
         }
     }
 

@@ -136,7 +136,7 @@ namespace MidaVel.Plugin.LitJson
 				return array;
 			}
 
-			object value = data.IsString ? (string) data : data.IsInt ? (int) data : data.IsLong ? (long) data : data.IsDouble ? (double) data : (object) (bool) data;
+			object value = data.IsString ? (string) data : data.IsInt ? (int) data : data.IsLong ? (long) data : data.IsDouble ? (double) data : (bool) data;
 			if (type.IsInstanceOfType (value))
 				return value;
 			if (type == typeof (Guid))

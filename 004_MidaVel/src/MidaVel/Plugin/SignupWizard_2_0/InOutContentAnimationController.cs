@@ -48,7 +48,7 @@ namespace MidaVel.Plugin.SignupWizard_2_0 {
         holdersList.Add(animationSetup.groupHolderPrefab);
       }
       while (holdersList.Count < count) {
-        RectTransform holder = MonoBehaviour.Instantiate(animationSetup.groupHolderPrefab, animationSetup.groupHolderPrefab.parent, false) as RectTransform;
+        RectTransform holder = MonoBehaviour.Instantiate(animationSetup.groupHolderPrefab, animationSetup.groupHolderPrefab.parent, false);
         holdersList.Add(holder);
       }
 
