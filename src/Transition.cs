@@ -27,9 +27,8 @@ public class Transition : MonoBehaviour
             }
             else
             {
+                // OnEnable, run inside AddComponent, gives the new component its material.
                 instance = Camera.main.gameObject.AddComponent<Transition>();
-                // Shader.Find only finds shaders that are included in the build.
-                instance.shaderMat = new Material(Shader.Find("Transitions/Transition"));
                 return instance;
             }
         }
@@ -96,6 +95,7 @@ public class Transition : MonoBehaviour
         // Screen size reaches the shader only on enable, so a later resize is not picked up.
         if (shaderMat == null)
         {
+            // Shader.Find only finds shaders that are included in the build.
             shaderMat = new Material(Shader.Find("Transitions/Transition"));
         }
         shaderMat.SetFloat("_ScreenW", Screen.width);
