@@ -107,12 +107,12 @@ public class BackgroundGameCamera : MonoBehaviour
 		//backgrond is wider than camera
 		if (backgroundAspect > cameraAspect)
 		{
-			CameraHeight = BackgroundHeight;
+			CameraWidth = BackgroundWidth;
 		}
 		//background is taller than camera
 		else
 		{
-			CameraWidth = BackgroundWidth;
+			CameraHeight = BackgroundHeight;
 		}
 	}
 }

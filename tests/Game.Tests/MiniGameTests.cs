@@ -62,6 +62,12 @@ namespace Game.Tests
             uint Value(RalneLia.MemoryGame.MemoryCardItem c) { int i = Get<int>(c, "index"); return level[i / 2, i % 2]; }
             Assert.All(cards.GroupBy(Value), g => Assert.Equal(2, g.Count()));
 
+            // On a 4:3 screen the camera shows the whole width of the 17.78 wide background.
+            EngineSettings.ScreenWidth = 1440;
+            try { EngineLoop.RunFrames(1); Assert.Equal(17.78f, Object.FindObjectOfType<BackgroundGameCamera>().CameraWidth, 2); }
+            finally { EngineSettings.ScreenWidth = 1920; }
+            EngineLoop.RunFrames(1);
+
             // Two different cards turn and close again (their animator's states report it).
             var first = cards.First();
             var other = cards.First(c => Value(c) != Value(first));
