@@ -32,8 +32,9 @@ public class HoldManager
 	{
 		listeners.OnHoldStarted(touchData);
 	}
-	public void OnTouchUp()
+	public void OnTouchUp(TouchData touchData)
 	{
+		activeHoldables.ForEach(pair => pair.holdable.OnTouchExit(touchData));
 		activeHoldables.Clear();
 	}
 	public void OnTouchDownHit(IHoldable holdable, TouchData touchData)

@@ -239,7 +239,7 @@ public class InputManager : Singleton<InputManager>
         dragManager.OnTouchUp(touchData, deltaTime);
 
         // Clears holds for every finger, not just the one released.
-        holdManager.OnTouchUp();
+        holdManager.OnTouchUp(touchData);
     }
     void TouchMoved(TouchData touchData, float deltaTime)
     {
