@@ -20,12 +20,10 @@ namespace RalneLia.TowerBuildingGame
 
             WallPaper wallPaper = DecorationController.Instance.GetWallpaper();
 
-            // Index wraps through the wallpaper list; it is computed before the null check, so a
-            // null wallpaper throws here.
-            int index = wallBlockIndex % wallPaper.Wallpapers.Length;
-
             if (wallPaper != null)
             {
+                // Index wraps through the wallpaper list.
+                int index = wallBlockIndex % wallPaper.Wallpapers.Length;
                 background.sprite = wallPaper.Wallpapers[index];
             }
         }
@@ -36,12 +34,12 @@ namespace RalneLia.TowerBuildingGame
 
             WallPaper wallPaper = DecorationController.Instance.GetWallpaper();
 
-            // Uses the same index as the wallpaper, so the overlay element pairs with it; the
-            // provider must have at least as many elements as there are wallpapers.
-            int index = wallBlockIndex % wallPaper.Wallpapers.Length;
             ObjectProvider provider = DecorationController.Instance.GetWallOverlays();
             if (provider != null)
             {
+                // Uses the same index as the wallpaper, so the overlay element pairs with it; the
+                // provider must have at least as many elements as there are wallpapers.
+                int index = wallBlockIndex % wallPaper.Wallpapers.Length;
                 var overlay = DecorationController.Instance.Instantiate(provider.elements[index], transform, false);
                 overlay.transform.localPosition = Vector3.zero;
                 var renderer = overlay.GetComponent<SpriteRenderer>();
