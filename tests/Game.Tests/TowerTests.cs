@@ -102,6 +102,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void Each_scaffold_piece_stands_on_the_top_of_the_one_below_as_the_tower_drifts()
+        {
+            Random.InitState(1);
+            StartTower(child => child.boughtItems = new[] { "tower_default" });
+            Tap("tower_default");
+            Tap("playbutton");
+            for (int i = 0; i < 12; i++) Drop(i * 0.15f);
+
+            var pieces = Object.FindObjectsOfType<Scaffold>().OrderBy(s => s.transform.position.y).ToList();
+            Assert.Equal(3, pieces.Count);
+            for (int i = 1; i < pieces.Count; i++) Assert.Equal(pieces[i - 1].GetTopBounds().center.x, pieces[i].transform.position.x, 3);
+        }
+
+        [Fact]
         public void A_perfect_drop_keeps_the_width_an_overhang_is_cut_off_the_speed_rises_and_too_small_a_block_ends_the_game()
         {
             StartTower();

@@ -103,10 +103,10 @@ namespace RalneLia.TowerBuildingGame.Decoration
 				{					
 					currentScaffold = DecorationController.Instance.Instantiate(scaffoldPrefab, parent, false);
 					// The new piece sits on the saved top of the previous one; top is read again
-					// right away so the next extension stacks on this piece.
+					// once the piece is sized, so the next extension stacks on this piece.
 					currentScaffold.transform.position = top.center;					
-					top = currentScaffold.GetTopBounds();
 					currentScaffold.SetupPieces(lastPlacedBlock, lastPlacedBlock.size.x > minMidPiecesWidth);
+					top = currentScaffold.GetTopBounds();
 					currentScaffold.Decorate(scaffoldDecorator);
 				}
 				else
