@@ -293,6 +293,7 @@ public class WebViewPopup : MidaVel.PopupMediator.Popup<WebViewPopupVO>
     public override void Hide()
     {
         base.Hide();
+        Notifications.Instance.Unregister( Notifications.PlayerDataUpdated, OnPlayerUpdated );
 
         StopAllCoroutines();
         // StopAllCoroutines first so only one delayed sync is pending: a forced sync 4 seconds

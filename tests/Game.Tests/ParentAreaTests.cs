@@ -80,6 +80,7 @@ namespace Game.Tests
             Assert.StartsWith("https://auth.reward-portal.example/login/", page.Url);
             Assert.Contains("token=" + IdentityBackend.Instance.UserToken, page.Url);
             Assert.Contains("for user", page.PageText);
+            var closedLabel = Find<TMPro.TextMeshProUGUI>("VPLabel");
 
             PopupMediator.ClosePopup("WebViewPopup");
             EngineLoop.RunSeconds(1.1f);
@@ -92,6 +93,7 @@ namespace Game.Tests
             UniWebView.ReceiveMessage("uniwebview://vouchers-updated");
             EngineLoop.RunSeconds(4.5f);
             Assert.Equal("250", Text(Top, "VPLabel"));
+            Assert.NotEqual("250", closedLabel.text);
         }
 
         [Fact]
