@@ -75,6 +75,11 @@ namespace JalveRa
                 LoadLogicClasses(assembly);
             }
 
+            if (ResourceVersionFactory == null)
+            {
+                throw new InvalidOperationException("There is no resource version factory in the logic DLL. Please add one to use this DLL.");
+            }
+
             Debug.Log($"Classes loaded. Game: {_gameEventClasses.Count}. Player: {_playerEventClasses.Count}");
         }
 
@@ -115,11 +120,6 @@ namespace JalveRa
                         _playerEventClasses.Add(type.Name, type);
                     }
                 }
-            }
-
-            if (ResourceVersionFactory == null)
-            {
-                throw new InvalidOperationException("There is no resource version factory in the logic DLL. Please add one to use this DLL.");
             }
         }
 
