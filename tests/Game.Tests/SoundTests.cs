@@ -32,6 +32,11 @@ namespace Game.Tests
             Assert.Equal((false, false), (player.sound, player.music));
             Assert.False(Plays("CoinPling") || Plays("IngameLoop"));
             Assert.Contains("\"sound\":false", PVStorage.GetString("PVPlugin.cache.player-1.0.0"));
+            // Muted, a sound event plays nothing and is done at once.
+            bool done = false;
+            Resources.Load<SoundEvent>("Sounds/DradetoHint").Post(() => done = true);
+            EngineLoop.RunFrames(1);
+            Assert.True(done);
 
             EngineInput.Tap(Named("soundToggle"));
             EngineInput.Tap(Named("musicToggle"));

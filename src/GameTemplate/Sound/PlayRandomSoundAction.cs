@@ -19,7 +19,7 @@ namespace GameTemplate.Sound
         {
             var idx = GetRandomIdx();
             var sound = AudioClips[idx];
-            // Returns null when the cutoff ignores it or sound is muted; OnDone then never fires.
+            // Returns null when the cutoff ignores it or sound is muted; it is then done at once.
             var source = SoundManager.Instance.PlaySound(sound, sound.volume, performData: data);
             randomSoundRoutine = CoroutineRunner.Run(WaitForAudio(source, sound));
         }
@@ -40,8 +40,8 @@ namespace GameTemplate.Sound
             if (source != null)
             {
                 while (source.isPlaying && source.clip == data.audio) yield return null;
-                if (OnDone != null) OnDone.Invoke();
             }
+            if (OnDone != null) OnDone.Invoke();
         }
     }
 }

@@ -13,7 +13,7 @@ namespace GameTemplate.Sound
 
         public override void Execute(SoundEventPerformParameters data)
         {
-            // A null source (ignored or muted) means OnDone never fires.
+            // A null source (ignored or muted) is done at once.
             var source = SoundManager.Instance.PlaySound(SoundData, SoundData.volume, performData: data);
             soundRoutine = CoroutineRunner.Run(WaitForAudio(source));
         }
@@ -29,8 +29,8 @@ namespace GameTemplate.Sound
             if (source != null)
             {
                 while (source.isPlaying && source.clip == SoundData.audio) yield return null;
-                if (OnDone != null) OnDone.Invoke();
             }
+            if (OnDone != null) OnDone.Invoke();
         }
 
     }

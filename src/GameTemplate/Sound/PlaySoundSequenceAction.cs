@@ -40,7 +40,9 @@ namespace GameTemplate.Sound
                     // Stepped mode picks by call count: with three sounds, the fourth call plays
                     // index 0. Sequence must not be empty here, or the modulo throws.
                     int index = playCount % Sequence.Count;
-                    SoundManager.Instance.PlaySound(Sequence[index], 1f, null, data);
+                    var source = SoundManager.Instance.PlaySound(Sequence[index], 1f, null, data);
+                    // The step is done when its sound ends, or at once when nothing plays.
+                    sequenceRoutine = CoroutineRunner.ExecuteWhen(() => OnDone?.Invoke(), () => source == null || !source.isPlaying);
                     break;
             }
 
@@ -78,7 +80,7 @@ namespace GameTemplate.Sound
                 yield return new WaitForSeconds(Delay);
             }
 
-            // OnDone is raised only here, so Stepped mode and a stopped sequence never raise it.
+            // A stopped sequence never gets here, so it doesn't raise OnDone.
             if (OnDone != null)
             {
                 OnDone.Invoke();
